@@ -1,6 +1,6 @@
 // Stand-ins for Unity's static services: Time (advanced by UnityStandIn.Engine), Debug (to the
 // console), Application, Input, Cursor, Screen and QualitySettings (state that the host or a test
-// sets; nothing pressed by default), and AudioListener.
+// sets; nothing pressed by default).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -184,8 +184,4 @@ namespace UnityEngine {
         static QualitySettings() => Reset();
     }
 
-    public static class AudioListener {
-        public static bool pause { get; set; }
-        public static float volume { get; set; } = 1;
-    }
 }
