@@ -1,5 +1,4 @@
 using UnityEngine;
-using SoundManager;
 
 public class ChestAttic : MonoBehaviour
 {

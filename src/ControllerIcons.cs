@@ -58,7 +58,7 @@ public static class ControllerIcons {
     /// </summary>
     public static void LoadIcons() {
         if (ReInput.isReady) {
-            Player player = ReInput.players.GetPlayer(0);
+            Rewired.Player player = ReInput.players.GetPlayer(0);
             if (player != null) {
                 if (player.controllers.joystickCount == 0) {
                     Debug.LogError("ControllerIcons.LoadIcons: Rewired Player (0) NO joystick registered");

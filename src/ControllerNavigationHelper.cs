@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ControllerNavigationHelper : MonoBehaviour {
 
-    private Player controllerInput;
+    private Rewired.Player controllerInput;
 
     public Selectable[] defaultSelectedItems;
 

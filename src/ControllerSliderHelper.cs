@@ -13,7 +13,7 @@ public class ControllerSliderHelper : MonoBehaviour {
     /// </summary>
     public float changeSpeed = 0.5f;
 
-    private Player controllerInput;
+    private Rewired.Player controllerInput;
 
     private Slider slider;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using AI;
 using BeautifulDissolves;
 using JacobGames.SuperInvoke;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using System.Collections;
 using Generics.Dynamics;
-using Generics.Gameplay;
 using JacobGames.SuperInvoke;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Generics.Gameplay;
 using UnityEngine.AI;
 using JacobGames.SuperInvoke;
 

@@ -1,9 +1,7 @@
 using System.Collections;
 using Generics.Dynamics;
-using Generics.Gameplay;
 using UnityEngine;
 using UnityEngine.AI;
-using Generics.Items;
 
 /// <summary>
 /// Boss that patrols waypoints, melee-attacks when level with the player and lobs projectiles that

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.ComponentModel;
 
 /*
 * ES2 Type for Unity GameObject.

@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using JacobGames.SuperInvoke;
-using I2.MiniJSON;
 using System;
-using DG.Tweening;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -110,7 +110,7 @@ public class InventoryCanvas : MonoBehaviour
             "AtticLetter",
             "Bell",
             "BearTrap",
-            "BeatingHeart",
+            "BeatingHart",
             "Bone",
             "Book1",
             "Book2",
@@ -757,7 +757,7 @@ public class InventoryCanvas : MonoBehaviour
         notControllerIconsForItemsTab.SetActive(!Settings.IsControllerInput);
         readingCanvasFilledForItem = false;
 
-        if (lastSelectedItemCode != ItemCode.Undefined && Player.Instance.Inventory.HasItem(lastSelectedItemCode))
+        if (lastSelectedItemCode != ItemCode.None && Player.Instance.Inventory.HasItem(lastSelectedItemCode))
         {
             Player.Instance.Inventory.SelectItemByCode(lastSelectedItemCode);
         }        
@@ -778,7 +778,7 @@ public class InventoryCanvas : MonoBehaviour
         notControllerIconsForNotesTab.SetActive(!Settings.IsControllerInput);
         readingCanvasFilledForItem = false;
 
-        if (lastSelectedReadableCode != ItemCode.Undefined && Player.Instance.Inventory.HasItem(lastSelectedReadableCode))
+        if (lastSelectedReadableCode != ItemCode.None && Player.Instance.Inventory.HasItem(lastSelectedReadableCode))
         {
             Player.Instance.Inventory.SelectItemByCode(lastSelectedReadableCode);
         }

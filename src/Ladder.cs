@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using I2.Loc;
-using RotaryHeart.Lib.SerializableDictionary;
 
 public class Ladder : MonoBehaviour
 {

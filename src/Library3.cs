@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cinemachine;
 using UnityEngine;
 using JacobGames.SuperInvoke;
 using Rewired;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 
 /// <summary>

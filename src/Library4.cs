@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DarkTonic.MasterAudio;
 using JacobGames.SuperInvoke;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SoundManager;
 using System.Collections;
 
 public class MainMenu_Padre : MonoBehaviour

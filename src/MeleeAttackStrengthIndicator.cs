@@ -56,7 +56,7 @@ public class MeleeAttackStrengthIndicator: MonoBehaviour {
 		{
 			// Fill is charge time over max time, e.g. 0.5 over 1.0 gives a half bar; Filled
 			// Horizontal from origin 0 grows left to right.
-			bar.fillAmount = Player.Instance.MeleeAttackStrenghtTime / Player.MeleeMaxAttackStrengthTimeForAttack;
+			bar.fillAmount = Player.Instance.MeleeAttackStrenghtTime / Player.MeleeAttackInitTimeMax;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Helpers;
 using JacobGames.SuperInvoke;
 
 /// <summary>

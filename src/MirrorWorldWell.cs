@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using AISTest;
 using TMPro;
 using JacobGames.SuperInvoke;
 using Rewired;

@@ -112,7 +112,7 @@ public class PadresCell : SceneBase
             }
         }
         else if
-            (!hintForInventoryButtonHasShown && Player.Instance.Inventory.GetItems().Count > 0 && GameManager.Instance.CurrentMode == GamePlayMode.Normal && !GameManager.Instance.UserControlDisabled && Settings.IsControllerInput == false)
+            (!hintForInventoryButtonHasShown && Player.Instance.Inventory.GetItems().Count > 0 && GameManager.Instance.CurrentMode == GamePlayMode.InGame && !GameManager.Instance.UserControlDisabled && Settings.IsControllerInput == false)
         {
             hintForInventoryButtonHasShown = true;
             hintCanvasForInventoryButton.SetActive(true);

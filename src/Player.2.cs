@@ -8,7 +8,7 @@ public partial class Player : ObjectBase
 {
     private void OnControllerColliderHit(ControllerColliderHit hit)
     {
-        if (GameManager.Instance.CurrentMode == GamePlayMode.FreeControl)
+        if (GameManager.Instance.CurrentMode == GamePlayMode.InGame)
         {
             if ((characterController.collisionFlags & CollisionFlags.Above) != CollisionFlags.None)
             {

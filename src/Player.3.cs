@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
-using Rewired.UI;
 
 public partial class Player : ObjectBase
 {
@@ -905,7 +904,7 @@ public partial class Player : ObjectBase
                                     GameManager.Instance.DisplayOneLiner(TextAssetsManager.GetText("WithTorch"));
                                 }
                             }
-                            else if (u.useMode == UsableObjectUseMode.SimpleUse || u.useMode == UsableObjectUseMode.Low || u.useMode == UsableObjectUseMode.High)
+                            else if (u.useMode == UsableObjectUseMode.NormalUse || u.useMode == UsableObjectUseMode.Low || u.useMode == UsableObjectUseMode.High)
                             {
                                 if (u.useMode == UsableObjectUseMode.Low && itemInUse == ItemCode.Crowbar)
                                 {

@@ -171,7 +171,12 @@ public partial class Player : ObjectBase
 		CrowbarType,
 		ToperAttackType,
 		TrustType,
-		SwipeType
+		SwipeType,
+		// The names the attack code uses, on the values the animator knows.
+		SwingVerticalHigh = ToperAttackType,
+		SwingVerticalLow = CrowbarType,
+		SwingHorizontal = SwipeType,
+		QuickVerticalHigh = TrustType
 	}
 	private MeleeAttackAnimType currentMeleeAttackType;
 
@@ -518,7 +523,7 @@ public partial class Player : ObjectBase
 
 	public override void Update()
 	{
-		if (GameManager.Instance.CurrentMode == GamePlayMode.Gameplay)
+		if (GameManager.Instance.CurrentMode == GamePlayMode.InGame)
 		{
 			if (!GameManager.Instance.UserControlDisabled && IsAlive)
 			{
@@ -632,7 +637,7 @@ public partial class Player : ObjectBase
 
 		if (IsAlive && IsDemonMode)
 		{
-			if (GameManager.Instance.CurrentMode == GamePlayMode.Gameplay || GameManager.Instance.CurrentMode == GamePlayMode.Puzzle)
+			if (GameManager.Instance.CurrentMode == GamePlayMode.InGame || GameManager.Instance.CurrentMode == GamePlayMode.Puzzle)
 			{
 				if (scene != null && !scene.IsMirrorWorldScene)
 				{
@@ -669,7 +674,7 @@ public partial class Player : ObjectBase
 		// adjusting, scene changing or narration. The level must have been loaded for more than 3
 		// seconds. While any check fails, the pending flag stays set.
 		if (shouldDoFlashbacking && IsAlive && !IsBeingDamaged && !IsDemonMode &&
-			GameManager.Instance.CurrentMode == GamePlayMode.Gameplay && !GameManager.Instance.UserControlDisabled &&
+			GameManager.Instance.CurrentMode == GamePlayMode.InGame && !GameManager.Instance.UserControlDisabled &&
 			!IsFlashbacking &&
 			Time.timeSinceLevelLoad > 3f &&
 			IsInIdle && !IsMovementBlockingAnimIsRunning && !IsClimbingOnLadder &&
@@ -684,7 +689,7 @@ public partial class Player : ObjectBase
 
 	private void LateUpdate()
 	{
-		if (GameManager.Instance.CurrentMode == GamePlayMode.Gameplay && Settings.IsControllerInput)
+		if (GameManager.Instance.CurrentMode == GamePlayMode.InGame && Settings.IsControllerInput)
 		{
 			// To avoid Character Controller collider rigidbody pushing the player when that happens
 			// we will revert back to initial position

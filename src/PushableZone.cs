@@ -40,7 +40,7 @@ public class PushableZone : MonoBehaviour
     {
         // Inside the notice range the collider is on and this zone becomes the focused one. If
         // several zones are in range, the last one updated that frame wins.
-        if (GameManager.Instance.CurrentMode == GameMode.PLAY)
+        if (GameManager.Instance.CurrentMode == GamePlayMode.InGame)
         {
             if (Vector3.Distance(Player.Instance.transform.position, transform.position) < playerDistanceToNotice)
             {

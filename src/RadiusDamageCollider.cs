@@ -1,5 +1,4 @@
 using UnityEngine;
-using HighlightingSystem;
 
 /// <summary>
 /// A trigger sphere that grows from its starting radius up to the radius field at the given speed,

@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 using JacobGames.SuperInvoke;
 using UnityEngine;
 /// <summary>

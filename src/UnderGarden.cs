@@ -1,5 +1,4 @@
 using UnityEngine;
-using RewiredConsts;
 
 /// <summary>
 /// Scene logic that defers to SceneBase except when saving, where it also records its own state.

@@ -1,4 +1,3 @@
-using I2.Loc;
 using System;
 using UnityEngine;
 
@@ -9,7 +8,7 @@ public class UsableObject : ObjectBase
     public bool CanBeUsed { get; set; } = false; //Can be used and viewed
     public bool Deactivated { get; set; } = false; //can be used but not viewed
 
-    public ItemCode singleItemToTriggerUse = ItemCode.No_ITEM;
+    public ItemCode singleItemToTriggerUse = ItemCode.None;
     public GameObject markerEffectObject;
 
     new Collider collider;
@@ -103,7 +102,7 @@ public class UsableObject : ObjectBase
 
     public override void Update()
     {
-        if (GameManager.Instance.CurrentMode == GameMode.PLAY)
+        if (GameManager.Instance.CurrentMode == GamePlayMode.InGame)
         {
             // The collider is on only in play mode while the object is usable and not deactivated,
             // so it can't be targeted otherwise.
