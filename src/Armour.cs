@@ -171,7 +171,7 @@ public class Armour : EnemyBase
     {
         base.InventoryMode();
     }
-    public void PlayNoise(float delay)
+    public void PlayNoise(float delay = 0f)
     {
         // Skips the call while the noise is playing, so repeated calls do not restart it.
         if (scretchNoise.isPlaying == false)

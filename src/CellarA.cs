@@ -202,7 +202,7 @@ public class CellarA : SceneBase
                 else
                 {
                     PlayWrongItemUsePhrase();
-                    PlayLockedDoorSoundEffect(deffered: 0.5f);
+                    PlayLockedDoorSoundEffect(0.5f);
                 }
             }
             // If player doesn't have a key
@@ -210,7 +210,7 @@ public class CellarA : SceneBase
             {
                 PlayWrongItemUsePhrase();
 
-                PlayLockedDoorSoundEffect(deffered: 0.5f);
+                PlayLockedDoorSoundEffect(0.5f);
             }
         }
 

@@ -276,7 +276,7 @@ public class ControllerVibration : MonoBehaviour
 	/// The delay is applied before the checks run, so the controller settings are checked when the
 	/// vibration fires, not when it is requested.
 	/// </summary>
-	public void DoDelayedVibration(bool motor1, bool motor2, float intensity, float duration, float delay)
+	public void DoDelayedVibration(bool motor1, bool motor2, float intensity, float duration, float delay = 0f)
 	{
 		SuperInvoke.Run(() => 
 		                {

@@ -183,13 +183,13 @@ public class Crawler : EnemyBase
         }, 3f);
     }
 
-    public void PlayFromMirrorAudioEffect(float delay)
+    public void PlayFromMirrorAudioEffect(float delay = 0f)
     {
         crawlerSound.clip = crawlerMirrorClip;
         crawlerSound.PlayDelayed(delay);
     }
 
-    public void PlayCrawlerScreamAudioEffect(float delay)
+    public void PlayCrawlerScreamAudioEffect(float delay = 0f)
     {
         crawlerSound.clip = crawlerScreamClip;
         crawlerSound.PlayDelayed(delay);

@@ -93,7 +93,7 @@ public class CrusaderGuide : MonoBehaviour
         Player.Instance.IsRunningDisabled = false;
     }
 
-    public void StartToMove(float delay)
+    public void StartToMove(float delay = 0f)
     {
         SuperInvoke.Run(() =>
         {

@@ -1137,7 +1137,7 @@ public class SceneBase : ObjectBase
         }
     }
 
-    protected void MakeTransparent(MeshRenderer mr, float time, float delay)
+    protected void MakeTransparent(MeshRenderer mr, float time, float delay = 0f)
     {
         StartCoroutine(DoTrasparent(mr, time, delay));
     }
@@ -1147,7 +1147,7 @@ public class SceneBase : ObjectBase
         StartCoroutine(DoSkinnedTrasparent(mr, time, delay));
     }
 
-    protected void MakeMirrorPortalTransparent(MeshRenderer mr, float time, float delay)
+    protected void MakeMirrorPortalTransparent(MeshRenderer mr, float time, float delay = 0f)
     {
         StartCoroutine(DoMirrorPortalTrasparent(mr, time, delay));
     }
@@ -1157,17 +1157,17 @@ public class SceneBase : ObjectBase
         StartCoroutine(DoSemiTransparent(mr, targetAlpha, time, delay));
     }
 
-    protected void MakeOpaque(MeshRenderer mr, float time, float delay)
+    protected void MakeOpaque(MeshRenderer mr, float time, float delay = 0f)
     {
         StartCoroutine(DoOpaque(mr, time, delay));
     }
 
-    protected void MakeMirrorPortalOpaque(MeshRenderer mr, float time, float delay)
+    protected void MakeMirrorPortalOpaque(MeshRenderer mr, float time, float delay = 0f)
     {
         StartCoroutine(DoMirrorPortalOpaque(mr, time, delay));
     }
 
-    protected void RemoveEmission(MeshRenderer mr, float time, float delay)
+    protected void RemoveEmission(MeshRenderer mr, float time, float delay = 0f)
     {
         StartCoroutine(DoRemoveEmission(mr, time, delay));
     }

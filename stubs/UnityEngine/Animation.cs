@@ -69,10 +69,12 @@ namespace UnityEngine {
         /// <summary>The last state played, for tests.</summary>
         public string CurrentState => state.stateName;
 
+        static readonly Dictionary<int, string> hashedNames = new Dictionary<int, string>();
         public static int StringToHash(string name) {
             unchecked {
                 int h = 23;
                 foreach (char c in name) h = h * 31 + c;
+                hashedNames[h] = name;
                 return h;
             }
         }
@@ -103,6 +105,7 @@ namespace UnityEngine {
             AnimationClip clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c != null && c.name == stateName);
             state = new AnimatorStateInfo { stateName = stateName, stateLength = clip != null ? clip.length : 1, startTime = Time.time };
         }
+        public void Play(int stateNameHash, int layer, float normalizedTime) => Play(hashedNames.TryGetValue(stateNameHash, out string n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
         public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer);
         public void CrossFadeInFixedTime(string stateName, float transitionDuration) => Play(stateName);

@@ -164,7 +164,7 @@ namespace UnityEngine {
                 foreach (object item in list) copy.Add(Remap(item, map, depth));
                 return copy;
             }
-            if (value.GetType().IsValueType || depth > 8 || value.GetType().Assembly == typeof(Object).Assembly) return value;
+            if (value.GetType().IsValueType || depth > 8 || !value.GetType().IsSerializable || value is Delegate) return value;
             object clone = CreateInstance(value.GetType());
             CopyFields(value, clone, map, true, depth + 1);
             return clone;

@@ -213,6 +213,8 @@ namespace UnityEngine {
         public bool isEmitting => playing && emission.enabled;
         public bool isPaused { get; private set; }
         public bool loop { get => main.loop; set => main.loop = value; }
+        public bool playOnAwake { get => main.playOnAwake; set => main.playOnAwake = value; }
+        public int maxParticles { get => main.maxParticles; set => main.maxParticles = value; }
         public bool enableEmission { get => emission.enabled; set => emission.enabled = value; }
         public float playbackSpeed { get => main.simulationSpeed; set => main.simulationSpeed = value; }
         public float startLifetime { get => main.startLifetime; set => main.startLifetime = value; }
@@ -244,6 +246,7 @@ namespace UnityEngine {
             public MinMaxCurve startSize { get; set; }
             public MinMaxCurve startSpeed { get; set; }
             public bool playOnAwake { get; set; } = true;
+            public int maxParticles { get; set; } = 1000;
         }
         public class EmissionModule {
             public bool enabled { get; set; } = true;
@@ -275,6 +278,7 @@ namespace UnityEngine {
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 
     public class GUIStyle {

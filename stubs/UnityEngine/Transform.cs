@@ -16,6 +16,7 @@ namespace UnityEngine {
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
+        public int GetChildCount() => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
@@ -90,6 +91,7 @@ namespace UnityEngine {
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 TransformDirection(float x, float y, float z) => rotation * new Vector3(x, y, z);
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
@@ -124,6 +126,7 @@ namespace UnityEngine {
     }
 
     public class RectTransform : Transform {
+        public enum Axis { Horizontal, Vertical }
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
         public Vector2 anchorMin { get; set; }
@@ -132,5 +135,16 @@ namespace UnityEngine {
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
+        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
+            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
+    }
+
+    /// <summary>Screen-space UI: a RectTransform's position is its pivot in screen pixels.</summary>
+    public static class RectTransformUtility {
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) {
+            Rect r = rect.rect;
+            Vector3 p = rect.position;
+            return new Rect(p.x + r.x, p.y + r.y, r.width, r.height).Contains(screenPoint);
+        }
     }
 }
