@@ -1,6 +1,10 @@
-// What each scene holds, one line a scene: the scene's main scripts, on one object, beside a
-// main camera and an EventSystem, with their empty inspector fields filled by Placeholders.
+// What each scene holds, one line a scene: the scene's main scripts on one object, beside a main
+// camera (with the camera effects the scripts look for on it) and an EventSystem; their empty
+// inspector fields are filled by Placeholders, and Setup gives them the scene data that the
+// scripts' comments say the scene holds (e.g. a dropdown's options).
 using System;
+using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityStandIn;
@@ -13,21 +17,43 @@ namespace Host {
         public static void Register() {
             Scene(First, typeof(SteamManager), typeof(SteamInitSceneManager));
             Scene("MainMenuLoader", typeof(MainMenuLoader));
-            Scene("MainMenu", typeof(MainMenu), typeof(ControllerNavigationHelper));
+            Scene("MainMenu", typeof(MainMenu), typeof(ControllerNavigationHelper), typeof(Rewired.InputManager))
+                .Camera(typeof(CameraFilterPack_Atmosphere_Rain), typeof(CameraFilterPack_Film_ColorPerfection))
+                .Setup<MainMenu>(m => {
+                    Options(m.qualitySelector, "High", "Medium", "Low");
+                    Options(m.controlTypeSelector, "Mouse", "Controller");
+                    Options(m.languageSelector, "ENG", "IT", "DE", "SP", "RU", "FR", "PT");
+                });
         }
 
-        public static void Scene(string name, params Type[] scripts) => Engine.RegisterScene(name, () => Build(name, scripts));
+        public class Entry {
+            internal readonly List<Type> scripts = new List<Type>(), cameraEffects = new List<Type>();
+            internal readonly List<Action<GameObject>> setups = new List<Action<GameObject>>();
+            public Entry Camera(params Type[] effects) { cameraEffects.AddRange(effects); return this; }
+            public Entry Setup<T>(Action<T> setup) where T : Component { setups.Add(root => setup(root.GetComponent<T>())); return this; }
+        }
+
+        public static Entry Scene(string name, params Type[] scripts) {
+            var entry = new Entry();
+            entry.scripts.AddRange(scripts);
+            Engine.RegisterScene(name, () => Build(name, entry));
+            return entry;
+        }
 
         /// <summary>Makes a scene's objects; call it inside Engine.Build or a scene load, so they wake after it.</summary>
-        public static GameObject Build(string name, params Type[] scripts) {
+        public static GameObject Build(string name, Entry entry) {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
             camera.AddComponent<AudioListener>();
+            foreach (Type effect in entry.cameraEffects) camera.AddComponent(effect);
             new GameObject("EventSystem").AddComponent<EventSystem>();
             var root = new GameObject(name);
-            foreach (Type script in scripts) root.AddComponent(script);
+            foreach (Type script in entry.scripts) root.AddComponent(script);
             foreach (Component c in root.GetComponents<Component>()) Placeholders.Fill(c);
+            foreach (Action<GameObject> setup in entry.setups) setup(root);
             return root;
         }
+
+        static void Options(TMP_Dropdown dropdown, params string[] texts) => dropdown.AddOptions(new List<string>(texts));
     }
 }

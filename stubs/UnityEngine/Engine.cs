@@ -16,8 +16,10 @@ namespace UnityStandIn {
         public static float FrameTime = 1f / 60f;
         public static int FramesRun { get; private set; }
         public static bool HasQuit { get; private set; }
-        /// <summary>Errors and exceptions logged since the last Reset.</summary>
+        /// <summary>Errors logged since the last Reset.</summary>
         public static readonly List<string> Errors = new List<string>();
+        /// <summary>Exceptions thrown by scripts and caught by the engine since the last Reset.</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
         /// <summary>Raised by Reset, so that the other stand-ins clear their state.</summary>
         public static event Action Resetting;
 
@@ -380,6 +382,7 @@ namespace UnityStandIn {
             timers.Clear();
             coroutines.Clear();
             Errors.Clear();
+            Exceptions.Clear();
             suspended = 0;
             quitRequested = false;
             HasQuit = false;
@@ -392,6 +395,8 @@ namespace UnityStandIn {
             Screen.Reset();
             Cursor.Reset();
             QualitySettings.Reset();
+            UnityEngine.EventSystems.EventSystem.current = null;
+            UnityEngine.EventSystems.EventSystem.PointerOverUI = false;
             AudioListener.pause = false;
             AudioListener.volume = 1;
             PlayerPrefs.Reload();

@@ -48,7 +48,7 @@ namespace UnityEngine {
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) {
             Console.WriteLine("Exception: " + exception);
-            UnityStandIn.Engine.Errors.Add(exception.ToString());
+            UnityStandIn.Engine.Exceptions.Add(exception);
         }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0) { }

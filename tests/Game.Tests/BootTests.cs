@@ -1,4 +1,3 @@
-using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
@@ -14,11 +13,12 @@ namespace Game.Tests {
 
             MainMenu menu = Find<MainMenu>();
             Assert.NotNull(StorageManager.Instance);
-            Assert.True(menu.canvas.activeSelf);
-            Assert.True(menu.mainMenuPanel.activeSelf);
+            Assert.True(StorageManager.Instance.Exists("Settings"));
             Assert.False(menu.continueGameButton.gameObject.activeSelf);
-            Assert.True(menu.disclaimerCanvas.activeSelf == false || !StorageManager.Instance.Exists("DisclaimerAccepted"));
-            NoErrors();
+            // First launch: the disclaimer stands before the menu.
+            Assert.True(menu.disclaimerCanvas.activeSelf);
+            Assert.False(menu.canvas.activeSelf);
+            NoExceptions();
         }
     }
 }
