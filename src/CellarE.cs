@@ -260,7 +260,7 @@ public class CellarE : SceneBase
         // is written.
         Player.Instance.PushToPersistentMemory("CellarEBossDead", true);
         GameState.DeleteLastSavedGame();
-        GameManager.Instance.SaveGameToDisk("Autosave");
+        GameManager.Instance.SaveGameToDisk("Autosave", false);
         MusicManager.Instance.FadeOutAndStopCombatThemeMusic();
         MusicManager.Instance.PlayInGameBgMusic();
         EnableCamViewCollidersWithDelay(4f);

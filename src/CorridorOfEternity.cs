@@ -440,7 +440,7 @@ public class CorridorOfEternity : SceneBase
 			
 			if(Player.Instance.GetControllerVibration.enabled)
 			{
-				Player.Instance.GetControllerVibration.DoVibration(vibrateLeftWheel: true, vibrateRightWheel: true, vibrationStrenght: 0.3f, vibrationDuration: 1.5f);
+				Player.Instance.GetControllerVibration.DoVibration(true, true, 0.3f, 1.5f);
 			}
         }
     }

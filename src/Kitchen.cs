@@ -261,7 +261,7 @@ public class Kitchen : SceneBase
     {
         while (!candleGlow.activeSelf)
         {
-            Player.Instance.GetHit(2);
+            Player.Instance.GetHit(2, false);
             yield return new WaitForSeconds(4);
         }
         yield return null;

@@ -1,7 +1,6 @@
 using JacobGames.SuperInvoke;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Rewired;
 
 /// <summary>

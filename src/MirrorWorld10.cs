@@ -165,7 +165,7 @@ public class MirrorWorld10 : SceneBase
 		Object.Instantiate(crawlerMirrorWorldPrefab, ClosestCrawlerSpawnPoint().position, Quaternion.Euler(ClosestCrawlerSpawnPoint().localEulerAngles));
 		if (Player.Instance.GetControllerVibration.enabled)
 		{
-			Player.Instance.GetControllerVibration.DoVibration(lowMode: true, highMode: true, 0.3f, 1f);
+			Player.Instance.GetControllerVibration.DoVibration(true, true, 0.3f, 1f);
 		}
 	}
 
@@ -206,7 +206,7 @@ public class MirrorWorld10 : SceneBase
 		}
 		if (Player.Instance.GetControllerVibration.enabled)
 		{
-			Player.Instance.GetControllerVibration.DoVibration(lowMode: false, highMode: true, 0.35f, 1.5f);
+			Player.Instance.GetControllerVibration.DoVibration(false, true, 0.35f, 1.5f);
 		}
 	}
 

@@ -279,7 +279,7 @@ public class MirrorWorldLimboPrison : SceneBase
 			portalToCorridorOfHorror.GetComponent<Animator>().SetTrigger("PlaceMirror");
 			if (Player.Instance.GetControllerVibration.enabled)
 			{
-				Player.Instance.GetControllerVibration.DoVibration(lowMode: false, highMode: true, 0.05f, 6f);
+				Player.Instance.GetControllerVibration.DoVibration(false, true, 0.05f, 6f);
 			}
 			yield return new WaitForSeconds(6f);
 			// isPortalCorOfHorrorOnPlace is set only when the move finishes, so leaving the scene

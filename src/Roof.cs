@@ -6,7 +6,6 @@ using Rewired;
 using UnityEngine.UI;
 using UnityEngine.Audio;
 using System;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Rooftop level controller: keeps zombies spawning and climbing towards the player, strikes

@@ -84,7 +84,7 @@ public class StudyRoom : SceneBase {
                         // (default 3.1), and Use triggers it directly.
                         xTargetUsable.gameObject.SetActive(globePuzzle.moonClokcPendulumItem.activeSelf && Vector3.Distance(xTargetUsable.transform.position,Camera.main.transform.position) < puzzleXMarkerCamDistanceMinToActivate);
 
-                        if (xTargetUsable.gameObject.activeSelf && xTargetUsable.CanBeUsed && !xTargetUsable.Deactivated && Player.Instance.GetInputAction(UserInput.Action.Use.ToString()))
+                        if (xTargetUsable.gameObject.activeSelf && xTargetUsable.CanBeUsed && !xTargetUsable.Deactivated && Player.Instance.GetInputAction("Use"))
                         {
                                 InspectOrUseObject(xTargetUsable.gameObject);
                         }

@@ -60,7 +60,7 @@ public class Vase : EnemyBase
         // keeps playing.
         gameObject.GetComponent<SkinnedMeshRenderer>().enabled = false;
         chain.BoostParticles();
-        chain.BreakChain(6);
+        chain.BreakChain(6, true);
         // The chain is hidden after 1.5 s so its break particles can play first.
         JacobGames.SuperInvoke.SuperInvoke.Run(() => { chain.gameObject.SetActive(false); }, 1.5f);
 

@@ -38,6 +38,7 @@ namespace UnityEngine {
     public class Collider : Component {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
+        public float contactOffset { get; set; } = 0.01f;
         public PhysicMaterial material { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         protected virtual Vector3 LocalCenter => Vector3.zero;

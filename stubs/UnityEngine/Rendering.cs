@@ -11,6 +11,8 @@ namespace UnityEngine {
         public int width { get; set; } = 64;
         public int height { get; set; } = 64;
         public FilterMode filterMode { get; set; }
+        public int anisoLevel { get; set; } = 1;
+        public float mipMapBias { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
     public enum FilterMode { Point, Bilinear, Trilinear }
@@ -221,6 +223,7 @@ namespace UnityEngine {
         public int particleCount => 0;
         public MainModule main { get; }
         public EmissionModule emission { get; }
+        public TriggerModule trigger { get; } = new TriggerModule();
 
         public void Play() => Play(true);
         public void Play(bool withChildren) {
@@ -247,6 +250,12 @@ namespace UnityEngine {
             public MinMaxCurve startSpeed { get; set; }
             public bool playOnAwake { get; set; } = true;
             public int maxParticles { get; set; } = 1000;
+        }
+        /// <summary>Keeps the colliders that the particles' trigger reacts to.</summary>
+        public class TriggerModule {
+            readonly Dictionary<int, Component> colliders = new Dictionary<int, Component>();
+            public void SetCollider(int index, Component collider) => colliders[index] = collider;
+            public Component GetCollider(int index) => colliders.TryGetValue(index, out Component c) ? c : null;
         }
         public class EmissionModule {
             public bool enabled { get; set; } = true;
@@ -281,8 +290,12 @@ namespace UnityEngine {
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 
+    public class GUIStyleState {
+        public Color textColor { get; set; }
+    }
     public class GUIStyle {
         public int fontSize { get; set; }
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
         public GUIStyle() { }
         public GUIStyle(GUIStyle other) { fontSize = other?.fontSize ?? 0; }
     }
