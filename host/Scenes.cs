@@ -24,7 +24,14 @@ namespace Host {
                     Options(m.controlTypeSelector, "Mouse", "Controller");
                     Options(m.languageSelector, "ENG", "IT", "DE", "SP", "RU", "FR", "PT");
                 });
+            foreach (Type room in typeof(SceneBase).Assembly.GetTypes())
+                if (room.IsSubclassOf(typeof(SceneBase))) Room(RoomScene(room), room);
+            Room("Map_WC", typeof(SceneBase));
         }
+
+        /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script.</summary>
+        public static Entry Room(string name, Type room) =>
+            Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill);
 
         public class Entry {
             internal readonly List<Type> scripts = new List<Type>(), cameraEffects = new List<Type>();
@@ -53,6 +60,10 @@ namespace Host {
             foreach (Action<GameObject> setup in entry.setups) setup(root);
             return root;
         }
+
+        /// <summary>The scene name of a room script, as the scripts load it: "Map_" and the class name.</summary>
+        public static string RoomScene(Type room) =>
+            room == typeof(Library1) ? "Map_Library_1" : room == typeof(BathRoom) ? "Map_Bathroom" : "Map_" + room.Name;
 
         static void Options(TMP_Dropdown dropdown, params string[] texts) => dropdown.AddOptions(new List<string>(texts));
     }

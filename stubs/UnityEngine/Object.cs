@@ -113,6 +113,7 @@ namespace UnityEngine {
             foreach (Component c in src.components) {
                 if (c is Transform) continue;
                 Component copy = go.AttachComponent(c.GetType());
+                UnityStandIn.Engine.ComponentAdded(copy);
                 map[c] = copy;
                 created.Add((c, copy));
             }

@@ -1,0 +1,56 @@
+// The prefabs that GameManager spawns in a room (the player, the in-game canvas, the music manager
+// and the input manager), made as the project holds them: the scripts and the components they
+// look up on their own object, with empty inspector fields filled by Placeholders, and the clips
+// that the scripts index by number.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.EventSystems;
+using UnityStandIn;
+
+namespace Host {
+    public static class Prefabs {
+        public static void Fill(GameManager g) {
+            g.playerPrefab = Make("Padre", typeof(Player), typeof(Animator), typeof(NavMeshAgent), typeof(CharacterController),
+                typeof(CapsuleCollider), typeof(Inventory), typeof(ControllerVibration));
+            g.ingameCanvasPrefab = Make("InGameCanvas", typeof(Canvas), typeof(InGameCanvas));
+            g.musicManagerPrefab = Make("MusicManager", typeof(MusicManager));
+            MusicManager music = g.musicManagerPrefab.GetComponent<MusicManager>();
+            foreach (FieldInfo f in typeof(MusicManager).GetFields())
+                if (f.FieldType == typeof(AudioClip[])) f.SetValue(music, Clips(4));
+            Player player = g.playerPrefab.GetComponent<Player>();
+            player.padreMesh.AddComponent<SkinnedMeshRenderer>();
+            player.ObjectID = "Player";
+            Inventory inventory = player.GetComponent<Inventory>();
+            inventory.inventoryCanvas.inventoryItemUIElementPrefab = Make("InventoryItem", typeof(InventoryItemUIElement));
+            Hold(inventory.advisorBiblePrefab, typeof(AdvisorBible));
+            Hold(inventory.deathcounterPrefab, typeof(DeathCounterInventoryItem));
+            Hold(inventory.mirrorItemPrefab, typeof(MirrorItem));
+            // The combat panel has a slot for each of the six weapons.
+            InGameCanvas canvas = g.ingameCanvasPrefab.GetComponent<InGameCanvas>();
+            canvas.bottomCombatPanelBtnBGs = Placeholders.Array<GameObject>(canvas.transform, "CombatSlotBG", 6);
+            canvas.bottomCombatPanelBtnActiveBGs = Placeholders.Array<GameObject>(canvas.transform, "CombatSlotActiveBG", 6);
+            canvas.bottomCombatPanelBtnQuantityLabels = Placeholders.Array<UnityEngine.UI.Text>(canvas.transform, "CombatSlotQuantity", 6);
+            g.controllerInputManagerPrefab = Make("Rewired Input Manager", typeof(Rewired.InputManager));
+            g.eventSystemRootObj.AddComponent<StandaloneInputModule>();
+            g.eventSystemRootObj.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
+        }
+
+        public static GameObject Make(string name, params Type[] components) {
+            GameObject prefab = Engine.Prefab(name);
+            foreach (Type t in components) prefab.AddComponent(t);
+            foreach (Component c in prefab.GetComponents<Component>()) Placeholders.Fill(c);
+            return prefab;
+        }
+
+        /// <summary>Puts a script on a blank prefab, with its own fields filled.</summary>
+        public static void Hold(GameObject prefab, Type script) => Placeholders.Fill(prefab.AddComponent(script));
+
+        public static AudioClip[] Clips(int count) {
+            var clips = new AudioClip[count];
+            for (int i = 0; i < count; i++) clips[i] = new AudioClip { name = "clip" + i };
+            return clips;
+        }
+    }
+}
