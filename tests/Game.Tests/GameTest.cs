@@ -23,6 +23,7 @@ namespace Game.Tests {
             DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            PlayerPrefs.DeleteAll(); // the last test's values, still in memory, would be saved into the new folder
             Restart();
         }
 
