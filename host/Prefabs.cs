@@ -32,6 +32,8 @@ namespace Host {
             canvas.bottomCombatPanelBtnBGs = Placeholders.Array<GameObject>(canvas.transform, "CombatSlotBG", 6);
             canvas.bottomCombatPanelBtnActiveBGs = Placeholders.Array<GameObject>(canvas.transform, "CombatSlotActiveBG", 6);
             canvas.bottomCombatPanelBtnQuantityLabels = Placeholders.Array<UnityEngine.UI.Text>(canvas.transform, "CombatSlotQuantity", 6);
+            Scenes.Range(canvas.gammaSlider, -10, 10);
+            Scenes.Range(canvas.sensitivitySlider, 1, 50);
             g.controllerInputManagerPrefab = Make("Rewired Input Manager", typeof(Rewired.InputManager));
             g.eventSystemRootObj.AddComponent<StandaloneInputModule>();
             g.eventSystemRootObj.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();

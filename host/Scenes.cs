@@ -23,6 +23,9 @@ namespace Host {
                     Options(m.qualitySelector, "High", "Medium", "Low");
                     Options(m.controlTypeSelector, "Mouse", "Controller");
                     Options(m.languageSelector, "ENG", "IT", "DE", "SP", "RU", "FR", "PT");
+                    Range(m.gammaSlider, -10, 10);
+                    Range(m.initGammaSlider, -10, 10);
+                    Range(m.sensitivitySlider, 1, 50);
                 });
             foreach (Type room in typeof(SceneBase).Assembly.GetTypes())
                 if (room.IsSubclassOf(typeof(SceneBase))) Room(RoomScene(room), room);
@@ -66,5 +69,11 @@ namespace Host {
             room == typeof(Library1) ? "Map_Library_1" : room == typeof(BathRoom) ? "Map_Bathroom" : "Map_" + room.Name;
 
         static void Options(TMP_Dropdown dropdown, params string[] texts) => dropdown.AddOptions(new List<string>(texts));
+
+        /// <summary>A slider's range: gamma within Settings' clamp, aim sensitivity around its default of 25.</summary>
+        public static void Range(UnityEngine.UI.Slider slider, float min, float max) {
+            slider.minValue = min;
+            slider.maxValue = max;
+        }
     }
 }
