@@ -23,6 +23,8 @@ namespace Game.Tests {
             DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            // The last test's PlayerPrefs are forgotten first, so that Restart doesn't write them here.
+            Engine.Reset();
             Restart();
         }
 
