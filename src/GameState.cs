@@ -304,8 +304,9 @@ public static class GameState
         if (SaveToDisk(path))
         {
             // The save time is taken only after the file is written, and it becomes the dictionary
-            // key; two saves in the same file-time tick would collide on Add and throw.
-            lastSaveTime = DateTime.UtcNow.ToFileTime();
+            // key; a save in the same file-time tick as the last one takes the next tick, so keys
+            // stay unique and in save order.
+            lastSaveTime = Math.Max(DateTime.UtcNow.ToFileTime(), lastSaveTime + 1);
             savedGamesIds.Add(lastSaveTime, lastSaveId);
             StorageManager.Instance.Save(savedGamesIds, SavedGameIds);
         }

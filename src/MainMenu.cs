@@ -676,8 +676,9 @@ public class MainMenu : MonoBehaviour {
             }
 			
 		} else {
-			// If loading the save fails, the flow falls back to a new game. The loading flag is
-			// already set, though, so StartNewGame returns at once.
+			// If loading the save fails, the flow falls back to a new game; the loading flag is
+			// cleared first, or StartNewGame would return at once.
+			loading = false;
 			StartNewGame();
 		}
 
