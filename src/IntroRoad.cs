@@ -396,6 +396,8 @@ public class IntroRoad : MonoBehaviour
     IEnumerator LoadNextScene()
     {
         GameState.StartNewGame();
+        // The cuts' slow motion ends here, so the attic runs at normal speed.
+        Time.timeScale = 1f;
         // Spawn position and facing are handed to the attic map through PersistentStateHelper
         // before the synchronous load.
         PersistentStateHelper.TargetScenePlayerStartPosition = new Vector3(-5.330753f, 1.400002f, -8.861508f);

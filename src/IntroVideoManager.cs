@@ -21,6 +21,8 @@ public class IntroVideoManager : MonoBehaviour
 
     private AudioSource videoAudio;
 
+    private bool loadingNextScene = false;
+
     void Awake()
     {
         // Any persistent player from an earlier session is removed so the new game builds a fresh
@@ -57,6 +59,7 @@ public class IntroVideoManager : MonoBehaviour
 
     IEnumerator NavigateToNextScene()
     {
+        loadingNextScene = true;
         // Waiting one frame keeps the scene change out of the loopPointReached callback and the
         // Update call that started it.
         yield return null;
@@ -86,10 +89,10 @@ public class IntroVideoManager : MonoBehaviour
 
     void Update()
     {
-        // GetButton is true every frame the button is held, so a held skip can start this
-        // coroutine more than once.
-        if (Input.GetKeyDown(KeyCode.Escape) || 
-            (Rewired.ReInput.isReady && Rewired.ReInput.players.playerCount > 0 && Rewired.ReInput.players.GetPlayer(0).GetButton("OK")))
+        // GetButton is true every frame the button is held; the flag keeps a held skip from
+        // starting this coroutine more than once.
+        if (!loadingNextScene && (Input.GetKeyDown(KeyCode.Escape) || 
+            (Rewired.ReInput.isReady && Rewired.ReInput.players.playerCount > 0 && Rewired.ReInput.players.GetPlayer(0).GetButton("OK"))))
         {
             videoPlayer.Stop();
             videoAudio.Stop();
