@@ -30,7 +30,7 @@ public static class ScenesVisitedAchievementHelper
         // whatever it held from an earlier call, or null if nothing was loaded.
         if (AchievementsManager.IsAchievementUnlocked(achID) == false)
         {
-            if (ES2.Exists("HelperList_" + achID))
+            if (StorageManager.Instance.Exists("HelperList_" + achID))
             {
                 visitedScenesList = AchievementsManager.GetHelperListForAchievementProgress(achID);
                 Debug.Log("<color=green>Visited Scenes Loded for </color>" + achID);
