@@ -23,9 +23,13 @@ namespace Host {
             player.padreMesh.AddComponent<SkinnedMeshRenderer>();
             player.ObjectID = "Player";
             Inventory inventory = player.GetComponent<Inventory>();
+            // The inventory canvas and the found-item popup show under their UI roots.
+            inventory.inventoryCanvas.transform.SetParent(player.inventoryUIRoot.transform, false);
+            inventory.foundItemPopup.transform.SetParent(player.inventoryPopupUIRoot.transform, false);
             inventory.inventoryCanvas.inventoryItemUIElementPrefab = Make("InventoryItem", typeof(InventoryItemUIElement));
             Hold(inventory.advisorBiblePrefab, typeof(AdvisorBible));
             Hold(inventory.deathcounterPrefab, typeof(DeathCounterInventoryItem));
+            DeathCounter(inventory.deathcounterPrefab.GetComponent<DeathCounterInventoryItem>());
             Hold(inventory.mirrorItemPrefab, typeof(MirrorItem));
             // The combat panel has a slot for each of the six weapons.
             InGameCanvas canvas = g.ingameCanvasPrefab.GetComponent<InGameCanvas>();
@@ -46,6 +50,13 @@ namespace Host {
 
         /// <summary>Puts a script on a blank prefab, with its own fields filled.</summary>
         public static void Hold(GameObject prefab, Type script) => Placeholders.Fill(prefab.AddComponent(script));
+
+        /// <summary>The death counter's fifteen levels, each with its glow, and a sticker and an icon for each three.</summary>
+        public static void DeathCounter(DeathCounterInventoryItem counter) {
+            counter.levels = Array.ConvertAll(Placeholders.Array<SIG_GlowMask_For_Renderer>(counter.transform, "Level", 15), g => g.gameObject);
+            counter.stickerMaterials = Placeholders.Array<Material>(counter.transform, "Sticker", 5);
+            counter.inventoryIcons = Placeholders.Array<Sprite>(counter.transform, "Icon", 5);
+        }
 
         public static AudioClip[] Clips(int count) {
             var clips = new AudioClip[count];

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Video;
 using UnityStandIn;
 
 namespace Host {
@@ -24,14 +25,46 @@ namespace Host {
                     Options(m.controlTypeSelector, "Mouse", "Controller");
                     Options(m.languageSelector, "ENG", "IT", "DE", "SP", "RU", "FR", "PT");
                 });
+            Scene("Intro_Dream", typeof(IntroDream), typeof(AudioSource), typeof(AudioReverbFilter), typeof(Rewired.InputManager))
+                .Camera(typeof(CameraFilterPack_Blur_Radial))
+                .Setup<IntroDream>(i => { i.cameraMain = Camera.main.gameObject; i.narrationAudios = Prefabs.Clips(7); Subtitles(i.subtitleCanvas); });
+            Scene("IntroVideo", typeof(IntroVideoManager), typeof(Rewired.InputManager))
+                .Setup<IntroVideoManager>(v => {
+                    // The video plays on awake, with its sound beside it.
+                    v.videoPlayer.gameObject.AddComponent<AudioSource>();
+                    v.videoPlayer.clip = new VideoClip { length = 65 };
+                    v.videoPlayer.Play();
+                    Subtitles(v.subtitleCanvas);
+                });
+            Scene("Purgatorium", typeof(Purgatorium)).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<Purgatorium>(p => {
+                p.musicManagerPrefab = Prefabs.Make("MusicManager", typeof(MusicManager));
+                p.controllerInputManagerPrefab = Prefabs.Make("Rewired Input Manager", typeof(Rewired.InputManager));
+                p.padreCharacter.SetActive(true);
+                p.padreCharacter.AddComponent<Animator>();
+                PurgatoriumMirror[] mirrors = { p.Mirror1, p.Mirror2, p.Mirror3, p.Mirror4 };
+                for (int i = 0; i < mirrors.Length; i++) mirrors[i].index = i + 1;
+                Prefabs.DeathCounter(p.deathCounterInventoryItem);
+            });
+            Scene("GameOverScene", typeof(GameOverScene));
             foreach (Type room in typeof(SceneBase).Assembly.GetTypes())
                 if (room.IsSubclassOf(typeof(SceneBase))) Room(RoomScene(room), room);
             Room("Map_WC", typeof(SceneBase));
+            Room("Map_Attic", typeof(Attic)).Setup<Attic>(a => {
+                // The chest and the floor hatch stand in the attic.
+                a.chest.SetActive(true);
+                a.chest.AddComponent<ChestAttic>();
+                a.floorDoor.SetActive(true);
+                Placeholders.Fill(a.floorDoor.AddComponent<Door>());
+            });
         }
 
-        /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script.</summary>
-        public static Entry Room(string name, Type room) =>
-            Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill);
+        /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script, whose
+        /// saved state goes under the scene's name; its picture shows in the purgatory's mirrors.</summary>
+        public static Entry Room(string name, Type room) {
+            Resources.Hold("Sprites/_SavePointMapPics/" + name, new Sprite { name = name });
+            return Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill)
+                .Setup<SceneBase>(s => s.ObjectID = name);
+        }
 
         public class Entry {
             internal readonly List<Type> scripts = new List<Type>(), cameraEffects = new List<Type>();
@@ -64,6 +97,14 @@ namespace Host {
         /// <summary>The scene name of a room script, as the scripts load it: "Map_" and the class name.</summary>
         public static string RoomScene(Type room) =>
             room == typeof(Library1) ? "Map_Library_1" : room == typeof(BathRoom) ? "Map_Bathroom" : "Map_" + room.Name;
+
+        /// <summary>A subtitle canvas, shown, with its text.</summary>
+        static void Subtitles(GameObject canvas) {
+            canvas.SetActive(true);
+            var text = new GameObject("Subtitle");
+            text.transform.SetParent(canvas.transform, false);
+            text.AddComponent<TextMeshProUGUI>();
+        }
 
         static void Options(TMP_Dropdown dropdown, params string[] texts) => dropdown.AddOptions(new List<string>(texts));
     }
