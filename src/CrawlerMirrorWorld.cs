@@ -60,6 +60,7 @@ public class CrawlerMirrorWorld : EnemyBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
     }
 
     public override void Die(Vector3 fromPosition)

@@ -139,6 +139,7 @@ public class Dress : EnemyBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
     }
 
     public override void Die(Vector3 fromPosition)

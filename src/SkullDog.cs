@@ -31,6 +31,7 @@ public class SkullDog : EnemyBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
     }
 
     public override void Die(Vector3 fromPosition)

@@ -87,6 +87,7 @@ public class Vase : EnemyBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
     }
 
     public override void Die(Vector3 fromPosition)

@@ -37,6 +37,7 @@ public class _EnemyEmpty : EnemyBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
        
     }
 
