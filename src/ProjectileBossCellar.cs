@@ -53,11 +53,9 @@ public class ProjectileBossCellar : MonoBehaviour
         {
             shouldDamagePlayer = true;
             
-            // damagePlayerRutin is never assigned a value, so this guard stays true. Each entry
-            // starts another damage loop, and the stop in OnTriggerExit never runs.
             if (damagePlayerRutin == null)
             {
-                StartCoroutine(DamagePlayer());
+                damagePlayerRutin = StartCoroutine(DamagePlayer());
             }
         }
     }
@@ -71,6 +69,7 @@ public class ProjectileBossCellar : MonoBehaviour
             if (damagePlayerRutin != null)
             {
                 StopCoroutine(damagePlayerRutin);
+                damagePlayerRutin = null;
             }
         }
     }
