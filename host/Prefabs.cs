@@ -1,5 +1,5 @@
 // The prefabs that GameManager spawns in a room (the player, the in-game canvas, the music manager
-// and the input manager), made as the project holds them: the scripts and the components they
+// and the input manager) and those the scripts load from Resources, made as the project holds them: the scripts and the components they
 // look up on their own object, with empty inspector fields filled by Placeholders, and the clips
 // that the scripts index by number.
 using System;
@@ -35,6 +35,11 @@ namespace Host {
             g.controllerInputManagerPrefab = Make("Rewired Input Manager", typeof(Rewired.InputManager));
             g.eventSystemRootObj.AddComponent<StandaloneInputModule>();
             g.eventSystemRootObj.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
+        }
+
+        /// <summary>The prefabs the project keeps in its Resources folder, which the scripts load by path.</summary>
+        public static void AddResources() {
+            Engine.AddResource("Prefabs/EnemyAimedTimerBar", Make("EnemyAimedTimerBar", typeof(EnemyAimedTimerBar)));
         }
 
         public static GameObject Make(string name, params Type[] components) {

@@ -27,6 +27,7 @@ namespace Host {
             foreach (Type room in typeof(SceneBase).Assembly.GetTypes())
                 if (room.IsSubclassOf(typeof(SceneBase))) Room(RoomScene(room), room);
             Room("Map_WC", typeof(SceneBase));
+            Prefabs.AddResources();
         }
 
         /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script.</summary>

@@ -1,5 +1,6 @@
 // The stand-in's own frame driver; not part of Unity. The host and the tests call it to register
-// scenes by name, build objects as a loaded scene would hold them, make prefabs, and run frames.
+// scenes by name, build objects as a loaded scene would hold them, make prefabs (and put them under
+// Resources paths), and run frames.
 // Everything the engine does in a frame is here: Start, FixedUpdate, Update, Invoke timers,
 // coroutines, LateUpdate, end-of-frame coroutines, destroys and scene loads.
 using System;
@@ -31,6 +32,7 @@ namespace UnityStandIn {
         static readonly List<Timer> timers = new List<Timer>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<string, UnityEngine.Object> resources = new Dictionary<string, UnityEngine.Object>();
         internal static readonly Scene DontDestroyScene = new Scene("DontDestroyOnLoad", -1);
         static int suspended;
         static bool quitRequested;
@@ -92,6 +94,10 @@ namespace UnityStandIn {
                 return go;
             } finally { Resume(); }
         }
+
+        /// <summary>Puts an asset (a prefab...) under a path of the project's Resources folder, where Resources.Load finds it.</summary>
+        public static void AddResource(string path, UnityEngine.Object asset) => resources[path] = asset;
+        internal static UnityEngine.Object Resource(string path) => resources.TryGetValue(path, out UnityEngine.Object asset) ? asset : null;
 
         // ---- frames ----
 
@@ -377,6 +383,7 @@ namespace UnityStandIn {
             objects.Clear();
             scenes.Clear();
             buildOrder.Clear();
+            resources.Clear();
             pendingAwake.Clear();
             destroyQueue.Clear();
             timers.Clear();

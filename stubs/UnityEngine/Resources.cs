@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources and TextAsset: files under the build output's Resources/
 // folder, found by their path without extension; text and binary files load as TextAsset.
-// Anything else (audio, sprites, prefabs) has no file here and gives null, as a missing asset does.
+// Assets the host puts under a path (UnityStandIn.Engine.AddResource, e.g. a prefab) load as given.
+// Anything else (audio, sprites, other prefabs) has no file here and gives null, as a missing asset does.
 using System;
 using System.IO;
 using System.Linq;
@@ -24,6 +25,8 @@ namespace UnityEngine {
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type) {
+            Object given = UnityStandIn.Engine.Resource(path);
+            if (given != null) return type.IsInstanceOfType(given) ? given : null;
             if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
             string file = textExtensions.Select(e => Path.Combine(Root, path + e)).FirstOrDefault(File.Exists);
             if (file == null) return null;
