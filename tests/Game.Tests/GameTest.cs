@@ -23,6 +23,8 @@ namespace Game.Tests {
             DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            // The last test's values are still held in memory: forget them before Restart writes them.
+            Engine.Reset();
             Restart();
         }
 
