@@ -59,6 +59,7 @@ namespace Host {
                 a.floorDoor.SetActive(true);
                 Placeholders.Fill(a.floorDoor.AddComponent<Door>());
             });
+            Prefabs.AddResources();
         }
 
         /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script, whose

@@ -1,5 +1,6 @@
 // The stand-in's own frame driver; not part of Unity. The host and the tests call it to register
-// scenes by name, build objects as a loaded scene would hold them, make prefabs, and run frames.
+// scenes by name, build objects as a loaded scene would hold them, make prefabs (and put them under
+// Resources paths), and run frames.
 // Everything the engine does in a frame is here: Start, FixedUpdate, Update, Invoke timers,
 // coroutines, LateUpdate, end-of-frame coroutines, destroys and scene loads.
 using System;
