@@ -1,0 +1,71 @@
+using UnityEngine;
+using UnityStandIn;
+
+namespace Game.Tests {
+    /// <summary>
+    /// A room as its scene holds it: GameManager with the player, in-game canvas and music prefabs
+    /// beside a plain SceneBase room ("Map_WC"), a floor on the Map layer, and the main camera
+    /// looking straight down on it, so a screen point picks the spot below it.
+    /// </summary>
+    public abstract class PlayerRoomTest : GameTest {
+        protected static Player Padre => Player.Instance;
+        protected static Animator PadreAnimator => Player.Instance.GetComponent<Animator>();
+
+        /// <summary>Loads the room, enters the idle state, as the animator does when the scene starts, and
+        /// lets the player stand there for three seconds (SceneBase has placed it and switched its agent on;
+        /// a use is taken three seconds after the last one, the first counted from the start).</summary>
+        protected static void EnterRoom(string room = "Map_WC") {
+            LoadScene(room);
+            Engine.Build(() => {
+                var floor = new GameObject("Floor") { layer = LayerMask.NameToLayer("Map") };
+                floor.AddComponent<BoxCollider>().size = new Vector3(100, 0.2f, 100);
+                floor.transform.position = new Vector3(0, -0.1f, 0);
+            });
+            Camera.main.transform.position = new Vector3(0, 30, 0);
+            Camera.main.transform.rotation = Quaternion.Euler(90, 0, 0);
+            Engine.Step();
+            Animate<NormalIdle>();
+            Engine.RunSeconds(3);
+        }
+
+        /// <summary>The animator enters a state: its behaviour's OnStateEnter runs.</summary>
+        protected static void Animate<T>() where T : StateMachineBehaviour =>
+            ScriptableObject.CreateInstance<T>().OnStateEnter(PadreAnimator, default, 0);
+
+        /// <summary>The animator leaves a state: its behaviour's OnStateExit runs.</summary>
+        protected static void EndAnimation<T>(T state) where T : StateMachineBehaviour => state.OnStateExit(PadreAnimator, default, 0);
+
+        /// <summary>Points the mouse at a spot of the room.</summary>
+        protected static void PointAt(Vector3 world) => Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+
+        /// <summary>Clicks a mouse button on a spot of the room: pressed for a frame, then released.</summary>
+        protected static void Click(Vector3 world, int button = 0) {
+            PointAt(world);
+            Input.Press(KeyCode.Mouse0 + button);
+            Engine.Step();
+            Input.Release(KeyCode.Mouse0 + button);
+            Engine.Step();
+        }
+
+        /// <summary>A key pressed for one frame.</summary>
+        protected static void Key(KeyCode key) {
+            Input.Press(key);
+            Engine.Step();
+            Input.Release(key);
+            Engine.Step();
+        }
+
+        /// <summary>An object of the room with a collider on a layer, made as a scene load makes it
+        /// (it wakes and starts with the next frame).</summary>
+        protected static GameObject Place(string name, Vector3 position, string layer, params System.Type[] scripts) {
+            GameObject go = null;
+            Engine.Build(() => {
+                go = new GameObject(name) { layer = LayerMask.NameToLayer(layer) };
+                go.transform.position = position;
+                go.AddComponent<BoxCollider>();
+                foreach (System.Type t in scripts) Host.Placeholders.Fill(go.AddComponent(t));
+            });
+            return go;
+        }
+    }
+}
