@@ -605,7 +605,7 @@ public class Inventory : MonoBehaviour
                         createdItem.CanBeUsedInInventory = false;
                         createdItem.Code = itemCode;
                         createdItem.DisplayName = TextAssetsManager.GetText("PistolBullet");
-                        createdItem.Quantity = 6;
+                        createdItem.Quantity = quantity;
                         createdItem.ShowQuantity = true;
                         createdItem.inventoryDisplayObject = Instantiate(this.pistolBulletItemPrefab, Vector3.zero, Quaternion.identity, Player.Instance.inventoryUIRoot.transform);
                         createdItem.inventoryIcon = this.pistolBulletItemIcon;
@@ -620,8 +620,7 @@ public class Inventory : MonoBehaviour
 
             break;
 
-            // A new rifle-bullet entry always starts at 4 rounds and ignores the quantity
-            // argument. Repeat pickups add quantity to the existing entry.
+            // Repeat pickups add quantity to the existing entry.
             case ItemCode.RifleBullet:
                 
                     if (alreadyExistingItem == null)
@@ -630,7 +629,7 @@ public class Inventory : MonoBehaviour
                         createdItem.CanBeUsedInInventory = false;
                         createdItem.Code = itemCode;
                         createdItem.DisplayName = TextAssetsManager.GetText("RifleBullet");
-                        createdItem.Quantity = 4;
+                        createdItem.Quantity = quantity;
                         createdItem.ShowQuantity = true;
                         createdItem.inventoryDisplayObject = Instantiate(this.rifleBulletItemPrefab, Vector3.zero, Quaternion.identity, Player.Instance.inventoryUIRoot.transform);
                         createdItem.inventoryIcon = this.rifleBulletItemIcon;
@@ -1283,7 +1282,7 @@ public class Inventory : MonoBehaviour
             break;
 
             // Medicine and both flask kinds stack by adding quantity. Their first entry takes
-            // quantity as given, unlike bullets, which use a fixed starting count.
+            // quantity as given.
             case ItemCode.Medicine:
                 
                     if (alreadyExistingItem == null)
@@ -2516,8 +2515,7 @@ public class Inventory : MonoBehaviour
 
             if (this.lastAddedItem.ShowQuantity)
             {
-                // The popup shows the amount passed in, not the running total. Bullets picked up
-                // fresh show the argument even though the entry was set to 6 or 4.
+                // The popup shows the amount passed in, not the running total.
                 foundItemPopup.foundItemQuantity.text = quantity.ToString();
             } else
             {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityStandIn;
+using Xunit;
 
 namespace Game.Tests {
     /// <summary>
@@ -34,6 +35,16 @@ namespace Game.Tests {
 
         /// <summary>The animator leaves a state: its behaviour's OnStateExit runs.</summary>
         protected static void EndAnimation<T>(T state) where T : StateMachineBehaviour => state.OnStateExit(PadreAnimator, default, 0);
+
+        /// <summary>
+        /// No exceptions but the one a narration line throws when it reads the length of its clip: the
+        /// narration clips are audio assets of the project that this repository does not hold, so
+        /// Resources.Load gives null for them (SceneBase.Narration reads narrationAudio.clip.length).
+        /// </summary>
+        protected static void NoExceptionsButMissingNarrationClips() {
+            var others = System.Linq.Enumerable.Where(Engine.Exceptions, e => !(e is System.NullReferenceException && e.StackTrace.Contains("SceneBase.Narration")));
+            Assert.True(!System.Linq.Enumerable.Any(others), string.Join("\n", others));
+        }
 
         /// <summary>Points the mouse at a spot of the room.</summary>
         protected static void PointAt(Vector3 world) => Input.mousePosition = Camera.main.WorldToScreenPoint(world);
