@@ -29,6 +29,37 @@ namespace Game.Tests {
             Engine.RunSeconds(3);
         }
 
+        /// <summary>An enemy of the room: a body on the Enemy layer, facing the room's middle, with a head
+        /// on the EnemyHead layer on top (seen from above, the body shows around the head).</summary>
+        protected static EnemyBase Enemy(Vector3 position, int health = 200) {
+            EnemyBase enemy = null;
+            Engine.Build(() => {
+                var go = new GameObject("Zombie") { layer = LayerHelper.EnemyLayer };
+                go.transform.position = position;
+                go.transform.rotation = Quaternion.LookRotation(new Vector3(-position.x, 0, -position.z));
+                var body = go.AddComponent<BoxCollider>();
+                body.center = new Vector3(0, 0.75f, 0);
+                body.size = new Vector3(1, 1.5f, 1);
+                var head = new GameObject("Head") { layer = LayerHelper.EnemyHeadLayer };
+                head.transform.SetParent(go.transform, false);
+                var headBox = head.AddComponent<BoxCollider>();
+                headBox.center = new Vector3(0, 1.75f, 0);
+                headBox.size = new Vector3(0.4f, 0.5f, 0.4f);
+                go.AddComponent<Animator>();
+                go.AddComponent<SkinnedMeshRenderer>();
+                enemy = go.AddComponent<EnemyBase>();
+                enemy.initialHealth = health;
+            });
+            Engine.Step();
+            return enemy;
+        }
+
+        /// <summary>A point on top of the enemy's body, beside its head.</summary>
+        protected static Vector3 Body(EnemyBase enemy) => enemy.transform.position + new Vector3(0.4f, 1.5f, 0);
+
+        /// <summary>The top of the enemy's head.</summary>
+        protected static Vector3 Head(EnemyBase enemy) => enemy.transform.position + new Vector3(0, 2, 0);
+
         /// <summary>The animator enters a state: its behaviour's OnStateEnter runs.</summary>
         protected static void Animate<T>() where T : StateMachineBehaviour =>
             ScriptableObject.CreateInstance<T>().OnStateEnter(PadreAnimator, default, 0);

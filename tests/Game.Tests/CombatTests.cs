@@ -1,0 +1,149 @@
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests {
+    public class CombatTests : PlayerRoomTest {
+        static InGameCanvas HUD => GameManager.Instance.GetInGameCanvas();
+
+        /// <summary>Takes a weapon out with its number key: the animator goes back to the empty-handed idle,
+        /// then to the weapon's idle.</summary>
+        static void Equip(KeyCode key) {
+            Key(key);
+            Animate<NormalIdle>();
+            Engine.RunSeconds(0.1f);
+            if (Padre.IsRangeWeaponInHand()) Animate<PistolIdle>();
+        }
+
+        [Fact]
+        public void TheCombatPanelAndNumberKeysTakeWeaponsOutAndPutThemAway() {
+            EnterRoom();
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Crowbar, 1);
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Pistol, 6);
+            Engine.Step();
+            Assert.True(HUD.bottomCombatPanel.activeSelf);
+            Assert.Equal("", HUD.bottomCombatPanelBtnQuantityLabels[0].text);
+            Assert.Equal("6", HUD.bottomCombatPanelBtnQuantityLabels[1].text);
+            Assert.False(HUD.bottomCombatPanelWeaponBtn3.gameObject.activeSelf);
+
+            Key(KeyCode.Alpha2);
+            Engine.Step();
+            Assert.Equal(ItemCode.Pistol, Padre.ItemInHand);
+            Assert.True(HUD.bottomCombatPanelBtnActiveBGs[1].activeSelf);
+
+            HUD.bottomCombatPanelWeaponBtn1.onClick.Invoke();
+            Engine.RunSeconds(0.1f);
+            Assert.Equal(ItemCode.Crowbar, Padre.ItemInHand);
+            Assert.True(Padre.crowbarObject.activeSelf);
+            Assert.False(Padre.pistolObject.activeSelf);
+            Assert.True(HUD.bottomCombatPanelBtnActiveBGs[0].activeSelf);
+
+            Key(KeyCode.Alpha1);
+            Assert.Equal(ItemCode.None, Padre.ItemInHand);
+            Assert.False(Padre.crowbarObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AHeldClickChargesTheCrowbarSwingAndTheRightButtonBlocks() {
+            EnterRoom();
+            var crowbar = Padre.crowbarHurtingCollider.AddComponent<PlayerMeleeWeaponHurtingCollider>();
+            crowbar.damage = 20;
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Crowbar, 1);
+            Equip(KeyCode.Alpha1);
+            EnemyBase zombie = Enemy(new Vector3(0, 0, 2));
+
+            // Pressed on the enemy and held half a second: the swing winds up, then is let go.
+            PointAt(Body(zombie));
+            Engine.Step();
+            Input.Press(KeyCode.Mouse0);
+            Engine.RunSeconds(0.5f);
+            Assert.True(PadreAnimator.IsTriggerSet("MeleeAttack"));
+            Assert.True(HUD.meleeAttackIndicator.activeSelf);
+            Input.Release(KeyCode.Mouse0);
+            Engine.Step();
+            float charge = Padre.MeleeAttackStrenghtTime;
+            Assert.InRange(charge, 0.45f, 0.55f);
+            Assert.False(HUD.meleeAttackIndicator.activeSelf);
+            Animate<MeleeAttack>();
+            Engine.RunSeconds(0.3f);
+            Assert.True(Padre.crowbarHurtingCollider.activeSelf);
+
+            // The swing meets the enemy: the crowbar's damage grows with the charge.
+            Engine.Call(crowbar, "OnTriggerEnter", zombie.GetComponent<Collider>());
+            Assert.Equal(200 - Mathf.RoundToInt(20 * (charge + 0.5f)), zombie.Health);
+            Assert.False(Padre.crowbarHurtingCollider.activeSelf);
+
+            // Blocking: the enemy's hit from the front costs one point and never the last one.
+            zombie.BeingDamageEnded();
+            Engine.RunSeconds(1);
+            Input.Press(KeyCode.Mouse1);
+            Engine.Step();
+            Assert.True(Padre.IsBlockingState);
+            zombie.ApplyAttackOnPadre();
+            Assert.Equal(99, Padre.Health);
+            Assert.True(PadreAnimator.IsTriggerSet("BlockedHitHeavy") || PadreAnimator.IsTriggerSet("BlockedHitLight"));
+            Padre.Health = 1;
+            zombie.ApplyAttackOnPadre();
+            Assert.Equal(1, Padre.Health);
+            Input.Release(KeyCode.Mouse1);
+            Engine.Step();
+            Assert.False(Padre.IsBlockingState);
+            NoExceptions();
+        }
+    
+
+        /// <summary>Aims at a spot for a while, then clicks: the fire animation starts.</summary>
+        static void AimAndShoot<TFire>(Vector3 spot, float seconds) where TFire : StateMachineBehaviour {
+            PointAt(spot);
+            Engine.RunSeconds(seconds);
+            Assert.True(Padre.IsAiming);
+            Assert.True(HUD.aimingPanel.activeSelf);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Input.Release(KeyCode.Mouse0);
+            Assert.True(PadreAnimator.IsTriggerSet(typeof(TFire) == typeof(FireWithPistol) ? "FireWithPistol" : "FireWithRifle"));
+            PadreAnimator.ResetTrigger("FireWithPistol");
+            PadreAnimator.ResetTrigger("FireWithRifle");
+            Animate<TFire>();
+            Engine.RunSeconds(0.2f);
+            Animate<PistolIdle>();
+        }
+
+        [Fact]
+        public void AimedShotsSpendAmmoAndHurtByTheAimingTime() {
+            EnterRoom();
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Pistol, 2);
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Rifle, 1);
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Crossbow, 1);
+            EnemyBase zombie = Enemy(new Vector3(0, 0, 4.5f), 400);
+            EnemyBase beside = Enemy(new Vector3(1.5f, 0, 4.5f));
+
+            // The pistol aimed for its full two seconds deals its most, 50.
+            Equip(KeyCode.Alpha1);
+            AimAndShoot<FireWithPistol>(Body(zombie), 3);
+            Assert.Equal(1, Padre.Inventory.GetQuantityByCode(ItemCode.Pistol));
+            Assert.Equal(350, zombie.Health);
+            Assert.Equal(200, beside.Health);
+
+            // The rifle's full aim deals 100, and half of it to an enemy beside the target.
+            Equip(KeyCode.Alpha2);
+            AimAndShoot<FireWithRifleOrCrossbow>(Body(zombie), 4);
+            Assert.Equal(0, Padre.Inventory.GetQuantityByCode(ItemCode.Rifle));
+            Assert.Equal(250, zombie.Health);
+            Assert.Equal(150, beside.Health);
+
+            // The crossbow's bolt lands a moment later.
+            Equip(KeyCode.Alpha3);
+            AimAndShoot<FireWithRifleOrCrossbow>(Body(zombie), 4.5f);
+            Assert.Equal(0, Padre.Inventory.GetQuantityByCode(ItemCode.Crossbow));
+            Assert.Equal(150, zombie.Health);
+
+            // Out of bolts: nothing is shot, and the padre says so.
+            AimAndShoot<FireWithRifleOrCrossbow>(Body(zombie), 1);
+            Assert.Equal(150, zombie.Health);
+            Assert.Equal(TextAssetsManager.GetText("OutOfAmmo"), HUD.onelinerText.text);
+            NoExceptions();
+        }
+    }
+}
