@@ -110,11 +110,21 @@ public class ControllerVibration : MonoBehaviour
 	/// </summary>
 	public void PistolFireVibration()
 	{
+		if (!Settings.IsControllerInput || joy == null)
+		{
+			return;
+		}
+
 		joy.SetVibration(0, 0.2f * platformdependentMultiplier, 0.15f);
 	}
 	
 	public void RifleFireVibration()
 	{
+		if (!Settings.IsControllerInput || joy == null)
+		{
+			return;
+		}
+
 		joy.SetVibration(0, 0.35f * platformdependentMultiplier, 0.2f);
 		
 		if (joy.vibrationMotorCount > 1)
@@ -125,6 +135,11 @@ public class ControllerVibration : MonoBehaviour
 	
 	public void CrossbowFireVibration()
 	{
+		if (!Settings.IsControllerInput || joy == null)
+		{
+			return;
+		}
+
 		StartCoroutine(CrossbowVibration());
 	}
 	
@@ -196,6 +211,11 @@ public class ControllerVibration : MonoBehaviour
 	
 	public void StopFlashbacking()
 	{
+		if (!Settings.IsControllerInput || joy == null)
+		{
+			return;
+		}
+
 		StopCoroutine(Flashbacking());
 		joy.StopVibration();
 	}

@@ -54,6 +54,17 @@ namespace Game.Tests {
             return enemy;
         }
 
+        /// <summary>Gives the player the death counter, whose model holds its fifteen levels (each with its
+        /// glow), and a sticker material and an icon for each three levels, as its prefab does.</summary>
+        protected static void GiveDeathCounter() {
+            var counter = Padre.Inventory.deathcounterPrefab.GetComponent<DeathCounterInventoryItem>();
+            counter.levels = System.Array.ConvertAll(Host.Placeholders.Array<SIG_GlowMask_For_Renderer>(counter.transform, "Level", 15), g => g.gameObject);
+            counter.stickerMaterials = Host.Placeholders.Array<Material>(counter.transform, "Sticker", 5);
+            counter.inventoryIcons = Host.Placeholders.Array<Sprite>(counter.transform, "Icon", 5);
+            GameState.DeathCounterOwned();
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.DeathCounter, 1);
+        }
+
         /// <summary>A point on top of the enemy's body, beside its head.</summary>
         protected static Vector3 Body(EnemyBase enemy) => enemy.transform.position + new Vector3(0.4f, 1.5f, 0);
 
