@@ -145,5 +145,38 @@ namespace Game.Tests {
             Assert.Equal(TextAssetsManager.GetText("OutOfAmmo"), HUD.onelinerText.text);
             NoExceptions();
         }
+    
+
+        /// <summary>
+        /// Aiming on the enemy from its first frame on (the padre already holds the weapon turned to
+        /// it) adds up the aiming time, twice as fast on the head. From the time for a certain hit
+        /// (0.5 s) the damage grows from half the weapon's most up to it at the time for the most
+        /// (pistol 2 s of 50, rifle 3 s of 100, crossbow 3.5 s of 100). Before it, a hit is a coin
+        /// flip for half, but the rifle and the crossbow always hit an enemy closer than 4.
+        /// </summary>
+        [Theory]
+        [InlineData(ItemCode.Pistol, false, 1.0f, 8, 37)]
+        [InlineData(ItemCode.Pistol, true, 0.75f, 8, 43)]
+        [InlineData(ItemCode.Pistol, false, 2.5f, 8, 50)]
+        [InlineData(ItemCode.Rifle, false, 1.6f, 8, 76)]
+        [InlineData(ItemCode.Rifle, false, 0.2f, 3, 50)]
+        [InlineData(ItemCode.Crossbow, false, 2.0f, 8, 78)]
+        [InlineData(ItemCode.Crossbow, false, 4.0f, 8, 100)]
+        [InlineData(ItemCode.Crossbow, false, 0.2f, 3, 50)]
+        public void DamageFollowsTheAimingTime(ItemCode weapon, bool head, float seconds, float distance, int damage) {
+            EnterRoom();
+            Padre.Inventory.AddItemWithoutPopup(weapon, 1);
+            Padre.SwitchHandObject(weapon);
+            Animate<PistolIdle>();
+            Padre.transform.rotation = Quaternion.Euler(0, weapon == ItemCode.Pistol ? -20 : 20, 0);
+            EnemyBase zombie = Enemy(new Vector3(0, 0, distance), 400);
+
+            if (weapon == ItemCode.Pistol) AimAndShoot<FireWithPistol>(head ? Head(zombie) : Body(zombie), seconds);
+            else AimAndShoot<FireWithRifleOrCrossbow>(head ? Head(zombie) : Body(zombie), seconds);
+
+            Assert.Equal(damage, 400 - zombie.Health);
+            Assert.Equal(0, Padre.Inventory.GetQuantityByCode(weapon));
+            NoExceptions();
+        }
     }
 }

@@ -66,5 +66,45 @@ namespace Game.Tests {
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Purgatorium", 600));
             NoExceptions();
         }
+    
+
+        [Fact]
+        public void HitsFromBehindGetThroughABlockAndHitsOnALadderNeverKill() {
+            EnterRoom();
+            EnemyBase behind = Enemy(new Vector3(0, 0, -2));
+
+            behind.ApplyAttackOnPadre();
+            Assert.Equal(70, Padre.Health);
+            Assert.True(PadreAnimator.IsTriggerSet("HitBack"));
+            Assert.False(Padre.PlayerGotQuickHitsInARow);
+
+            // Blocking with the crowbar faces the cursor; the enemy behind still hits in full.
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Crowbar, 1);
+            Padre.SwitchHandObject(ItemCode.Crowbar);
+            Animate<NormalIdle>();
+            PointAt(new Vector3(0, 0, 5));
+            Input.Press(KeyCode.Mouse1);
+            Engine.Step();
+            Assert.True(Padre.IsBlockingState);
+            behind.ApplyAttackOnPadre();
+            Assert.False(Padre.IsBlockingState);
+            Assert.Equal(40, Padre.Health);
+            // Two hits within two seconds count as quick hits in a row, for two seconds.
+            Assert.True(Padre.PlayerGotQuickHitsInARow);
+            Input.Release(KeyCode.Mouse1);
+            Engine.RunSeconds(2.1f);
+            Assert.False(Padre.PlayerGotQuickHitsInARow);
+
+            // On a ladder a hit that would kill takes nothing, and others take their damage.
+            Padre.IsOnLadder();
+            Padre.GetHit(50, true);
+            Assert.Equal(40, Padre.Health);
+            Padre.GetHit(10, true);
+            Assert.Equal(30, Padre.Health);
+            Padre.IsOffLadder();
+            Padre.GetHit(50, true);
+            Assert.False(Padre.IsAlive);
+            NoExceptions();
+        }
     }
 }
