@@ -20,6 +20,8 @@ namespace Host {
             foreach (FieldInfo f in typeof(MusicManager).GetFields())
                 if (f.FieldType == typeof(AudioClip[])) f.SetValue(music, Clips(4));
             Player player = g.playerPrefab.GetComponent<Player>();
+            // The demon's tentacles play their own animations.
+            player.tentacleObject.AddComponent<Animator>();
             player.padreMesh.AddComponent<SkinnedMeshRenderer>();
             player.ObjectID = "Player";
             Inventory inventory = player.GetComponent<Inventory>();

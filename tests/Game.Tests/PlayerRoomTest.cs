@@ -17,6 +17,22 @@ namespace Game.Tests {
         /// a use is taken three seconds after the last one, the first counted from the start).</summary>
         protected static void EnterRoom(string room = "Map_WC") {
             LoadScene(room);
+            Furnish();
+            Engine.Step();
+            Animate<NormalIdle>();
+            Engine.RunSeconds(3);
+        }
+
+        /// <summary>The player goes into another room; it has its floor and camera as soon as it is loaded.</summary>
+        protected static void GoTo(string room) {
+            SceneBase left = Padre.GetCurrentScene;
+            Padre.NavigateToScene(room);
+            Assert.True(Engine.RunUntil(() => Padre.GetCurrentScene != left, 60));
+            Furnish();
+        }
+
+        /// <summary>The room's floor and the camera above it.</summary>
+        protected static void Furnish() {
             Engine.Build(() => {
                 var floor = new GameObject("Floor") { layer = LayerMask.NameToLayer("Map") };
                 floor.AddComponent<BoxCollider>().size = new Vector3(100, 0.2f, 100);
@@ -24,9 +40,6 @@ namespace Game.Tests {
             });
             Camera.main.transform.position = new Vector3(0, 30, 0);
             Camera.main.transform.rotation = Quaternion.Euler(90, 0, 0);
-            Engine.Step();
-            Animate<NormalIdle>();
-            Engine.RunSeconds(3);
         }
 
         /// <summary>An enemy of the room: a body on the Enemy layer, facing the room's middle, with a head
@@ -84,7 +97,7 @@ namespace Game.Tests {
         /// Resources.Load gives null for them (SceneBase.Narration reads narrationAudio.clip.length).
         /// </summary>
         protected static void NoExceptionsButMissingNarrationClips() {
-            var others = System.Linq.Enumerable.Where(Engine.Exceptions, e => !(e is System.NullReferenceException && e.StackTrace.Contains("SceneBase.Narration")));
+            var others = System.Linq.Enumerable.Where(Engine.Exceptions, e => !(e is System.NullReferenceException && (e.StackTrace ?? "").Contains("SceneBase.Narration")));
             Assert.True(!System.Linq.Enumerable.Any(others), string.Join("\n", others));
         }
 
