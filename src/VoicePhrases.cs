@@ -141,7 +141,7 @@ public static class VoicePhrases {
     /// <summary>
     /// Lookup order is single clip first, then a random pick from the multi-clip array, each taken
     /// from the dictionary for the chosen voice. A code found in neither is loaded on demand and
-    /// the lookup runs again.
+    /// the lookup runs again; a code that cannot be loaded gives null.
     /// </summary>
     public static AudioClip GetClipByCode (VoicePhraseCode code, bool isDemon) {
         if (!isInitialized) {
@@ -162,10 +162,10 @@ public static class VoicePhrases {
             var phrasesList = multiPhrasesDemonPadre[code];
             return phrasesList[Random.Range(0, phrasesList.Length)];
         } else {
-            // If LoadAudioClip adds nothing for this code (the default case), the recursive call
-            // lands here again and never returns.
+            // LoadAudioClip adds the code to both voices, or nothing (the default case), and then
+            // the code has no clip.
             LoadAudioClip(code);
-            return GetClipByCode(code, isDemon);
+            return phrases.ContainsKey(code) ? GetClipByCode(code, isDemon) : null;
         }
     }
 
