@@ -156,5 +156,44 @@ namespace Game.Tests {
             Assert.Single(inventory.GetItems(), i => i.Code == ItemCode.Pistol);
             NoExceptions();
         }
+    
+
+        [Fact]
+        public void ReadingTurnsThePagesOfPagedTextsAndStartsAgainOnPageOne() {
+            EnterRoom();
+
+            // A newspaper found is read at once: two pages.
+            Found(ItemCode.Newspaper, 1);
+            Assert.True(Padre.readingCanvas.activeSelf);
+            Assert.Equal(Texts.NewspaperMurder(1), Padre.readingPanelTextUI.text);
+            Assert.True(Padre.pageForwardBtn.gameObject.activeSelf);
+            Assert.False(Padre.pageBackBtn.gameObject.activeSelf);
+            Padre.pageForwardBtn.onClick.Invoke();
+            Assert.Equal(Texts.NewspaperMurder(2), Padre.readingPanelTextUI.text);
+            Assert.False(Padre.pageForwardBtn.gameObject.activeSelf);
+            Assert.True(Padre.pageBackBtn.gameObject.activeSelf);
+            Padre.pageBackBtn.onClick.Invoke();
+            Assert.Equal(Texts.NewspaperMurder(1), Padre.readingPanelTextUI.text);
+            // Its close button.
+            Padre.CloseReading();
+            Assert.False(Padre.readingCanvas.activeSelf);
+            Assert.Equal(GamePlayMode.InGame, GameManager.Instance.CurrentMode);
+
+            // The tale has six pages; read again, it opens on the first.
+            Found(ItemCode.GombocMese, 1);
+            for (int i = 0; i < 6; i++) Padre.pageForwardBtn.onClick.Invoke();
+            Assert.Equal(Texts.GomboMese(6), Padre.readingPanelTextUI.text);
+            Assert.False(Padre.pageForwardBtn.gameObject.activeSelf);
+            Padre.CloseReading();
+            Padre.ReadItem(ItemCode.GombocMese);
+            Assert.Equal(Texts.GomboMese(1), Padre.readingPanelTextUI.text);
+            Padre.CloseReading();
+
+            // A letter is one page.
+            Found(ItemCode.AtticLetter, 1);
+            Assert.Equal(Texts.AtticLetter, Padre.readingPanelTextUI.text);
+            Assert.False(Padre.pageForwardBtn.gameObject.activeSelf || Padre.pageBackBtn.gameObject.activeSelf);
+            NoExceptions();
+        }
     }
 }

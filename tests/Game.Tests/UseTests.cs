@@ -53,5 +53,86 @@ namespace Game.Tests {
             Assert.Equal(GamePlayMode.Inventory, GameManager.Instance.CurrentMode);
             NoExceptions();
         }
+    
+
+        [Fact]
+        public void TheHandHoldsOneThingAndAUseGivesTheWeaponBackAfterwards() {
+            EnterRoom();
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Torch, 1);
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.OilLamp, 1);
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Pistol, 6);
+
+            Padre.SwitchHandObject(ItemCode.Torch);
+            Padre.SetHandObjects();
+            Assert.True(Padre.torchObject.activeSelf && Padre.torchFireObject.activeSelf);
+            Assert.True(Padre.IsUsingLight());
+            Padre.TorchLightOutTillNextUse();
+            Assert.False(Padre.IsUsingLight());
+            Assert.True(Padre.CanPlayerAttackEnemy());
+            Assert.False(Padre.CanPlayerShootEnemy());
+
+            // The lamp replaces the torch; a torch shown late is not shown once it is put away.
+            Padre.EnableTorchWithDelay();
+            Padre.SwitchHandObject(ItemCode.OilLamp);
+            Padre.SetHandObjects();
+            Engine.RunSeconds(1.1f);
+            Assert.False(Padre.torchObject.activeSelf);
+            Assert.True(Padre.oilLampObject.activeSelf);
+            Assert.True(Padre.IsUsingLight());
+            Assert.False(Padre.CanPlayerAttackEnemy());
+            Assert.True(Padre.CanSwitchToMeleeWeapon() && Padre.CanSwitchToRangeWeapon());
+
+            // A use puts the pistol away, and gives it back when the use is done.
+            Padre.SwitchHandObject(ItemCode.Pistol);
+            Animate<PistolIdle>();
+            Assert.True(Padre.CanPlayerShootEnemy());
+            Assert.False(Padre.CanSwitchToRangeWeapon());
+            UsableObject drawer = Place("Drawer", new Vector3(0, 0.5f, 2), "UsableObject", typeof(UsableObject)).GetComponent<UsableObject>();
+            Engine.Step();
+            Padre.UseSceneUsableObject(drawer, true);
+            Engine.RunSeconds(0.2f);
+            Assert.Equal(ItemCode.None, Padre.ItemInHand);
+            Assert.Equal((int)UsableObjectUseMode.NormalUse, PadreAnimator.GetInteger("UseAnimType"));
+            Engine.RunSeconds(1);
+            Assert.Equal(ItemCode.Pistol, Padre.ItemInHand);
+            Assert.True(PadreAnimator.GetBool("EquipPistolQuick"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void OneLinersWaitTheirTurnAndStayLongerTheLongerTheyAre() {
+            EnterRoom();
+            GameManager game = GameManager.Instance;
+            TMPro.TextMeshProUGUI line = game.GetInGameCanvas().onelinerText;
+
+            game.DisplayOneLiner("Eighteen chars ok.");
+            game.DisplayOneLiner("Eighteen chars ok.");
+            game.DisplayOneLiner("This line is forty characters long, yes.");
+            Engine.Step();
+            Assert.Equal("Eighteen chars ok.", line.text);
+            Assert.True(line.gameObject.activeSelf);
+            // A line equal to the one on screen is dropped; the equal one queued before is shown again.
+            game.DisplayOneLiner("Eighteen chars ok.");
+            Engine.RunSeconds(2.9f);
+            Assert.Equal("Eighteen chars ok.", line.text);
+            Engine.RunSeconds(0.2f);
+            Assert.False(line.gameObject.activeSelf);
+            Engine.RunSeconds(0.3f);
+            Assert.Equal("Eighteen chars ok.", line.text);
+            Engine.RunSeconds(3.3f);
+            Assert.Equal("This line is forty characters long, yes.", line.text);
+            Engine.RunSeconds(5);
+            Assert.True(game.IsOneLinerContainsTextOrWaiting());
+            Engine.RunSeconds(0.6f);
+            Assert.False(game.IsOneLinerContainsTextOrWaiting());
+
+            // A delayed line comes later; a forced line is shown at once and drops the queue.
+            game.DisplayOneLiner("Later.", 1);
+            game.DisplayOneLinerForced("Now!");
+            Assert.Equal("Now!", line.text);
+            Engine.RunSeconds(1.1f);
+            Assert.Equal("Later.", line.text);
+            NoExceptions();
+        }
     }
 }
