@@ -454,9 +454,8 @@ public partial class Player : ObjectBase
         if (GameState.GetRemainingFlashbackCounter() > 0)
         {
             float flashbackingTargetPercentage = 0;
-            // Exactly 4 scene changes matches no branch and leaves the chance at 0; 1, 2, 3 give
-            // 25%, 50%, 75% and 5 or more makes it certain.
-            if (sceneChangesSinceLastFlashback > 4)
+            // 1, 2, 3 scene changes give 25%, 50%, 75% and 4 or more make it certain.
+            if (sceneChangesSinceLastFlashback >= 4)
             {
                 flashbackingTargetPercentage = 1.0f;
             }

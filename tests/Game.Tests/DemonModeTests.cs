@@ -31,9 +31,9 @@ namespace Game.Tests {
             Assert.Equal(100, Padre.Health);
             Assert.InRange(GameState.GetRemainingFlashbackCounter(), 2, 4);
 
-            // Every room entered makes a flashback likelier; by the fifth since the last it is certain.
-            for (int i = 0; i < 4 && GameState.GetFlashbackCounterSincelastDeath() == 0; i++) {
-                GoTo(i % 2 == 0 ? "Map_Office" : "Map_WC");
+            // Every room entered makes a flashback likelier; by the fourth since the last it is certain.
+            for (int i = 0; i < 3 && GameState.GetFlashbackCounterSincelastDeath() == 0; i++) {
+                GoTo("Map_WC");
                 Engine.RunSeconds(5);
             }
             Assert.Equal(1, GameState.GetFlashbackCounterSincelastDeath());
@@ -57,6 +57,23 @@ namespace Game.Tests {
             Assert.False(GameState.CanDoRedemption());
             Assert.False(GameManager.Instance.UserControlDisabled);
             Assert.True(cross.GetComponent<RedemptionCross>().Deactivated);
+            NoExceptionsButMissingNarrationClips();
+        }
+    
+
+        [Fact]
+        public void AFlashbackOwedIsCertainInTheFourthRoomSinceTheLast() {
+            EnterRoom();
+            GoTo("Map_WC");
+            GoTo("Map_WC");
+            // Back from a demon: flashbacks are owed.
+            GameState.IncreaseRemainingFlashbackCounter(2);
+
+            GoTo("Map_WC");
+            Engine.RunSeconds(4);
+
+            Assert.Equal(1, GameState.GetFlashbackCounterSincelastDeath());
+            Assert.Equal(1, GameState.GetRemainingFlashbackCounter());
             NoExceptionsButMissingNarrationClips();
         }
     }
