@@ -34,10 +34,7 @@ namespace Game.Tests {
 
         [Fact]
         public void WithThePadChosenButUnpluggedAPadShotEndsAndDeathStillLeadsToPurgatory() {
-            EnterRoom();
-            Settings.IsControllerInput = true;
-            Settings.Save();
-            Restart();
+            ChoosePad();
             EnterRoom();
             if (!Engine.IsSceneRegistered("Purgatorium")) Engine.RegisterScene("Purgatorium", () => new GameObject("Purgatorium"));
             Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);

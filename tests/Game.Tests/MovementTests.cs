@@ -21,11 +21,7 @@ namespace Game.Tests {
 
         [Fact]
         public void APadStickTurnsThePlayerAndRunsItTowardTheStick() {
-            // The player chose the pad in the settings before this game started.
-            EnterRoom();
-            Settings.IsControllerInput = true;
-            Settings.Save();
-            Restart();
+            ChoosePad();
             Rewired.ReInput.AttachJoystick("Pad");
             EnterRoom();
             Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -21,6 +23,15 @@ namespace Game.Tests {
             Engine.Step();
             Animate<NormalIdle>();
             Engine.RunSeconds(3);
+        }
+
+        /// <summary>The player chose the pad in the settings in an earlier run; this run starts on them.</summary>
+        protected static void ChoosePad() {
+            Engine.Build(() => new GameObject("StorageManager").AddComponent<StorageManager>());
+            Settings.Init();
+            Settings.IsControllerInput = true;
+            Settings.Save();
+            Restart();
         }
 
         /// <summary>The player goes into another room; it has its floor and camera as soon as it is loaded.</summary>
@@ -71,7 +82,7 @@ namespace Game.Tests {
         /// glow), and a sticker material and an icon for each three levels, as its prefab does.</summary>
         protected static void GiveDeathCounter() {
             var counter = Padre.Inventory.deathcounterPrefab.GetComponent<DeathCounterInventoryItem>();
-            counter.levels = System.Array.ConvertAll(Host.Placeholders.Array<SIG_GlowMask_For_Renderer>(counter.transform, "Level", 15), g => g.gameObject);
+            counter.levels = Array.ConvertAll(Host.Placeholders.Array<SIG_GlowMask_For_Renderer>(counter.transform, "Level", 15), g => g.gameObject);
             counter.stickerMaterials = Host.Placeholders.Array<Material>(counter.transform, "Sticker", 5);
             counter.inventoryIcons = Host.Placeholders.Array<Sprite>(counter.transform, "Icon", 5);
             GameState.DeathCounterOwned();
@@ -97,20 +108,17 @@ namespace Game.Tests {
         /// Resources.Load gives null for them (SceneBase.Narration reads narrationAudio.clip.length).
         /// </summary>
         protected static void NoExceptionsButMissingNarrationClips() {
-            var others = System.Linq.Enumerable.Where(Engine.Exceptions, e => !(e is System.NullReferenceException && (e.StackTrace ?? "").Contains("SceneBase.Narration")));
-            Assert.True(!System.Linq.Enumerable.Any(others), string.Join("\n", others));
+            var others = Engine.Exceptions.Where(e => !(e is NullReferenceException && (e.StackTrace ?? "").Contains("SceneBase.Narration")));
+            Assert.False(others.Any(), string.Join("\n", others));
         }
 
         /// <summary>Points the mouse at a spot of the room.</summary>
         protected static void PointAt(Vector3 world) => Input.mousePosition = Camera.main.WorldToScreenPoint(world);
 
-        /// <summary>Clicks a mouse button on a spot of the room: pressed for a frame, then released.</summary>
-        protected static void Click(Vector3 world, int button = 0) {
+        /// <summary>Clicks on a spot of the room: the left button is pressed for a frame, then released.</summary>
+        protected static void Click(Vector3 world) {
             PointAt(world);
-            Input.Press(KeyCode.Mouse0 + button);
-            Engine.Step();
-            Input.Release(KeyCode.Mouse0 + button);
-            Engine.Step();
+            Key(KeyCode.Mouse0);
         }
 
         /// <summary>A key pressed for one frame.</summary>
@@ -123,13 +131,13 @@ namespace Game.Tests {
 
         /// <summary>An object of the room with a collider on a layer, made as a scene load makes it
         /// (it wakes and starts with the next frame).</summary>
-        protected static GameObject Place(string name, Vector3 position, string layer, params System.Type[] scripts) {
+        protected static GameObject Place(string name, Vector3 position, string layer, params Type[] scripts) {
             GameObject go = null;
             Engine.Build(() => {
                 go = new GameObject(name) { layer = LayerMask.NameToLayer(layer) };
                 go.transform.position = position;
                 go.AddComponent<BoxCollider>();
-                foreach (System.Type t in scripts) Host.Placeholders.Fill(go.AddComponent(t));
+                foreach (Type t in scripts) Host.Placeholders.Fill(go.AddComponent(t));
             });
             return go;
         }

@@ -34,10 +34,7 @@ namespace Game.Tests {
 
         [Fact]
         public void ThePadUseButtonUsesTheFocusedObject() {
-            EnterRoom();
-            Settings.IsControllerInput = true;
-            Settings.Save();
-            Restart();
+            ChoosePad();
             Rewired.ReInput.AttachJoystick("Pad");
             CellarD cellar = Cellar(new Vector3(-20, 0, 0), new Vector3(0, 0, 2));
             Assert.Same(cellar.trapItemUsable, cellar.FocusedUsableObject);
@@ -53,7 +50,6 @@ namespace Game.Tests {
             Assert.Equal(GamePlayMode.Inventory, GameManager.Instance.CurrentMode);
             NoExceptions();
         }
-    
 
         [Fact]
         public void TheHandHoldsOneThingAndAUseGivesTheWeaponBackAfterwards() {
