@@ -25,8 +25,11 @@ namespace Host {
             player.padreMesh.AddComponent<SkinnedMeshRenderer>();
             player.ObjectID = "Player";
             Inventory inventory = player.GetComponent<Inventory>();
-            // The inventory canvas and the found-item popup show under their UI roots.
-            inventory.inventoryCanvas.transform.SetParent(player.inventoryUIRoot.transform, false);
+            // The found-item popup shows under its UI root.
+            // The inventory's UI canvas shows under the inventory's root; death hides it there.
+            player.inventoryUICanvas.transform.SetParent(player.inventoryUIRoot.transform, false);
+            player.inventoryUICanvas.SetActive(true);
+            inventory.inventoryCanvas.transform.SetParent(player.inventoryUICanvas.transform, false);
             inventory.foundItemPopup.transform.SetParent(player.inventoryPopupUIRoot.transform, false);
             inventory.inventoryCanvas.inventoryItemUIElementPrefab = Make("InventoryItem", typeof(InventoryItemUIElement));
             Hold(inventory.advisorBiblePrefab, typeof(AdvisorBible));
