@@ -20,6 +20,7 @@ namespace Host {
             foreach (FieldInfo f in typeof(MusicManager).GetFields())
                 if (f.FieldType == typeof(AudioClip[])) f.SetValue(music, Clips(4));
             Player player = g.playerPrefab.GetComponent<Player>();
+            g.playerPrefab.layer = LayerMask.NameToLayer("Player");
             player.padreMesh.AddComponent<SkinnedMeshRenderer>();
             player.ObjectID = "Player";
             Inventory inventory = player.GetComponent<Inventory>();

@@ -15,6 +15,7 @@ namespace Host {
         public const string First = "SteamInit";
 
         public static void Register() {
+            NarrationClips();
             Scene(First, typeof(SteamManager), typeof(SteamInitSceneManager));
             Scene("MainMenuLoader", typeof(MainMenuLoader));
             Scene("MainMenu", typeof(MainMenu), typeof(ControllerNavigationHelper), typeof(Rewired.InputManager))
@@ -31,7 +32,16 @@ namespace Host {
 
         /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script.</summary>
         public static Entry Room(string name, Type room) =>
-            Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill);
+            Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill).Setup<SceneBase>(Exits);
+
+        /// <summary>A scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by.</summary>
+        static void Exits(SceneBase room) {
+            foreach (SceneChanger changer in room.GetComponentsInChildren<SceneChanger>(true)) {
+                if (changer.confirmToLeave.GetComponent<MeshRenderer>() == null) changer.confirmToLeave.AddComponent<MeshRenderer>();
+                if (changer.confirmToLeave.GetComponent<BoxCollider>() == null) changer.confirmToLeave.AddComponent<BoxCollider>();
+                changer.confirmToLeave.layer = LayerMask.NameToLayer("SceneLeaveConfirm");
+            }
+        }
 
         public class Entry {
             internal readonly List<Type> scripts = new List<Type>(), cameraEffects = new List<Type>();
@@ -59,6 +69,21 @@ namespace Host {
             foreach (Component c in root.GetComponents<Component>()) Placeholders.Fill(c);
             foreach (Action<GameObject> setup in entry.setups) setup(root);
             return root;
+        }
+
+        /// <summary>The narration and voice clips that every room loads by name (SceneBase.LoadNarration), as blank clips.</summary>
+        static void NarrationClips() {
+            foreach (string id in new[] { "ItsLocked", "EeeCannotOpenIt", "GuessWhatItsLocked", "ThesePeople", "ThankYouMyLord", "AhhPotion",
+                "IFeelBetter", "IWouldRatherNotSwallowDefeat", "SoManyMirrors", "ThisGuysReallyLoveMirrors", "IfILeanClose", "ThisIsAHoleRather",
+                "IFeelAStrange", "SomethingIsMessing", "ItHasToBeThat", "NotAgainItHurts", "ItsNoUse", "YesThisIt", "AreYouSerious",
+                "ThisIsNotTheCorrectMove", "DontMakeMeLaugh", "ThatWasFruitless" })
+                Voice("Narration/Audio/", id);
+            foreach (string id in new[] { "Nothing", "Nothing2", "Empty", "Ahhh" }) Voice("Audio/", id);
+        }
+
+        static void Voice(string folder, string id) {
+            Resources.Hold(folder + id, new AudioClip { name = id });
+            Resources.Hold(folder + "evil_" + id, new AudioClip { name = "evil_" + id });
         }
 
         /// <summary>The scene name of a room script, as the scripts load it: "Map_" and the class name.</summary>

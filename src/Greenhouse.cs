@@ -382,6 +382,7 @@ public class Greenhouse : SceneBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
     }
 
     public override void InventoryModeOff()

@@ -36,6 +36,7 @@ public class IceCave : SceneBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
     }
 
     public override void InventoryModeOn()

@@ -41,6 +41,7 @@ public class Mansion : SceneBase
     public override void SaveStateToMemory()
     {
         base.SaveStateToMemory();
+        GameState.SaveState(ObjectID, currentState);
     }
     public override void InventoryModeOn()
     {

@@ -229,7 +229,7 @@ public class MirrorWorld09 : SceneBase
 
         rotatingMirrorsAnimator.SetBool("IsMirrorRotated", isMirrorRotated);
         Debug.Log("Mirror is rotated: " + isMirrorRotated);
-        Player.Instance.PushToPersistentMemory("MW10MirrorRotated", isMirrorRotated);
+        Player.Instance.PushToPersistentMemory("MW9MirrorRotated", isMirrorRotated);
 
         yield return null;
     }
