@@ -34,13 +34,16 @@ namespace Host {
         public static Entry Room(string name, Type room) =>
             Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill).Setup<SceneBase>(Exits);
 
-        /// <summary>A scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by.</summary>
+        /// <summary>A scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by;
+        /// the camera zones move the main camera.</summary>
         static void Exits(SceneBase room) {
             foreach (SceneChanger changer in room.GetComponentsInChildren<SceneChanger>(true)) {
                 if (changer.confirmToLeave.GetComponent<MeshRenderer>() == null) changer.confirmToLeave.AddComponent<MeshRenderer>();
                 if (changer.confirmToLeave.GetComponent<BoxCollider>() == null) changer.confirmToLeave.AddComponent<BoxCollider>();
                 changer.confirmToLeave.layer = LayerMask.NameToLayer("SceneLeaveConfirm");
             }
+            foreach (CameraViewTriggerMultipleCollider zone in room.GetComponentsInChildren<CameraViewTriggerMultipleCollider>(true))
+                zone.gameCamera = Camera.main.gameObject;
         }
 
         public class Entry {

@@ -23,6 +23,8 @@ namespace Game.Tests {
             DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            // The PlayerPrefs of the test before are dropped, so Restart does not write them here.
+            Engine.Reset();
             Restart();
         }
 

@@ -20,6 +20,24 @@ namespace Game.Tests {
             return Find<T>();
         }
 
+        /// <summary>The player plays with a pad: the setting saved, the program started again and a pad attached.</summary>
+        protected static Rewired.Player UsePad() {
+            LoadScene("Map_WC");
+            Settings.IsControllerInput = true;
+            Settings.Save();
+            Restart();
+            Rewired.ReInput.AttachJoystick("Pad");
+            return Rewired.ReInput.players.GetPlayer(0);
+        }
+
+        /// <summary>A pad button pressed for a frame.</summary>
+        protected static void Press(Rewired.Player pad, string action) {
+            pad.PressButton(action);
+            Engine.Step();
+            pad.ReleaseButton(action);
+            Engine.Step();
+        }
+
         protected static Collider PlayerCollider => Player.Instance.GetComponent<CapsuleCollider>();
 
         /// <summary>The player's collider enters the trigger: OnTriggerEnter on every script of its object.</summary>

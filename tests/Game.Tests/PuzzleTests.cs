@@ -1,0 +1,140 @@
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests {
+    public class PuzzleTests : SceneTest {
+        /// <summary>The carpet's knots: a column of knots for each count given (the rows it has), on a grid under the
+        /// puzzle's view, each with a small collider on the usable layer so a click picks it.</summary>
+        static void Knots(KnotPuzzle puzzle, Transform view, params int[] rows) {
+            var columns = new GameObject[9][];
+            for (int c = 0; c < 9; c++) {
+                columns[c] = new GameObject[c < rows.Length ? rows[c] : 0];
+                for (int r = 0; r < columns[c].Length; r++) {
+                    columns[c][r] = new GameObject("Knot" + r + c) { layer = LayerHelper.UsableLayer };
+                    columns[c][r].AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    columns[c][r].transform.position = new Vector3(10f + c * 0.5f, 7.1f, 10f - r * 0.5f);
+                }
+            }
+            puzzle.column0Knots = columns[0]; puzzle.column1Knots = columns[1]; puzzle.column2Knots = columns[2];
+            puzzle.column3Knots = columns[3]; puzzle.column4Knots = columns[4]; puzzle.column5Knots = columns[5];
+            puzzle.column6Knots = columns[6]; puzzle.column7Knots = columns[7]; puzzle.column8Knots = columns[8];
+            view.position = new Vector3(12f, 11f, 8f);
+            view.rotation = Quaternion.Euler(90f, 0f, 0f);
+        }
+
+        static GameObject Knot(KnotPuzzle p, int row, int column) => new[] { p.column0Knots, p.column1Knots, p.column2Knots,
+            p.column3Knots, p.column4Knots, p.column5Knots, p.column6Knots, p.column7Knots, p.column8Knots }[column][row];
+
+        /// <summary>A tied knot stands up at enabledKnotObjectY.</summary>
+        static bool Tied(KnotPuzzle p, int row, int column) => Knot(p, row, column).transform.position.y > 7.15f;
+
+        /// <summary>A click on a knot, and the time the knots take to turn.</summary>
+        static void Pull(KnotPuzzle p, int row, int column) {
+            Click(Knot(p, row, column));
+            Engine.RunSeconds(2.5f);
+        }
+        [Fact]
+        public void TheGlobeTurnedUntilItsMarkIsNearGivesTheDetectivesDiary() {
+            Rewired.Player pad = UsePad();
+            StudyRoom study = LoadRoom<StudyRoom>(r => {
+                // The mark sits on the far side of the earth, seen from the puzzle's view.
+                r.globePuzzle.earth.SetActive(true);
+                r.globePuzzle.earth.transform.position = new Vector3(0f, 1f, 0f);
+                r.xTargetUsable.transform.SetParent(r.globePuzzle.earth.transform);
+                r.xTargetUsable.transform.localPosition = new Vector3(0f, 0f, 1f);
+                r.globePuzzleCamView.camTransform.position = new Vector3(0f, 1f, -2.5f);
+            });
+            Engine.RunSeconds(1);
+            Press(pad, "OK");
+            Give(ItemCode.ClockPendulumDeformed);
+            Select(ItemCode.ClockPendulumDeformed);
+
+            // The pendulum used on the globe opens the puzzle and is placed in it.
+            study.InspectOrUseObject(study.globeUsable.gameObject);
+            Engine.RunSeconds(1.5f);
+            Assert.Equal(GamePlayMode.Puzzle, GameManager.Instance.CurrentMode);
+            Assert.True(study.globePuzzle.moonClokcPendulumItem.activeSelf);
+            Assert.False(Player.Instance.HasPlayerItem(ItemCode.ClockPendulumDeformed));
+
+            // Wrong move: the mark is too far from the view to be used.
+            Assert.False(study.xTargetUsable.gameObject.activeSelf);
+            Press(pad, "Use");
+            Engine.RunSeconds(1);
+            Assert.False(Player.Instance.HasPlayerItem(ItemCode.DetectiveLostDiary));
+
+            // The on-screen button held turns the earth until the mark faces the view; used, it solves the puzzle.
+            GlobeRotateButton left = GameManager.Instance.GetInGameCanvas().globeRotateLeftButton;
+            left.OnPointerEnter(null);
+            left.OnPointerDown(null);
+            Engine.RunSeconds(1.5f);
+            left.OnPointerUp(null);
+            Assert.True(study.xTargetUsable.gameObject.activeSelf);
+            Press(pad, "Use");
+            Engine.RunSeconds(1);
+            Assert.True(Player.Instance.HasPlayerItem(ItemCode.DetectiveLostDiary));
+            Assert.True(Player.Instance.IsExistsInPersistentMemory("GlobePuzzleSolved"));
+            Assert.NotEqual(GamePlayMode.Puzzle, GameManager.Instance.CurrentMode);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void UntyingEveryKnotOfTheCarpetGivesTheCandleSnuffer() {
+            Library1 library = LoadRoom<Library1>(r => {
+                Knots(r.knotPuzzle, r.knotPuzzleCamView.camTransform, 3, 4, 4, 3, 2);
+                r.shelfsUsable = Host.Placeholders.Array<UsableObject>(r.transform, "Shelf", 4);
+            });
+            KnotPuzzle carpet = library.knotPuzzle;
+            Engine.RunSeconds(1);
+            library.InspectOrUseObject(library.carpetPuzzleUsable.gameObject);
+            Engine.RunSeconds(3);
+            Assert.True(carpet.IsActive);
+
+            // Wrong move: a knot pulled at the top turns the lowest ones beside it, one more knot tied in all;
+            // left unsolved, the carpet starts over.
+            Pull(carpet, 0, 1);
+            Assert.True(Tied(carpet, 0, 1) && Tied(carpet, 3, 2));
+            Assert.False(Tied(carpet, 2, 0));
+            GameManager.Instance.GetInGameCanvas().exitFromPuzzleButton.onClick.Invoke();
+            Assert.False(carpet.IsActive);
+            Assert.True(library.carpetPuzzleUsable.CanBeUsed);
+            library.InspectOrUseObject(library.carpetPuzzleUsable.gameObject);
+            Engine.RunSeconds(3);
+            Assert.False(Tied(carpet, 0, 1) || Tied(carpet, 3, 2));
+            Assert.True(Tied(carpet, 2, 0));
+
+            foreach (var (row, column) in new[] { (0, 2), (0, 4), (1, 1), (2, 0), (2, 2) }) Pull(carpet, row, column);
+            Assert.False(carpet.IsActive);
+            Assert.True(library.carpetPuzzleUsable.Deactivated);
+            Assert.True(Player.Instance.HasPlayerItem(ItemCode.CandleSnuffer));
+            Assert.NotEqual(GamePlayMode.Puzzle, GameManager.Instance.CurrentMode);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void AKnotTogglesItselfAndTheKnotsARowUpBesideItOrTheLowestOnesOfThoseColumns() {
+            MirrorWorld01 room = LoadRoom<MirrorWorld01>(r => Knots(r.knotPuzzle, r.knotPuzzleCamView.camTransform, 2, 4, 9, 6, 5, 6, 7, 7, 3));
+            KnotPuzzle carpet = room.knotPuzzle;
+            Engine.RunSeconds(1);
+            room.InspectOrUseObject(room.carpetPuzzleUsable.gameObject);
+            Engine.RunSeconds(3);
+
+            // (3, 4): the knots at (2, 3) and (2, 5) are untied along with it.
+            Pull(carpet, 3, 4);
+            Assert.False(Tied(carpet, 3, 4) || Tied(carpet, 2, 3) || Tied(carpet, 2, 5));
+            // (5, 3): (4, 2) is untied and (4, 4) tied.
+            Pull(carpet, 5, 3);
+            Assert.False(Tied(carpet, 5, 3) || Tied(carpet, 4, 2));
+            Assert.True(Tied(carpet, 4, 4));
+            // (6, 2): column 1 has no row 5, so its lowest knot (3, 1) is tied; (5, 3) tied again.
+            Pull(carpet, 6, 2);
+            Assert.True(Tied(carpet, 6, 2) && Tied(carpet, 3, 1) && Tied(carpet, 5, 3));
+            // (0, 8): the last column has no right side; row 0 has no row above, so column 7's lowest knot (6, 7) turns.
+            Pull(carpet, 0, 8);
+            Assert.True(Tied(carpet, 0, 8));
+            Assert.False(Tied(carpet, 6, 7));
+            Assert.True(carpet.IsActive);
+            NoExceptions();
+        }
+    }
+}
