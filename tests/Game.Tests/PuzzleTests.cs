@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -134,6 +135,199 @@ namespace Game.Tests {
             Assert.True(Tied(carpet, 0, 8));
             Assert.False(Tied(carpet, 6, 7));
             Assert.True(carpet.IsActive);
+            NoExceptions();
+        }
+
+        /// <summary>The corridor's clock: the hour hand's detector with the marked hours it can touch, and the
+        /// minute hand with the twelve it passes. The puzzle is started at the clock.</summary>
+        static CorridorOfTime Clock(out ClockHourDetection hourHand, out ClockMinuteHand minuteHand) {
+            ClockHourDetection hours = null;
+            ClockMinuteHand minutes = null;
+            GameObject Mark(string name) => new GameObject(name, typeof(BoxCollider));
+            CorridorOfTime corridor = LoadRoom<CorridorOfTime>(r => {
+                r.hourHand.SetActive(true);
+                r.minuteHand.SetActive(true);
+                hours = r.hourDetector.AddComponent<ClockHourDetection>();
+                hours.corridorOfTime = r;
+                hours.deathHours = Mark("DeathHours");
+                hours.winHour = Mark("Six");
+                hours.midnight = Mark("Twelve");
+                hours.nine = Mark("Nine");
+                minutes = r.minuteHand.AddComponent<ClockMinuteHand>();
+                minutes.midnightDetector = Mark("MinuteTwelve");
+            });
+            Engine.RunSeconds(1);
+            corridor.InspectOrUseObject(corridor.clockPuzzleUsable.gameObject);
+            Engine.RunSeconds(1);
+            hourHand = hours;
+            minuteHand = minutes;
+            return corridor;
+        }
+
+        static void Touch(Component hand, GameObject mark, bool enters = true) => Send(hand, enters ? "OnTriggerEnter" : "OnTriggerExit", mark.GetComponent<Collider>());
+
+        [Fact]
+        public void TheHourHandOnSixAtTheFullHourDropsThePendulumAndOnTheDeathHoursKills() {
+            CorridorOfTime corridor = Clock(out ClockHourDetection hours, out ClockMinuteHand minutes);
+            Assert.Equal(GamePlayMode.Puzzle, GameManager.Instance.CurrentMode);
+            Touch(hours, hours.winHour);
+            Touch(minutes, minutes.midnightDetector);
+            Engine.RunSeconds(2.1f);
+            Assert.True(corridor.clockPendulumItem.activeSelf);
+            Assert.NotEqual(GamePlayMode.Puzzle, GameManager.Instance.CurrentMode);
+            corridor.InspectOrUseObject(corridor.clockPendulumUsable.gameObject);
+            Engine.RunSeconds(2.5f);
+            Assert.True(Player.Instance.HasPlayerItem(ItemCode.ClockPendulumDeformed));
+
+            // Wrong move, on a new start: the hour hand reaching the death hours brings the scythe down.
+            Restart();
+            Clock(out hours, out _);
+            Touch(hours, hours.deathHours);
+            Engine.RunSeconds(1.1f);
+            Assert.False(Player.Instance.IsAlive);
+            NoExceptions();
+        }
+
+        [Theory]
+        [InlineData("Nine", false, true)]
+        [InlineData("Twelve", true, false)]
+        [InlineData("Six", true, false)]
+        [InlineData("MinuteTwelve", false, false)]
+        public void AtTheFullHourTheClockKillsOnNineAndTwelveAndLetsOtherHoursAndHoursLeftPass(string mark, bool leftBeforeTheHour, bool kills) {
+            CorridorOfTime corridor = Clock(out ClockHourDetection hours, out ClockMinuteHand minutes);
+            GameObject touched = new[] { hours.nine, hours.midnight, hours.winHour, minutes.midnightDetector }.First(m => m.name == mark);
+            Touch(hours, touched);
+            if (leftBeforeTheHour) Touch(hours, touched, false);
+            Engine.RunSeconds(1);
+            Assert.True(Player.Instance.IsAlive);
+            Touch(minutes, minutes.midnightDetector);
+            Engine.RunSeconds(2.1f);
+            Assert.Equal(kills, !Player.Instance.IsAlive);
+            Assert.False(corridor.clockPendulumItem.activeSelf);
+            NoExceptions();
+        }
+
+        /// <summary>The corridor of eternity, its vases on the pillars in a wrong order: blue, pink, yellow, green.</summary>
+        static CorridorOfEternity Eternity() {
+            CorridorOfEternity corridor = LoadRoom<CorridorOfEternity>(r => {
+                foreach (GameObject pillar in new[] { r.pillarIUsable, r.pillarIIUsable, r.pillarIIIUsable, r.pillarIVUsable })
+                    Host.Placeholders.Fill(pillar.AddComponent<UsableObject>());
+                foreach (GameObject vase in new[] { r.blueVaseObject, r.pinkVaseObject, r.greenVaseObject, r.yellowVaseObject }) vase.SetActive(true);
+                r.blueVaseOnPillar = 1;
+                r.pinkVaseOnPillar = 2;
+                r.yellowVaseOnPillar = 3;
+                r.greenVaseOnPillar = 4;
+            });
+            Engine.RunSeconds(1);
+            return corridor;
+        }
+
+        /// <summary>A vase taken from its pillar, and the found-item popup closed.</summary>
+        static void Take(CorridorOfEternity corridor, UsableObject vase) {
+            corridor.InspectOrUseObject(vase.gameObject);
+            Engine.RunSeconds(1.5f);
+            Player.Instance.Inventory.PopupClosed();
+        }
+
+        /// <summary>A vase chosen in the inventory and used on a pillar.</summary>
+        static void Put(CorridorOfEternity corridor, ItemCode vase, GameObject pillar) {
+            Select(vase);
+            Engine.Step();
+            corridor.InspectOrUseObject(pillar);
+            Engine.Step();
+        }
+
+        [Fact]
+        public void TheVasesInTheirOrderOnThePillarsOpenTheWayOutOfTheCorridorOfEternity() {
+            CorridorOfEternity corridor = Eternity();
+            Assert.True(corridor.sceneChanger.IsBlockedToActivate);
+
+            // Wrong move: walking on down the corridor while the order is wrong brings the player back to its start.
+            Player.Instance.transform.position = new Vector3(40f, 1f, -8.8f);
+            Enter(corridor.backToStartColl);
+            Assert.Equal(new Vector3(19.21f, 1f, -8.8f), Player.Instance.transform.position);
+
+            Take(corridor, corridor.blueVaseUsableObject);
+            Take(corridor, corridor.pinkVaseUsableObject);
+            Put(corridor, ItemCode.PinkVase, corridor.pillarIUsable);
+            Put(corridor, ItemCode.BlueVase, corridor.pillarIIUsable);
+            Assert.True(corridor.sceneChanger.IsBlockedToActivate);
+            Take(corridor, corridor.yellowVaseUsableObject);
+            Take(corridor, corridor.greenVaseUsableObject);
+            Put(corridor, ItemCode.GreenVase, corridor.pillarIIIUsable);
+            Put(corridor, ItemCode.YellowVase, corridor.pillarIVUsable);
+            Engine.RunSeconds(2);
+            Assert.False(corridor.sceneChanger.IsBlockedToActivate);
+            Assert.False(corridor.backToStartColl.gameObject.activeSelf);
+            Assert.True(corridor.greenLight.intensity > 0);
+            Assert.Equal(new Vector3(corridor.pillarIVUsable.transform.position.x, 5.02f, corridor.pillarIVUsable.transform.position.z), corridor.yellowVaseObject.transform.position);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void APillarTakesOneVaseOnlyAndALiftedVaseLocksTheWayAgain() {
+            CorridorOfEternity corridor = Eternity();
+            UsableObject pillarI = corridor.pillarIUsable.GetComponent<UsableObject>();
+            Assert.False(pillarI.CanBeUsed);
+
+            Take(corridor, corridor.blueVaseUsableObject);
+            Engine.Step();
+            Assert.True(pillarI.CanBeUsed);
+            // With no vase chosen, the free pillar stays free.
+            corridor.InspectOrUseObject(corridor.pillarIUsable);
+            Engine.Step();
+            Assert.True(pillarI.CanBeUsed);
+            Assert.Equal(0, corridor.blueVaseOnPillar);
+
+            // Solved, then a vase lifted again: the way out locks and the corridor sends the player back once more.
+            Take(corridor, corridor.pinkVaseUsableObject);
+            Take(corridor, corridor.yellowVaseUsableObject);
+            Take(corridor, corridor.greenVaseUsableObject);
+            Put(corridor, ItemCode.PinkVase, corridor.pillarIUsable);
+            Put(corridor, ItemCode.BlueVase, corridor.pillarIIUsable);
+            Put(corridor, ItemCode.GreenVase, corridor.pillarIIIUsable);
+            Put(corridor, ItemCode.YellowVase, corridor.pillarIVUsable);
+            Assert.False(corridor.sceneChanger.IsBlockedToActivate);
+            Take(corridor, corridor.greenVaseUsableObject);
+            Engine.Step();
+            Assert.True(corridor.sceneChanger.IsBlockedToActivate);
+            Assert.True(corridor.backToStartColl.gameObject.activeSelf);
+            Assert.Equal(0, corridor.greenLight.intensity);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void TheKnifeAndTheDiaryOnTheTableSolveTheCaseAndOpenTheDoors() {
+            RoomWithWindows room = LoadRoom<RoomWithWindows>(r => {
+                foreach (GameObject figure in new[] { r.murderer, r.victim, r.detective }) figure.AddComponent<Animator>();
+                new GameObject("DetectiveMesh", typeof(SkinnedMeshRenderer)).transform.SetParent(r.detective.transform);
+                r.murdererPos = Host.Placeholders.Array<Transform>(r.transform, "MurdererPos", 3);
+                r.doorToCorridor = Host.Placeholders.Array<Door>(r.transform, "DoorToCorridor", 2);
+            });
+            Give(ItemCode.Knife);
+            Give(ItemCode.DetectiveLostDiary);
+            Engine.RunSeconds(1);
+            room.InspectOrUseObject(room.knifePlaceUsable.gameObject);
+            Assert.Equal(GamePlayMode.Puzzle, GameManager.Instance.CurrentMode);
+
+            // Wrong move: the diary on the knife's place stays in the inventory.
+            Select(ItemCode.DetectiveLostDiary);
+            room.InspectOrUseObject(room.knifePlaceUsable.gameObject);
+            Assert.False(room.knife.activeSelf);
+            Assert.True(Player.Instance.HasPlayerItem(ItemCode.DetectiveLostDiary));
+
+            room.InspectOrUseObject(room.detectiveLostDiaryUsable.gameObject);
+            Select(ItemCode.Knife);
+            room.InspectOrUseObject(room.knifePlaceUsable.gameObject);
+            Assert.True(room.knife.activeSelf && room.lostDiary.activeSelf);
+            Assert.False(Player.Instance.HasPlayerItem(ItemCode.Knife) || Player.Instance.HasPlayerItem(ItemCode.DetectiveLostDiary));
+            Engine.RunSeconds(1.1f);
+            Assert.Equal(GamePlayMode.InGame, GameManager.Instance.CurrentMode);
+            Assert.True(GameManager.Instance.UserControlDisabled);
+            Assert.False(room.doorToCorridor[0].IsOpened);
+            Engine.RunSeconds(7.5f);
+            Assert.True(room.doorToCorridor[0].IsOpened && room.doorToCorridor[1].IsOpened);
+            Assert.False(GameManager.Instance.UserControlDisabled);
             NoExceptions();
         }
     }

@@ -45,7 +45,9 @@ namespace Game.Tests {
         protected static void Stay(Component trigger) => Send(trigger, "OnTriggerStay", PlayerCollider);
         protected static void Exit(Component trigger) => Send(trigger, "OnTriggerExit", PlayerCollider);
 
+        /// <summary>A physics message between the trigger's object and another collider; an inactive object gets none.</summary>
         protected static void Send(Component trigger, string message, Collider other) {
+            if (!trigger.gameObject.activeInHierarchy) return;
             foreach (MonoBehaviour script in trigger.GetComponents<MonoBehaviour>()) Engine.Call(script, message, other);
         }
 
