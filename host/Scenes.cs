@@ -71,6 +71,9 @@ namespace Host {
             foreach (Type script in entry.scripts) root.AddComponent(script);
             foreach (Component c in root.GetComponents<Component>()) Placeholders.Fill(c);
             foreach (Action<GameObject> setup in entry.setups) setup(root);
+            // A room's objects stand at the top of the scene, beside the object with its scripts (which its narration moves to the player).
+            if (root.GetComponent<SceneBase>() != null)
+                foreach (Transform child in root.transform) child.SetParent(null, true);
             return root;
         }
 

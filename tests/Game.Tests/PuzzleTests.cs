@@ -330,5 +330,95 @@ namespace Game.Tests {
             Assert.False(GameManager.Instance.UserControlDisabled);
             NoExceptions();
         }
+
+        /// <summary>The well of the mirror world, with its thirteen portals (each turning, and flashing when locked), their
+        /// destinations and the five shard places of the broken mirror; the intro cut scene is skipped.</summary>
+        static MirrorWorldWell Well() {
+            MirrorWorldWell well = LoadRoom<MirrorWorldWell>(r => {
+                r.portalUsables = Host.Placeholders.Array<UsableObject>(r.transform, "Portal", 13);
+                foreach (UsableObject portal in r.portalUsables) {
+                    portal.gameObject.AddComponent<Animator>();
+                    portal.gameObject.AddComponent<ParticleSystem>();
+                }
+                r.portalDestinationPositions = Host.Placeholders.Array<Transform>(r.transform, "PortalDestination", 13);
+                for (int i = 0; i < 13; i++) r.portalDestinationPositions[i].position = new Vector3(i * 3f, 0f, 10f);
+                r.brokenMirrorShards = Host.Placeholders.Array<GameObject>(r.transform, "Shard", 5);
+            });
+            Engine.RunSeconds(9);
+            Input.Press(KeyCode.Space);
+            Engine.Step();
+            Input.Release(KeyCode.Space);
+            Engine.Step();
+            return well;
+        }
+
+        [Fact]
+        public void TheMirrorMadeWholeWithThePortalsTurnedRightStartsTheFinalCutScene() {
+            MirrorWorldWell well = Well();
+            Assert.False(GameManager.Instance.UserControlDisabled);
+            Give(ItemCode.EmpoweredMirror2);
+
+            // Wrong move: the empowered mirror on the empty frame only makes it flare.
+            Select(ItemCode.EmpoweredMirror2);
+            well.InspectOrUseObject(well.brokenMirrorUsable.gameObject);
+            Engine.RunSeconds(1);
+            Assert.True(well.brokenMirrorEffect.activeSelf);
+            Assert.False(well.evilPadre.activeSelf);
+
+            foreach (ItemCode shard in new[] { ItemCode.MirrorShard_1, ItemCode.MirrorShard_2, ItemCode.MirrorShard_3, ItemCode.MirrorShard_4, ItemCode.MirrorShard_5 }) {
+                Give(shard);
+                Select(shard);
+                well.InspectOrUseObject(well.brokenMirrorUsable.gameObject);
+                Assert.True(Engine.RunUntil(() => well.brokenMirrorUsable.CanBeUsed, 1200));
+            }
+            Assert.All(well.brokenMirrorShards, shard => Assert.True(shard.activeSelf));
+            foreach (UsableObject lever in new[] { well.switchYellowUsable, well.switchYellowUsable, well.switchPurpleUsable, well.switchPurpleUsable, well.switchRedUsable }) {
+                well.InspectOrUseObject(lever.gameObject);
+                Engine.RunSeconds(2.5f);
+            }
+            Select(ItemCode.EmpoweredMirror2);
+            well.InspectOrUseObject(well.brokenMirrorUsable.gameObject);
+            Engine.Step();
+            Assert.True(well.evilPadre.activeSelf);
+            Assert.True(GameManager.Instance.UserControlDisabled);
+            Engine.RunSeconds(9);
+            Assert.True(well.droppedItems.activeSelf && well.benedictusSitting.activeSelf);
+            Assert.False(well.evilPadre.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void EachLeverTurnsTwoPortalsOnTheirOwnCyclesAndALockedPortalLeavesThePlayerWhereHeIs() {
+            MirrorWorldWell well = Well();
+            UsableObject b2 = well.portalUsables[3];
+            Vector3 start = Player.Instance.transform.position;
+
+            // b2 takes the player only while b1 stands in its second position; locked, it flashes.
+            well.InspectOrUseObject(b2.gameObject);
+            Assert.True(b2.GetComponent<ParticleSystem>().isPlaying);
+            Engine.RunSeconds(1.5f);
+            Assert.Equal(start, Player.Instance.transform.position);
+
+            // The yellow lever turns b1 through two positions and b2 through three.
+            foreach (int _ in new[] { 1, 2, 3 }) {
+                well.InspectOrUseObject(well.switchYellowUsable.gameObject);
+                Engine.RunSeconds(2.5f);
+            }
+            Assert.Equal((1, 0), (well.b1PortalState, well.b2PortalState));
+            well.InspectOrUseObject(b2.gameObject);
+            Engine.RunSeconds(1.5f);
+            Assert.Equal(well.portalDestinationPositions[3].position, Player.Instance.transform.position);
+
+            // The e portals stay locked until the purple lever has turned e1 off its first position.
+            well.InspectOrUseObject(well.portalUsables[9].gameObject);
+            Engine.RunSeconds(1.5f);
+            Assert.Equal(well.portalDestinationPositions[3].position, Player.Instance.transform.position);
+            well.InspectOrUseObject(well.switchPurpleUsable.gameObject);
+            Engine.RunSeconds(2.5f);
+            well.InspectOrUseObject(well.portalUsables[9].gameObject);
+            Engine.RunSeconds(1.5f);
+            Assert.Equal(well.portalDestinationPositions[9].position, Player.Instance.transform.position);
+            NoExceptions();
+        }
     }
 }
