@@ -420,5 +420,38 @@ namespace Game.Tests {
             Assert.Equal(well.portalDestinationPositions[9].position, Player.Instance.transform.position);
             NoExceptions();
         }
+
+        [Fact]
+        public void TheSwitchOfMirrorWorld09TrapsTheCrawlerAndTurnsItsMirrorsOnlyWhichStayTurnedOnComingBack() {
+            MirrorWorld09 room = LoadRoom<MirrorWorld09>(r => {
+                r.crawlerMirrorWorldPrefab = Host.Prefabs.Make("CrawlerMirrorWorld", typeof(CrawlerMirrorWorld));
+                r.crawlerSpawnPoints = Host.Placeholders.Array<Transform>(null, "CrawlerSpawnPoint", 1);
+            });
+            Engine.RunSeconds(1);
+
+            // The switch stays blocked until the crawler is caught on the island; then the mirrors have turned.
+            room.InspectOrUseObject(room.switchUsable.gameObject);
+            Engine.RunSeconds(5);
+            Assert.False(room.switchUsable.CanBeUsed);
+            Engine.RunSeconds(9);
+            Assert.True(room.switchUsable.CanBeUsed);
+            Assert.True(room.rotatingMirrorsAnimator.GetBool("IsMirrorRotated"));
+            Assert.True(Player.Instance.IsExistsInPersistentMemory("CrawlerTrapped"));
+
+            // Through the portal, the mirrors of MirrorWorld10 stand as they were; back again, these are still turned.
+            room.InspectOrUseObject(room.portalUsableToMw10.gameObject);
+            Engine.RunSeconds(3);
+            Assert.False(Find<MirrorWorld10>().rotatingMirrorsAnimator.GetBool("IsMirrorRotated"));
+            Find<MirrorWorld10>().InspectOrUseObject(Find<MirrorWorld10>().portalUsableToMw9.gameObject);
+            Engine.RunSeconds(3);
+            room = Find<MirrorWorld09>();
+            Assert.True(room.rotatingMirrorsAnimator.GetBool("IsMirrorRotated"));
+
+            // Used again, the switch turns the mirrors back.
+            room.InspectOrUseObject(room.switchUsable.gameObject);
+            Engine.RunSeconds(1);
+            Assert.False(room.rotatingMirrorsAnimator.GetBool("IsMirrorRotated"));
+            NoExceptions();
+        }
     }
 }
