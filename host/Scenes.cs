@@ -32,12 +32,13 @@ namespace Host {
 
         /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script.</summary>
         public static Entry Room(string name, Type room) =>
-            Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill).Setup<SceneBase>(Exits);
+            Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill);
 
         /// <summary>A scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by;
         /// the camera zones move the main camera.</summary>
-        static void Exits(SceneBase room) {
+        static void Exits(GameObject room) {
             foreach (SceneChanger changer in room.GetComponentsInChildren<SceneChanger>(true)) {
+                Placeholders.Fill(changer);
                 if (changer.confirmToLeave.GetComponent<MeshRenderer>() == null) changer.confirmToLeave.AddComponent<MeshRenderer>();
                 if (changer.confirmToLeave.GetComponent<BoxCollider>() == null) changer.confirmToLeave.AddComponent<BoxCollider>();
                 changer.confirmToLeave.layer = LayerMask.NameToLayer("SceneLeaveConfirm");
@@ -72,8 +73,10 @@ namespace Host {
             foreach (Component c in root.GetComponents<Component>()) Placeholders.Fill(c);
             foreach (Action<GameObject> setup in entry.setups) setup(root);
             // A room's objects stand at the top of the scene, beside the object with its scripts (which its narration moves to the player).
-            if (root.GetComponent<SceneBase>() != null)
+            if (root.GetComponent<SceneBase>() != null) {
+                Exits(root);
                 foreach (Transform child in root.transform) child.SetParent(null, true);
+            }
             return root;
         }
 

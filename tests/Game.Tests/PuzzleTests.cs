@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
@@ -452,6 +453,61 @@ namespace Game.Tests {
             Engine.RunSeconds(1);
             Assert.False(room.rotatingMirrorsAnimator.GetBool("IsMirrorRotated"));
             NoExceptions();
+        }
+
+        [Fact]
+        public void TheTenVasesBrokenKillTheBossOfCellarEAndOpenThePortalToTheLimboPrison() {
+            Vase[] vases = null;
+            CellarE cellar = LoadRoom<CellarE>(r => {
+                r.door = Host.Placeholders.Array<Door>(r.transform, "Door", 2);
+                r.sceneChanger.AddComponent<SceneChanger>();
+                // The boss, brought in by the chains, and the ten vases, each on a chain of seven links.
+                r.chainTarget = Host.Placeholders.Array<GameObject>(r.transform, "ChainTarget", 1);
+                Host.Placeholders.Fill(r.monsterBoss.AddComponent<BossCellarE>());
+                new GameObject("BossMesh", typeof(SkinnedMeshRenderer)).transform.SetParent(r.monsterBoss.transform);
+                Host.Placeholders.Fill(r.goldenGlasses.AddComponent<UsableObject>());
+                vases = Host.Placeholders.Array<Vase>(null, "Vase", 10);
+                foreach (Vase vase in vases) {
+                    vase.gameObject.AddComponent<SkinnedMeshRenderer>();
+                    vase.chain.chains = Host.Placeholders.Array<GameObject>(vase.chain.transform, "Link", 7);
+                    foreach (GameObject link in vase.chain.chains) {
+                        link.SetActive(true);
+                        foreach (System.Type t in new[] { typeof(ParticleSystem), typeof(SpringJoint), typeof(BoxCollider), typeof(Rigidbody) }) link.AddComponent(t);
+                    }
+                }
+                r.vase = vases.Select(v => v.gameObject).ToArray();
+            });
+            Engine.RunSeconds(1);
+            Input.Press(KeyCode.Space);
+            Engine.Step();
+            Input.Release(KeyCode.Space);
+
+            // Wrong move: before the fight the mirror is no portal.
+            cellar.InspectOrUseObject(cellar.portalLimboPrisonUsable.gameObject);
+            Engine.RunSeconds(2);
+            Assert.Equal("Map_CellarE", SceneManager.GetActiveScene().name);
+
+            cellar.InspectOrUseObject(cellar.chestUsable.gameObject);
+            Engine.RunSeconds(3);
+            Player.Instance.Inventory.PopupClosed();
+            Assert.True(cellar.IsBossAlive());
+            Engine.RunSeconds(6.5f);
+            Assert.True(cellar.monsterBoss.activeSelf);
+            foreach (Vase vase in vases.Take(9)) vase.GetHit(Player.Instance.transform.position, 10);
+            Engine.RunSeconds(1);
+            Assert.True(cellar.IsBossAlive());
+            vases[9].GetHit(Player.Instance.transform.position, 10);
+            Engine.RunSeconds(10);
+            Assert.False(cellar.IsBossAlive());
+            Assert.False(cellar.monsterBoss.activeSelf);
+            Assert.True(Player.Instance.IsExistsInPersistentMemory("CellarEBossDead"));
+            Assert.True(GameState.IsThereAnySavedGames());
+            Player.Instance.Inventory.PopupClosed();
+            NoExceptions();
+
+            cellar.InspectOrUseObject(cellar.portalLimboPrisonUsable.gameObject);
+            Engine.RunSeconds(3);
+            Assert.Equal("Map_MirrorWorldLimboPrison", SceneManager.GetActiveScene().name);
         }
     }
 }
