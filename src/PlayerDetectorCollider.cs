@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Trigger zone that runs the actions the rooms add to it when the player enters, stays in or
-/// leaves it. Only colliders on the player layer count.
+/// leaves it. Only colliders on the player layer count. A detector its room has switched off runs
+/// none, although the engine still sends it the trigger messages.
 /// </summary>
 public class PlayerDetectorCollider : MonoBehaviour
 {
@@ -49,7 +50,7 @@ public class PlayerDetectorCollider : MonoBehaviour
 
     void OnTriggerEnter(Collider collider)
     {
-        if (collider.gameObject.layer == LayerHelper.PlayerLayer)
+        if (enabled && collider.gameObject.layer == LayerHelper.PlayerLayer)
         {
             RunActions(actionsWhenPlayerEnters);
             RunActions(actionsWhenPlayerEntersOrStays);
@@ -58,7 +59,7 @@ public class PlayerDetectorCollider : MonoBehaviour
 
     void OnTriggerStay(Collider collider)
     {
-        if (collider.gameObject.layer == LayerHelper.PlayerLayer)
+        if (enabled && collider.gameObject.layer == LayerHelper.PlayerLayer)
         {
             RunActions(actionsWhenPlayerStays);
             RunActions(actionsWhenPlayerEntersOrStays);
@@ -67,7 +68,7 @@ public class PlayerDetectorCollider : MonoBehaviour
 
     void OnTriggerExit(Collider collider)
     {
-        if (collider.gameObject.layer == LayerHelper.PlayerLayer)
+        if (enabled && collider.gameObject.layer == LayerHelper.PlayerLayer)
         {
             RunActions(actionsWhenPlayerExits);
         }
