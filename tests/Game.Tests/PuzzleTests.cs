@@ -36,6 +36,7 @@ namespace Game.Tests {
             Click(Knot(p, row, column));
             Engine.RunSeconds(2.5f);
         }
+
         [Fact]
         public void TheGlobeTurnedUntilItsMarkIsNearGivesTheDetectivesDiary() {
             Rewired.Player pad = UsePad();
@@ -191,12 +192,11 @@ namespace Game.Tests {
 
         [Theory]
         [InlineData("Nine", false, true)]
-        [InlineData("Twelve", true, false)]
         [InlineData("Six", true, false)]
         [InlineData("MinuteTwelve", false, false)]
-        public void AtTheFullHourTheClockKillsOnNineAndTwelveAndLetsOtherHoursAndHoursLeftPass(string mark, bool leftBeforeTheHour, bool kills) {
+        public void AtTheFullHourTheClockKillsOnNineAndLetsAnUnmarkedHourOrAMarkedOneLeftPass(string mark, bool leftBeforeTheHour, bool kills) {
             CorridorOfTime corridor = Clock(out ClockHourDetection hours, out ClockMinuteHand minutes);
-            GameObject touched = new[] { hours.nine, hours.midnight, hours.winHour, minutes.midnightDetector }.First(m => m.name == mark);
+            GameObject touched = new[] { hours.nine, hours.winHour, minutes.midnightDetector }.First(m => m.name == mark);
             Touch(hours, touched);
             if (leftBeforeTheHour) Touch(hours, touched, false);
             Engine.RunSeconds(1);
