@@ -34,9 +34,9 @@ namespace Host {
         public static Entry Room(string name, Type room) =>
             Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill);
 
-        /// <summary>A scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by;
+        /// <summary>What a room's own objects hold: a scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by;
         /// the camera zones move the main camera.</summary>
-        static void Exits(GameObject room) {
+        static void Fittings(GameObject room) {
             foreach (SceneChanger changer in room.GetComponentsInChildren<SceneChanger>(true)) {
                 Placeholders.Fill(changer);
                 if (changer.confirmToLeave.GetComponent<MeshRenderer>() == null) changer.confirmToLeave.AddComponent<MeshRenderer>();
@@ -74,7 +74,7 @@ namespace Host {
             foreach (Action<GameObject> setup in entry.setups) setup(root);
             // A room's objects stand at the top of the scene, beside the object with its scripts (which its narration moves to the player).
             if (root.GetComponent<SceneBase>() != null) {
-                Exits(root);
+                Fittings(root);
                 foreach (Transform child in root.transform) child.SetParent(null, true);
             }
             return root;
