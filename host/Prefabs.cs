@@ -22,6 +22,7 @@ namespace Host {
             Player player = g.playerPrefab.GetComponent<Player>();
             // The demon's tentacles play their own animations.
             player.tentacleObject.AddComponent<Animator>();
+            g.playerPrefab.layer = LayerMask.NameToLayer("Player");
             player.padreMesh.AddComponent<SkinnedMeshRenderer>();
             player.ObjectID = "Player";
             Inventory inventory = player.GetComponent<Inventory>();

@@ -16,6 +16,7 @@ namespace Host {
         public const string First = "SteamInit";
 
         public static void Register() {
+            NarrationClips();
             Scene(First, typeof(SteamManager), typeof(SteamInitSceneManager));
             Scene("MainMenuLoader", typeof(MainMenuLoader));
             Scene("MainMenu", typeof(MainMenu), typeof(ControllerNavigationHelper), typeof(Rewired.InputManager))
@@ -70,6 +71,19 @@ namespace Host {
                 .Setup<SceneBase>(s => s.ObjectID = name);
         }
 
+        /// <summary>What a room's own objects hold: a scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by;
+        /// the camera zones move the main camera.</summary>
+        static void Fittings(GameObject room) {
+            foreach (SceneChanger changer in room.GetComponentsInChildren<SceneChanger>(true)) {
+                Placeholders.Fill(changer);
+                if (changer.confirmToLeave.GetComponent<MeshRenderer>() == null) changer.confirmToLeave.AddComponent<MeshRenderer>();
+                if (changer.confirmToLeave.GetComponent<BoxCollider>() == null) changer.confirmToLeave.AddComponent<BoxCollider>();
+                changer.confirmToLeave.layer = LayerMask.NameToLayer("SceneLeaveConfirm");
+            }
+            foreach (CameraViewTriggerMultipleCollider zone in room.GetComponentsInChildren<CameraViewTriggerMultipleCollider>(true))
+                zone.gameCamera = Camera.main.gameObject;
+        }
+
         public class Entry {
             internal readonly List<Type> scripts = new List<Type>(), cameraEffects = new List<Type>();
             internal readonly List<Action<GameObject>> setups = new List<Action<GameObject>>();
@@ -95,7 +109,27 @@ namespace Host {
             foreach (Type script in entry.scripts) root.AddComponent(script);
             foreach (Component c in root.GetComponents<Component>()) Placeholders.Fill(c);
             foreach (Action<GameObject> setup in entry.setups) setup(root);
+            // A room's objects stand at the top of the scene, beside the object with its scripts (which its narration moves to the player).
+            if (root.GetComponent<SceneBase>() != null) {
+                Fittings(root);
+                foreach (Transform child in root.transform) child.SetParent(null, true);
+            }
             return root;
+        }
+
+        /// <summary>The narration and voice clips that every room loads by name (SceneBase.LoadNarration), as blank clips.</summary>
+        static void NarrationClips() {
+            foreach (string id in new[] { "ItsLocked", "EeeCannotOpenIt", "GuessWhatItsLocked", "ThesePeople", "ThankYouMyLord", "AhhPotion",
+                "IFeelBetter", "IWouldRatherNotSwallowDefeat", "SoManyMirrors", "ThisGuysReallyLoveMirrors", "IfILeanClose", "ThisIsAHoleRather",
+                "IFeelAStrange", "SomethingIsMessing", "ItHasToBeThat", "NotAgainItHurts", "ItsNoUse", "YesThisIt", "AreYouSerious",
+                "ThisIsNotTheCorrectMove", "DontMakeMeLaugh", "ThatWasFruitless" })
+                Voice("Narration/Audio/", id);
+            foreach (string id in new[] { "Nothing", "Nothing2", "Empty", "Ahhh" }) Voice("Audio/", id);
+        }
+
+        static void Voice(string folder, string id) {
+            Resources.Hold(folder + id, new AudioClip { name = id });
+            Resources.Hold(folder + "evil_" + id, new AudioClip { name = "evil_" + id });
         }
 
         /// <summary>The scene name of a room script, as the scripts load it: "Map_" and the class name.</summary>
