@@ -9,7 +9,7 @@ namespace Game.Tests {
         [InlineData(false)]
         [InlineData(true)]
         public void TheBathNoticesThePlayerUntilItsTentaclesAreDeadAndItsDetectorSwitchedOff(bool tentaclesDead) {
-            GameState.SaveState("Map_Bathroom/BathRoom", new Dictionary<string, object> { { "TentaclesDead", tentaclesDead } });
+            GameState.SaveState("Map_Bathroom", new Dictionary<string, object> { { "TentaclesDead", tentaclesDead } });
             PlayerDetectorCollider detector = null;
             BathRoom bath = LoadRoom<BathRoom>(r => {
                 r.prints = Host.Placeholders.Array<SpriteRenderer>(r.transform, "Print", 5);
