@@ -17,6 +17,7 @@ namespace Host {
 
         public static void Register() {
             NarrationClips();
+            ControllerIconSprites();
             Scene(First, typeof(SteamManager), typeof(SteamInitSceneManager));
             Scene("MainMenuLoader", typeof(MainMenuLoader));
             Scene("MainMenu", typeof(MainMenu), typeof(ControllerNavigationHelper), typeof(Rewired.InputManager))
@@ -125,6 +126,19 @@ namespace Host {
                 "ThisIsNotTheCorrectMove", "DontMakeMeLaugh", "ThatWasFruitless" })
                 Voice("Narration/Audio/", id);
             foreach (string id in new[] { "Nothing", "Nothing2", "Empty", "Ahhh" }) Voice("Audio/", id);
+        }
+
+        /// <summary>The pad button icons that ControllerIcons loads by name, as blank sprites.</summary>
+        static void ControllerIconSprites() {
+            string buttons = "Left_Stick Right_Stick Dpad Dpad_Down Dpad_Up Dpad_Left Dpad_Right";
+            foreach (string set in new[] { "360_A 360_B 360_X 360_Y 360_Back 360_Start 360_LT 360_LB 360_RT 360_RB",
+                "XboxOne_A XboxOne_B XboxOne_X XboxOne_Y XboxOne_Windows XboxOne_Menu XboxOne_LT XboxOne_LB XboxOne_RT XboxOne_RB",
+                "PS4_Cross PS4_Circle PS4_Square PS4_Triangle PS4_Share PS4_Options PS4_L2 PS4_L1 PS4_R2 PS4_R1",
+                "Switch_B Switch_A Switch_Y Switch_X Switch_Square Switch_Home Switch_LT Switch_LB Switch_RT Switch_RB" }) {
+                string prefix = set.Substring(0, set.IndexOf('_') + 1);
+                foreach (string name in (set + " " + prefix + buttons.Replace(" ", " " + prefix)).Split(' '))
+                    Resources.Hold("Sprites/_ControllerIcons/" + name, new Sprite { name = name });
+            }
         }
 
         static void Voice(string folder, string id) {

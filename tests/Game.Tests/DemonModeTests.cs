@@ -57,7 +57,7 @@ namespace Game.Tests {
             Assert.False(GameState.CanDoRedemption());
             Assert.False(GameManager.Instance.UserControlDisabled);
             Assert.True(cross.GetComponent<RedemptionCross>().Deactivated);
-            NoExceptionsButMissingNarrationClips();
+            NoExceptions();
         }
     
 
@@ -74,7 +74,7 @@ namespace Game.Tests {
 
             Assert.Equal(1, GameState.GetFlashbackCounterSincelastDeath());
             Assert.Equal(1, GameState.GetRemainingFlashbackCounter());
-            NoExceptionsButMissingNarrationClips();
+            NoExceptions();
         }
     }
 }

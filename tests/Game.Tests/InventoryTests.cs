@@ -103,7 +103,7 @@ namespace Game.Tests {
             Key(KeyCode.I);
             Canvas.closeButton.onClick.Invoke();
             Assert.Equal(GamePlayMode.InGame, GameManager.Instance.CurrentMode);
-            NoExceptionsButMissingNarrationClips();
+            NoExceptions();
         }
     
 

@@ -168,11 +168,15 @@ namespace Game.Tests {
         [Fact]
         public void APadMovesTheSelectionAndSlidersWhileAMouseHighlightsByHovering() {
             Settings.IsControllerInput = true;
+            Host.Scenes.Register();
             ReInput.AttachJoystick("XBox One pad");
             PadMenu menu = BuildPadMenu();
             Rewired.Player pad = ReInput.players.GetPlayer(0);
             Engine.Step();
             Assert.Equal(menu.resume.gameObject, EventSystem.current.currentSelectedGameObject);
+            Image icon = menu.padHint.GetComponent<Image>();
+            Assert.True(icon.enabled);
+            Assert.Equal("XboxOne_Left_Stick", icon.sprite.name);
 
             pad.PressButton("Move Down");
             Engine.Step();

@@ -102,16 +102,6 @@ namespace Game.Tests {
         /// <summary>The animator leaves a state: its behaviour's OnStateExit runs.</summary>
         protected static void EndAnimation<T>(T state) where T : StateMachineBehaviour => state.OnStateExit(PadreAnimator, default, 0);
 
-        /// <summary>
-        /// No exceptions but the one a narration line throws when it reads the length of its clip: the
-        /// narration clips are audio assets of the project that this repository does not hold, so
-        /// Resources.Load gives null for them (SceneBase.Narration reads narrationAudio.clip.length).
-        /// </summary>
-        protected static void NoExceptionsButMissingNarrationClips() {
-            var others = Engine.Exceptions.Where(e => !(e is NullReferenceException && (e.StackTrace ?? "").Contains("SceneBase.Narration")));
-            Assert.False(others.Any(), string.Join("\n", others));
-        }
-
         /// <summary>Points the mouse at a spot of the room.</summary>
         protected static void PointAt(Vector3 world) => Input.mousePosition = Camera.main.WorldToScreenPoint(world);
 
