@@ -15,7 +15,6 @@ namespace EZCameraShake {
         readonly List<CameraShakeInstance> shakes = new List<CameraShakeInstance>();
 
         /// <summary>The shakes this shaker runs.</summary>
-        public IReadOnlyList<CameraShakeInstance> ShakeInstances => shakes;
 
         void Awake() {
             Instance = this;

@@ -10,7 +10,6 @@ using UnityEngine.UI;
 namespace TMPro {
     public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Justified = 520 }
     public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4 }
-    public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
 
     public class TMP_FontAsset : ScriptableObject {
         public Material material { get; set; } = new Material((Shader)null);
@@ -21,54 +20,29 @@ namespace TMPro {
         public string text { get => value; set => this.value = value ?? ""; }
         public TMP_FontAsset font { get; set; }
         public Material fontSharedMaterial { get; set; }
-        public Material fontMaterial { get => fontSharedMaterial; set => fontSharedMaterial = value; }
         public float fontSize { get; set; } = 36;
-        public bool enableAutoSizing { get; set; }
-        public float fontSizeMin { get; set; }
-        public float fontSizeMax { get; set; }
         public FontStyles fontStyle { get; set; }
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-        public bool enableWordWrapping { get; set; } = true;
-        public TextOverflowModes overflowMode { get; set; }
-        public float characterSpacing { get; set; }
         public float lineSpacing { get; set; }
         public float alpha { get => color.a; set => color = new Color(color.r, color.g, color.b, value); }
-        public int pageToDisplay { get; set; } = 1;
-        public int maxVisibleCharacters { get; set; } = 99999;
-        public Color faceColor { get => color; set => color = value; }
-        public void SetText(string s) => text = s;
         /// <summary>A font change takes effect at once: the shared material follows the new font's.</summary>
         public void UpdateFontAsset() { if (font != null) fontSharedMaterial = font.material; }
-        public void ForceMeshUpdate() { }
     }
 
     public class TextMeshProUGUI : TMP_Text { }
     public class TextMeshPro : TMP_Text { }
 
     public class TMP_Dropdown : Selectable {
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public class OptionData {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
         int current;
         public List<OptionData> options { get; set; } = new List<OptionData>();
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public TMP_Text captionText { get; set; }
-        public int value {
-            get => current;
-            set { int v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1); if (v == current) return; current = v; RefreshShownValue(); onValueChanged.Invoke(v); }
-        }
-        public void SetValueWithoutNotify(int v) => current = v;
+        /// <summary>Kept within the options, as the dropdown shows one of them.</summary>
+        public int value { get => current; set => current = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1); }
         public void AddOptions(List<string> texts) => options.AddRange(texts.Select(t => new OptionData(t)));
-        public void AddOptions(List<OptionData> list) => options.AddRange(list);
-        public void ClearOptions() { options.Clear(); current = 0; }
-        public void RefreshShownValue() { if (captionText != null && current < options.Count) captionText.text = options[current].text; }
+        public void RefreshShownValue() { }
     }
 
-    public class TMP_InputField : Selectable {
-        public string text { get; set; } = "";
-    }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine.AI {
         public Vector3[] corners => (Vector3[])points.Clone();
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
         internal void Set(Vector3 from, Vector3 to) { points = new[] { from, to }; status = NavMeshPathStatus.PathComplete; }
-        public void ClearCorners() { points = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
-        public int GetCornersNonAlloc(Vector3[] results) { int n = System.Math.Min(results.Length, points.Length); System.Array.Copy(points, results, n); return n; }
     }
 
     public static class NavMesh {
@@ -38,28 +36,22 @@ namespace UnityEngine.AI {
         Vector3 target;
         bool pathSet;
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120;
         public float acceleration { get; set; } = 8;
         public float stoppingDistance { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2;
-        public float baseOffset { get; set; }
         public bool autoBraking { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
         public int areaMask { get; set; } = NavMesh.AllAreas;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; }
-        public int avoidancePriority { get; set; } = 50;
         public Vector3 velocity { get; set; }
         public Vector3 desiredVelocity => hasPath && !isStopped ? (target - transform.position).normalized * speed : Vector3.zero;
         public bool isOnNavMesh => isActiveAndEnabled;
         public bool pathPending => false;
         public bool hasPath => pathSet;
         public Vector3 destination { get => pathSet ? target : transform.position; set => SetDestination(value); }
-        public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
-        public float remainingDistance => pathSet ? Vector3.Distance(Flat(transform.position), Flat(target)) : 0;
-        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
         public NavMeshPath path {
             get { var p = new NavMeshPath(); if (pathSet) p.Set(transform.position, target); return p; }
             set => SetPath(value);
@@ -81,7 +73,6 @@ namespace UnityEngine.AI {
         }
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath p) => NavMesh.CalculatePath(transform.position, targetPosition, areaMask, p);
         public void ResetPath() { pathSet = false; velocity = Vector3.zero; }
-        public bool Warp(Vector3 p) { transform.position = p; pathSet = false; return true; }
         public void Move(Vector3 offset) => transform.position += offset;
         public void Stop() => isStopped = true;
         public void Resume() => isStopped = false;
@@ -107,7 +98,6 @@ namespace UnityEngine.AI {
     }
 
     public class NavMeshObstacle : Behaviour {
-        public bool carving { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;

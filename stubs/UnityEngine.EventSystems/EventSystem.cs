@@ -16,12 +16,10 @@ namespace UnityEngine.EventSystems {
     public class PointerEventData : BaseEventData {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public GameObject pointerEnter { get; set; }
         public PointerInputButton button { get; set; }
     }
     public class AxisEventData : BaseEventData {
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 moveVector { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -33,7 +31,6 @@ namespace UnityEngine.EventSystems {
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
 
     public class EventSystem : UIBehaviour {
         public static EventSystem current { get; set; }
@@ -41,9 +38,7 @@ namespace UnityEngine.EventSystems {
         /// <summary>Whether the pointer is over a UI element; set by the host or a test.</summary>
         public static bool PointerOverUI { get; set; }
         public GameObject currentSelectedGameObject => selected ? selected : null;
-        public GameObject firstSelectedGameObject { get; set; }
         public bool alreadySelecting { get; private set; }
-        public bool sendNavigationEvents { get; set; } = true;
 
         void OnEnable() => current = this;
         void OnDisable() { if (current == this) current = null; }

@@ -15,7 +15,6 @@ namespace UnityEngine.Events {
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public int ListenerCount => listeners.Count;
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 

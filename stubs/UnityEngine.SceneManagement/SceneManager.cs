@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement {
         internal Scene(string name, int buildIndex) { sceneName = name; index = buildIndex; }
         public string name => sceneName ?? "";
         public int buildIndex => index;
-        public bool isLoaded => sceneName != null;
-        public bool IsValid() => sceneName != null;
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
         public static bool operator !=(Scene a, Scene b) => !(a == b);
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -24,8 +22,6 @@ namespace UnityEngine.SceneManagement {
     public static class SceneManager {
         internal static Scene activeScene = new Scene("", -1);
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 0;
 
         public static Scene GetActiveScene() => activeScene;
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);

@@ -9,21 +9,16 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour {
         public float scaleFactor { get; set; } = 1;
         public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
-        public RenderMode renderMode { get; set; }
         public int sortingOrder { get; set; }
-        public Camera worldCamera { get; set; }
     }
 
     public class CanvasGroup : Behaviour {
         public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }
 
@@ -31,11 +26,7 @@ namespace UnityEngine.UI {
     public class Graphic : UIBehaviour {
         public Color color { get; set; } = Color.white;
         public Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) => color = target;
-        public void SetAllDirty() { }
     }
     public class MaskableGraphic : Graphic { }
 
@@ -45,7 +36,6 @@ namespace UnityEngine.UI {
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
         public float lineSpacing { get; set; } = 1;
     }
 
@@ -53,22 +43,14 @@ namespace UnityEngine.UI {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
         float fill = 1;
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public Type type { get; set; }
         public FillMethod fillMethod { get; set; }
         public int fillOrigin { get; set; }
-        public bool fillClockwise { get; set; } = true;
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-        public bool preserveAspect { get; set; }
-        public void SetNativeSize() { }
     }
 
-    public class RawImage : MaskableGraphic {
-        public Texture texture { get; set; }
-    }
 
     [Serializable]
     public struct ColorBlock {
@@ -147,8 +129,6 @@ namespace UnityEngine.UI {
         public float maxValue { get; set; } = 1;
         public bool wholeNumbers { get; set; }
         public float value { get => current; set => Set(value, true); }
-        public float normalizedValue { get => Mathf.InverseLerp(minValue, maxValue, current); set => value = Mathf.Lerp(minValue, maxValue, value); }
-        public void SetValueWithoutNotify(float v) => Set(v, false);
         void Set(float v, bool notify) {
             v = Mathf.Clamp(v, minValue, maxValue);
             if (wholeNumbers) v = Mathf.Round(v);
@@ -163,13 +143,10 @@ namespace UnityEngine.UI {
         bool on;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public ToggleGroup group { get; set; }
-        public Graphic graphic { get; set; }
         public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool value) => on = value;
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
     public class ToggleGroup : UIBehaviour {
-        public bool allowSwitchOff { get; set; }
     }
 
     public class Scrollbar : Selectable {
@@ -180,51 +157,17 @@ namespace UnityEngine.UI {
         public float value { get => current; set { float v = Mathf.Clamp01(value); if (v == current) return; current = v; onValueChanged.Invoke(v); } }
     }
 
-    public class ScrollRect : UIBehaviour {
-        public float verticalNormalizedPosition { get; set; } = 1;
-        public float horizontalNormalizedPosition { get; set; }
-        public RectTransform content { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
-    }
 
     public class Dropdown : Selectable {
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public class OptionData {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
-        int current;
         public List<OptionData> options { get; set; } = new List<OptionData>();
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public Text captionText { get; set; }
-        public int value {
-            get => current;
-            set { int v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1); if (v == current) return; current = v; RefreshShownValue(); onValueChanged.Invoke(v); }
-        }
+        public int value { get; set; }
         public void AddOptions(List<string> texts) => options.AddRange(texts.Select(t => new OptionData(t)));
-        public void AddOptions(List<OptionData> list) => options.AddRange(list);
-        public void ClearOptions() { options.Clear(); current = 0; }
-        public void RefreshShownValue() { if (captionText != null && current < options.Count) captionText.text = options[current].text; }
     }
 
-    public class LayoutElement : UIBehaviour {
-        public float preferredHeight { get; set; }
-        public float preferredWidth { get; set; }
-    }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class VerticalLayoutGroup : UIBehaviour { }
-    public class HorizontalLayoutGroup : UIBehaviour { }
-    public class GridLayoutGroup : UIBehaviour { }
-    public class Mask : UIBehaviour { }
-    public class Outline : UIBehaviour { public Color effectColor { get; set; } }
-    public class Shadow : UIBehaviour { public Color effectColor { get; set; } }
-    public class CanvasScaler : UIBehaviour { }
-    public class GraphicRaycaster : UIBehaviour { }
-    public class LayoutRebuilder {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-    }
 }
 
 namespace UnityEngine {

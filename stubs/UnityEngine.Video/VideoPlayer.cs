@@ -17,7 +17,6 @@ namespace UnityEngine.Video {
         public bool isLooping { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying => playing;
-        public bool isPrepared => true;
         public double time { get; set; }
         public double length => clip != null ? clip.length : 0;
         public float playbackSpeed { get; set; } = 1;

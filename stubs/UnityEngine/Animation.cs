@@ -20,35 +20,22 @@ namespace UnityEngine {
     public class RuntimeAnimatorController : Object {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
-    public class AnimatorOverrideController : RuntimeAnimatorController {
-        readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public AnimationClip this[string name] { get => overrides.TryGetValue(name, out var c) ? c : null; set => overrides[name] = value; }
-    }
 
     public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
     public enum HumanBodyBones { Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head, LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand }
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
     public struct AnimatorStateInfo {
         internal string stateName;
         internal float stateLength;
         internal float startTime;
         public bool IsName(string name) => stateName != null && (stateName == name || stateName.EndsWith("." + name));
-        public bool IsTag(string tag) => false;
         public int shortNameHash => Animator.StringToHash(stateName ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + (stateName ?? ""));
         public float length => stateLength;
         public float normalizedTime => stateLength > 0 ? (Time.time - startTime) / stateLength : 0;
         public float speed => 1;
         public bool loop => false;
     }
 
-    public struct AnimatorClipInfo {
-        public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
-    }
 
     public class Animator : Behaviour {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -58,14 +45,8 @@ namespace UnityEngine {
         AnimatorStateInfo state;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public Avatar avatar { get; set; }
         public float speed { get; set; } = 1;
-        public bool applyRootMotion { get; set; }
         public bool isInitialized => true;
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public Vector3 deltaPosition => Vector3.zero;
-        public Quaternion deltaRotation => Quaternion.identity;
         /// <summary>The last state played, for tests.</summary>
         public string CurrentState => state.stateName;
 
@@ -108,19 +89,12 @@ namespace UnityEngine {
         public void Play(int stateNameHash, int layer, float normalizedTime) => Play(hashedNames.TryGetValue(stateNameHash, out string n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
         public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer);
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration) => Play(stateName);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => state;
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
-        public bool IsInTransition(int layerIndex) => false;
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
         public void StopPlayback() { }
-        public void StartPlayback() { }
-        public void Rebind() { parameters.Clear(); triggers.Clear(); state = default; }
         public void Update(float deltaTime) { }
 
         public void SetLayerWeight(int layer, float weight) => layerWeights[layer] = weight;
         public float GetLayerWeight(int layer) => layerWeights.TryGetValue(layer, out float w) ? w : layer == 0 ? 1 : 0;
-        public int GetLayerIndex(string layerName) => -1;
 
         public Transform GetBoneTransform(HumanBodyBones bone) {
             foreach (Transform t in GetComponentsInChildren<Transform>(true))
@@ -133,10 +107,6 @@ namespace UnityEngine {
         public void SetIKRotation(AvatarIKGoal goal, Quaternion r) { var v = IK(goal); v.rot = r; ik[goal] = v; }
         public void SetIKPositionWeight(AvatarIKGoal goal, float w) { var v = IK(goal); v.posWeight = w; ik[goal] = v; }
         public void SetIKRotationWeight(AvatarIKGoal goal, float w) { var v = IK(goal); v.rotWeight = w; ik[goal] = v; }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) => IK(goal).pos;
-        public Quaternion GetIKRotation(AvatarIKGoal goal) => IK(goal).rot;
-        public void SetLookAtPosition(Vector3 p) { }
-        public void SetLookAtWeight(float w) { }
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour => null;
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => new T[0];
@@ -146,8 +116,6 @@ namespace UnityEngine {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
@@ -157,7 +125,6 @@ namespace UnityEngine {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         float endsAt = -1;
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         public bool isPlaying => endsAt >= 0 && (wrapMode == WrapMode.Loop || Time.time < endsAt);
         public string LastPlayed { get; private set; }
@@ -176,9 +143,7 @@ namespace UnityEngine {
         }
         public void Stop() => endsAt = -1;
         public void Stop(string name) => Stop();
-        public bool IsPlaying(string name) => isPlaying && LastPlayed == name;
         public void CrossFade(string name) => Play(name);
-        public void Rewind() { }
     }
 
     public class AnimationState {
@@ -191,10 +156,4 @@ namespace UnityEngine {
         public WrapMode wrapMode { get; set; }
     }
 
-    public class AnimationEvent {
-        public string functionName { get; set; }
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
-        public string stringParameter { get; set; }
-    }
 }

@@ -18,16 +18,8 @@ namespace UnityEngine {
     public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 

@@ -5,7 +5,6 @@ using System;
 using UnityEngine.Audio;
 
 namespace UnityEngine {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
     public enum AudioReverbPreset { Off, Generic, PaddedCell, Room, Bathroom, Livingroom, Stoneroom, Auditorium, Concerthall, Cave, Arena, Hangar, CarpetedHallway, Hallway, StoneCorridor, Alley, Forest, City, Mountains, Quarry, Plain, ParkingLot, SewerPipe, Underwater, Drugged, Dizzy, Psychotic, User }
 
     public class AudioClip : Object {
@@ -33,12 +32,9 @@ namespace UnityEngine {
         public float spatialBlend { get; set; }
         public float minDistance { get; set; } = 1;
         public float maxDistance { get; set; } = 500;
-        public float dopplerLevel { get; set; } = 1;
         public float spread { get; set; }
         public int priority { get; set; } = 128;
         public bool ignoreListenerPause { get; set; }
-        public bool bypassEffects { get; set; }
-        public AudioRolloffMode rolloffMode { get; set; }
         public float time { get => isPlaying ? Time.time - playStarted : 0; set { } }
         public bool isPlaying => playStarted >= 0 && (loop || playEnds < 0 || Time.time < playEnds) && !paused;
         bool paused;
@@ -50,7 +46,6 @@ namespace UnityEngine {
             playStarted = Time.time + delay;
             playEnds = clip != null ? playStarted + clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f) : playStarted;
         }
-        public void PlayScheduled(double time) => Play();
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1);
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { LastOneShot = oneShot; }
         /// <summary>The last clip given to PlayOneShot (one-shots don't replace the source's clip).</summary>
@@ -58,7 +53,6 @@ namespace UnityEngine {
         public void Stop() { playStarted = -1; paused = false; }
         public void Pause() => paused = true;
         public void UnPause() => paused = false;
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) { }
     }
 
     public class AudioListener : Behaviour {
@@ -70,19 +64,8 @@ namespace UnityEngine {
 
     public class AudioReverbFilter : Behaviour {
         public AudioReverbPreset reverbPreset { get; set; }
-        public float dryLevel { get; set; }
         public float room { get; set; }
-        public float decayTime { get; set; } = 1;
         public float reverbLevel { get; set; }
-    }
-    public class AudioLowPassFilter : Behaviour {
-        public float cutoffFrequency { get; set; } = 5000;
-    }
-    public class AudioHighPassFilter : Behaviour {
-        public float cutoffFrequency { get; set; } = 5000;
-    }
-    public class AudioEchoFilter : Behaviour {
-        public float delay { get; set; } = 500;
     }
 }
 
@@ -94,12 +77,6 @@ namespace UnityEngine.Audio {
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
         public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
         public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => parameters.Remove(name);
-        public AudioMixerSnapshot FindSnapshot(string name) => new AudioMixerSnapshot { name = name, audioMixer = this };
-        public AudioMixerGroup[] FindMatchingGroups(string subPath) => new AudioMixerGroup[0];
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach) {
-            if (snapshots.Length > 0) CurrentSnapshot = snapshots[0];
-        }
     }
     public class AudioMixerGroup : Object {
         public AudioMixer audioMixer { get; set; }

@@ -43,7 +43,6 @@ namespace UnityEngine {
     }
 
     public class MonoBehaviour : Behaviour {
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => UnityStandIn.Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)UnityStandIn.Engine.Call(this, methodName, null));
@@ -53,7 +52,6 @@ namespace UnityEngine {
         public void StopAllCoroutines() => UnityStandIn.Engine.StopAllCoroutines(this);
 
         public void Invoke(string methodName, float time) => UnityStandIn.Engine.Invoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => UnityStandIn.Engine.Invoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => UnityStandIn.Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => UnityStandIn.Engine.CancelInvoke(this, methodName);
         public bool IsInvoking() => UnityStandIn.Engine.IsInvoking(this, null);

@@ -59,7 +59,6 @@ namespace UnityEngine {
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

@@ -18,7 +18,6 @@ namespace UnityEngine {
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) {
@@ -114,9 +113,7 @@ namespace UnityEngine {
             }
             return UnityStandIn.Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => UnityStandIn.Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => UnityStandIn.Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type) {
             var go = new GameObject(type.ToString());

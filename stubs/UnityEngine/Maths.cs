@@ -160,7 +160,6 @@ namespace UnityEngine {
         public static float Log(float f) => (float)Math.Log(f);
         public static float Log(float f, float p) => (float)Math.Log(f, p);
         public static float Log10(float f) => (float)Math.Log10(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
@@ -175,15 +174,9 @@ namespace UnityEngine {
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
         public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
-        public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); return d > 180f ? d - 360f : d; }
-        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
         public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        public static float MoveTowardsAngle(float current, float target, float maxDelta) => MoveTowards(current, current + DeltaAngle(current, target), maxDelta);
-        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
         public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
         public static float LinearToGammaSpace(float value) => value <= 0.0031308f ? value * 12.92f : 1.055f * Pow(value, 1f / 2.4f) - 0.055f;
-        public static float GammaToLinearSpace(float value) => value <= 0.04045f ? value / 12.92f : Pow((value + 0.055f) / 1.055f, 2.4f);
-        public static float PerlinNoise(float x, float y) => (Sin(x * 12.9898f + y * 78.233f) + 1) / 2;
         public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed = Infinity) =>
             SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
         public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime) {
@@ -215,14 +208,6 @@ namespace UnityEngine {
                 return v;
             }
         }
-        public static Vector2 insideUnitCircle {
-            get {
-                Vector2 v;
-                do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1);
-                return v;
-            }
-        }
-        public static Vector3 onUnitSphere => insideUnitSphere.normalized;
         public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 
@@ -244,8 +229,6 @@ namespace UnityEngine {
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
         public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
-        public void Encapsulate(Vector3 p) { Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p); center = (lo + hi) * 0.5f; extents = (hi - lo) * 0.5f; }
-        public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
         /// <summary>Slab test; distance along the ray to the first hit, inside counts as 0.</summary>
         public bool IntersectRay(Ray ray, out float distance) {
             float tmin = 0, tmax = float.PositiveInfinity;

@@ -19,7 +19,6 @@ namespace UnityEngine {
         public virtual string name { get => objectName; set => objectName = value; }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
         public override int GetHashCode() => instanceId;
@@ -46,7 +45,6 @@ namespace UnityEngine {
             if (t > 0) UnityStandIn.Engine.Later(t, () => Destroy(obj));
             else UnityStandIn.Engine.QueueDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) => UnityStandIn.Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target) {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

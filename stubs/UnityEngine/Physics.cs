@@ -8,8 +8,6 @@ using System.Linq;
 namespace UnityEngine {
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
     public struct LayerMask {
@@ -29,8 +27,6 @@ namespace UnityEngine {
             names.Add(layerName);
             return names.Count - 1;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
-        public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
     }
 
     public class PhysicMaterial : Object { }
@@ -57,7 +53,6 @@ namespace UnityEngine {
             }
         }
         public Vector3 ClosestPoint(Vector3 p) => bounds.ClosestPoint(p);
-        public Vector3 ClosestPointOnBounds(Vector3 p) => bounds.ClosestPoint(p);
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) {
             hit = default;
             if (!bounds.IntersectRay(ray, out float d) || d > maxDistance) return false;
@@ -88,16 +83,9 @@ namespace UnityEngine {
             get { Vector3 s = Vector3.one * radius * 2; s[direction] = Mathf.Max(height, radius * 2); return s; }
         }
     }
-    public class MeshCollider : Collider {
-        public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
-        protected override Vector3 LocalCenter => sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero;
-        protected override Vector3 LocalSize => sharedMesh != null ? sharedMesh.bounds.size : Vector3.one;
-    }
 
     public class CharacterController : Collider {
         public float stepOffset { get; set; } = 0.3f;
-        public float slopeLimit { get; set; } = 45;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2;
         public Vector3 center { get; set; }
@@ -115,7 +103,6 @@ namespace UnityEngine {
             collisionFlags = CollisionFlags.Below;
             return collisionFlags;
         }
-        public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return true; }
     }
 
     public class Rigidbody : Component {
@@ -123,12 +110,7 @@ namespace UnityEngine {
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
         public float mass { get; set; } = 1;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public RigidbodyConstraints constraints { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) velocity += force / Mathf.Max(mass, 1e-6f); }
@@ -137,23 +119,17 @@ namespace UnityEngine {
             Vector3 d = transform.position - position;
             if (d.magnitude <= radius) AddForce(d.normalized * force * (1 - d.magnitude / radius), mode);
         }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
         public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
         public void Sleep() { velocity = Vector3.zero; }
         public void WakeUp() { }
     }
 
     public class Joint : Component {
-        public Rigidbody connectedBody { get; set; }
         public float breakForce { get; set; } = float.PositiveInfinity;
     }
     public class SpringJoint : Joint {
         public float spring { get; set; } = 10;
-        public float damper { get; set; } = 0.2f;
     }
-    public class HingeJoint : Joint { }
-    public class CharacterJoint : Joint { }
 
     public struct ContactPoint {
         public Vector3 point { get; internal set; }
@@ -166,7 +142,6 @@ namespace UnityEngine {
         public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public Vector3 relativeVelocity { get; set; }
     }
 
     public class ControllerColliderHit {
@@ -240,7 +215,5 @@ namespace UnityEngine {
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
             SphereCast(new Ray(origin, direction), radius, out hit, maxDistance, layerMask, q);
 
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
-        public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { }
     }
 }

@@ -39,18 +39,11 @@ namespace UnityEngine {
     }
 
     public class Shader : Object {
-        static readonly List<string> ids = new List<string>();
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) {
-            if (!ids.Contains(name)) ids.Add(name);
-            return ids.IndexOf(name);
-        }
-        internal static string NameOf(int id) => ids[id];
     }
 
     public class Material : Object {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-        readonly HashSet<string> keywords = new HashSet<string>();
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) {
             shader = source.shader;
@@ -62,37 +55,22 @@ namespace UnityEngine {
         public int renderQueue { get; set; } = 2000;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get => (Vector2)Get("_MainTex_ST", Vector2.zero); set => properties["_MainTex_ST"] = value; }
 
         object Get(string name, object fallback) => properties.TryGetValue(name, out object v) ? v : fallback;
-        public bool HasProperty(string name) => properties.ContainsKey(name);
         public void SetFloat(string name, float value) => properties[name] = value;
-        public void SetFloat(int id, float value) => SetFloat(Shader.NameOf(id), value);
         public float GetFloat(string name) => (float)Get(name, 0f);
-        public float GetFloat(int id) => GetFloat(Shader.NameOf(id));
         public void SetInt(string name, int value) => SetFloat(name, value);
         public int GetInt(string name) => (int)GetFloat(name);
         public void SetColor(string name, Color value) => properties[name] = value;
-        public void SetColor(int id, Color value) => SetColor(Shader.NameOf(id), value);
         public Color GetColor(string name) => (Color)Get(name, Color.white);
-        public Color GetColor(int id) => GetColor(Shader.NameOf(id));
-        public void SetVector(string name, Vector4 value) => properties[name] = value;
-        public Vector4 GetVector(string name) => (Vector4)Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => Get(name, null) as Texture;
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     public class Mesh : Object {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
         public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
     }
     public class Font : Object { }
-    public class Avatar : Object { }
-    public class Flare : Object { }
-    public class Cubemap : Texture { }
 
     public class MeshFilter : Component {
         public Mesh mesh { get; set; } = new Mesh();
@@ -100,58 +78,32 @@ namespace UnityEngine {
     }
 
     namespace Rendering {
-        public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
     }
 
     public class Renderer : Component {
         Material[] mats = { new Material((Shader)null) };
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
         public int sortingOrder { get; set; }
         public Material material { get => mats.Length > 0 ? mats[0] : null; set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
-        public Material sharedMaterial { get => material; set => material = value; }
         public Material[] materials { get => mats; set => mats = value ?? new Material[0]; }
-        public Material[] sharedMaterials { get => mats; set => materials = value; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer {
         public Mesh sharedMesh { get; set; }
         readonly Dictionary<int, float> weights = new Dictionary<int, float>();
-        public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
-        public float GetBlendShapeWeight(int index) => weights.TryGetValue(index, out float w) ? w : 0;
     }
     public class SpriteRenderer : Renderer {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
     }
-    public class LineRenderer : Renderer {
-        public int positionCount { get; set; }
-    }
-    public class TrailRenderer : Renderer {
-        public float time { get; set; }
-        public void Clear() { }
-    }
-    public class ParticleSystemRenderer : Renderer { }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour {
         public static Camera main => UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
         public static Camera current => main;
         public float fieldOfView { get; set; } = 60;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5;
-        public RenderTexture targetTexture { get; set; }
         public float aspect => (float)Screen.width / Mathf.Max(1, Screen.height);
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -170,33 +122,17 @@ namespace UnityEngine {
             float nx = local.x / (local.z * h * aspect), ny = local.y / (local.z * h);
             return new Vector3((nx + 1) / 2 * Screen.width, (ny + 1) / 2 * Screen.height, local.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 world) {
-            Vector3 s = WorldToScreenPoint(world);
-            return new Vector3(s.x / Mathf.Max(1, Screen.width), s.y / Mathf.Max(1, Screen.height), s.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 p) => ScreenPointToRay(p).GetPoint(p.z);
-        public Ray ViewportPointToRay(Vector3 p) => ScreenPointToRay(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
-        public void Render() { }
     }
 
     public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
 
     public class Light : Behaviour {
         public float intensity { get; set; } = 1;
         public float range { get; set; } = 10;
-        public float spotAngle { get; set; } = 30;
         public Color color { get; set; } = Color.white;
         public LightType type { get; set; } = LightType.Point;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1;
-        public float bounceIntensity { get; set; } = 1;
     }
 
-    public class LensFlare : Behaviour {
-        public float brightness { get; set; } = 1;
-        public Flare flare { get; set; }
-    }
 
     public class Projector : Behaviour {
         public Material material { get; set; }
@@ -220,7 +156,6 @@ namespace UnityEngine {
         public bool enableEmission { get => emission.enabled; set => emission.enabled = value; }
         public float playbackSpeed { get => main.simulationSpeed; set => main.simulationSpeed = value; }
         public float startLifetime { get => main.startLifetime; set => main.startLifetime = value; }
-        public int particleCount => 0;
         public MainModule main { get; }
         public EmissionModule emission { get; }
         public TriggerModule trigger { get; } = new TriggerModule();
@@ -237,17 +172,12 @@ namespace UnityEngine {
         }
         public void Pause() { isPaused = true; playing = false; }
         public void Clear() { }
-        public void Emit(int count) { }
-        public void Simulate(float t) { }
 
         public class MainModule {
             public bool loop { get; set; } = true;
             public float duration { get; set; } = 5;
             public float simulationSpeed { get; set; } = 1;
             public float startLifetime { get; set; } = 5;
-            public MinMaxGradient startColor { get; set; }
-            public MinMaxCurve startSize { get; set; }
-            public MinMaxCurve startSpeed { get; set; }
             public bool playOnAwake { get; set; } = true;
             public int maxParticles { get; set; } = 1000;
         }
@@ -255,11 +185,9 @@ namespace UnityEngine {
         public class TriggerModule {
             readonly Dictionary<int, Component> colliders = new Dictionary<int, Component>();
             public void SetCollider(int index, Component collider) => colliders[index] = collider;
-            public Component GetCollider(int index) => colliders.TryGetValue(index, out Component c) ? c : null;
         }
         public class EmissionModule {
             public bool enabled { get; set; } = true;
-            public MinMaxCurve rateOverTime { get; set; }
         }
         public struct MinMaxCurve {
             public float constant;
@@ -273,20 +201,10 @@ namespace UnityEngine {
         }
     }
 
-    public class RenderSettings {
-        public static Color ambientLight { get; set; }
-        public static bool fog { get; set; }
-        public static Color fogColor { get; set; }
-        public static float fogDensity { get; set; }
-        public static Material skybox { get; set; }
-    }
 
     public static class Gizmos {
         public static Color color { get; set; }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 

@@ -47,7 +47,5 @@ namespace UnityEngine {
             return Directory.GetFiles(dir).Where(f => textExtensions.Contains(Path.GetExtension(f)))
                 .Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).ToArray();
         }
-        public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
     }
 }

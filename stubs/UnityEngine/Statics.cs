@@ -11,7 +11,6 @@ namespace UnityEngine {
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
@@ -35,10 +34,8 @@ namespace UnityEngine {
     }
 
     public static class Debug {
-        public static bool isDebugBuild => false;
         public static void Log(object message) => Console.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) {
@@ -53,23 +50,15 @@ namespace UnityEngine {
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor, OSXEditor, LinuxEditor, PS4, XboxOne, Switch }
-    public enum SystemLanguage { English, Italian, German, Spanish, Russian, French, Portuguese, Unknown }
 
     public static class Application {
         public static string version { get; set; } = "1.0";
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isFocused => true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static string persistentDataPath => PlayerPrefs.Folder;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static void Quit() => UnityStandIn.Engine.RequestQuit();
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
@@ -85,7 +74,6 @@ namespace UnityEngine {
     public struct Touch {
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
-        public int fingerId { get; set; }
     }
 
     /// <summary>Input state that the host or a test sets; Press/Release mark the down and up frames.</summary>
@@ -98,8 +86,6 @@ namespace UnityEngine {
         public static bool mousePresent { get; set; } = true;
         public static List<Touch> touches = new List<Touch>();
         public static int touchCount => touches.Count;
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => downFrame.Values.Any(f => f == Frame);
         static int Frame => UnityStandIn.Engine.FramesRun + 1;
 
         /// <summary>Presses a key or mouse button from the next frame on.</summary>
@@ -115,7 +101,6 @@ namespace UnityEngine {
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
-        public static float GetAxisRaw(string name) => GetAxis(name);
         public static Touch GetTouch(int index) => touches[index];
 
         internal static void Reset() {
@@ -136,7 +121,6 @@ namespace UnityEngine {
         internal static void Reset() { visible = true; lockState = CursorLockMode.None; texture = null; }
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public struct Resolution {
         public int width { get; set; }
@@ -151,8 +135,6 @@ namespace UnityEngine {
         public static int width => currentResolution.width;
         public static int height => currentResolution.height;
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; }
-        public static float dpi => 96;
 
         public static void SetResolution(int w, int h, bool full) {
             currentResolution = new Resolution { width = w, height = h, refreshRate = 60 };

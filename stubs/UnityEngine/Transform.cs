@@ -15,7 +15,6 @@ namespace UnityEngine {
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
         public int GetChildCount() => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -38,17 +37,11 @@ namespace UnityEngine {
         static float Div(float a, float b) => b == 0 ? a : a / b;
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void SetSiblingIndex(int index) {
             if (parentTransform == null) return;
             List<Transform> siblings = parentTransform.children;
             siblings.Remove(this);
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
-        }
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-        public bool IsChildOf(Transform p) {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true;
-            return false;
         }
 
         public Transform Find(string n) {
@@ -61,7 +54,6 @@ namespace UnityEngine {
             }
             return current;
         }
-        public Transform FindChild(string n) => Find(n);
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value.normalized; }
@@ -92,8 +84,6 @@ namespace UnityEngine {
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 TransformDirection(float x, float y, float z) => rotation * new Vector3(x, y, z);
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
         public void Translate(Vector3 t) => Translate(t, Space.Self);
         public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
@@ -129,11 +119,7 @@ namespace UnityEngine {
         public enum Axis { Horizontal, Vertical }
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
         public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
             sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
