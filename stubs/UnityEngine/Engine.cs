@@ -53,7 +53,6 @@ namespace UnityStandIn {
             scenes[name] = build;
             if (!buildOrder.Contains(name)) buildOrder.Add(name);
         }
-        public static bool IsSceneRegistered(string name) => scenes.ContainsKey(name);
         internal static int BuildIndex(string name) => buildOrder.IndexOf(name);
         internal static string SceneAt(int index) => index >= 0 && index < buildOrder.Count ? buildOrder[index] : null;
 

@@ -8,7 +8,6 @@ namespace Game.Tests {
         [Fact]
         public void EnemyHitsTakeHealthUntilThePadreDiesAndGoesToPurgatory() {
             EnterRoom();
-            if (!Engine.IsSceneRegistered("Purgatorium")) Engine.RegisterScene("Purgatorium", () => new GameObject("Purgatorium"));
             GiveDeathCounter();
             EnemyBase zombie = Enemy(new Vector3(0, 0, 2));
 
@@ -36,7 +35,6 @@ namespace Game.Tests {
         public void WithThePadChosenButUnpluggedAPadShotEndsAndDeathStillLeadsToPurgatory() {
             ChoosePad();
             EnterRoom();
-            if (!Engine.IsSceneRegistered("Purgatorium")) Engine.RegisterScene("Purgatorium", () => new GameObject("Purgatorium"));
             Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
             Padre.Inventory.AddItemWithoutPopup(ItemCode.Pistol, 6);
             Padre.SwitchHandObject(ItemCode.Pistol);
