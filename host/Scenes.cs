@@ -65,11 +65,12 @@ namespace Host {
         }
 
         /// <summary>A room: GameManager (with the prefabs it spawns) beside the room's own script, whose
-        /// saved state goes under the scene's name; its picture shows in the purgatory's mirrors.</summary>
+        /// saved state goes under the scene's name and whose narration file is named after the scene
+        /// (Resources/Narration/Scenes); its picture shows in the purgatory's mirrors.</summary>
         public static Entry Room(string name, Type room) {
             Resources.Hold("Sprites/_SavePointMapPics/" + name, new Sprite { name = name });
             return Scene(name, typeof(GameManager), room).Camera(typeof(CameraFilterPack_Film_ColorPerfection)).Setup<GameManager>(Prefabs.Fill)
-                .Setup<SceneBase>(s => s.ObjectID = name);
+                .Setup<SceneBase>(s => { s.ObjectID = name; s.narrationFileName = name.Substring("Map_".Length); });
         }
 
         /// <summary>What a room's own objects hold: a scene changer's confirm stone is a mesh with a box collider, on the layer that a click leaves the room by;

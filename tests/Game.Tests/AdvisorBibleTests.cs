@@ -4,14 +4,12 @@ using Xunit;
 
 namespace Game.Tests {
     public class AdvisorBibleTests : SceneTest {
-        const string Hint = "The pendulum fits where the globe's water meets the moon.";
+        /// <summary>The hint in the room's narration file.</summary>
+        const string Hint = "The globe hides something. Turn it until it sounds right.";
 
         [Fact]
         public void TheBibleShowsTheRoomsHintOnceItIsActivatedAndCountsItReadWhenClosed() {
-            // The room's narration file holds the hint.
-            Resources.Hold("Narration/Scenes/StudyRoom", new TextAsset(
-                "<narrations><narration id=\"AdvisorBibleHint\" audio=\"\"><ENG>" + Hint + "</ENG></narration></narrations>"));
-            StudyRoom study = LoadRoom<StudyRoom>(r => r.narrationFileName = "StudyRoom");
+            StudyRoom study = LoadRoom<StudyRoom>();
             InGameCanvas canvas = GameManager.Instance.GetInGameCanvas();
             Engine.RunSeconds(1);
             Input.Press(KeyCode.Space);

@@ -30,6 +30,17 @@ namespace Game.Tests {
             Input.Press(KeyCode.Escape);
             Assert.True(Engine.RunUntil(() => Active == "Map_PadresCell", 600));
             Input.Release(KeyCode.Escape);
+            // The cell's chest gives the bag, the letter and the advisor bible, each in a popup; the letter and the bible open to be read.
+            PadresCell cell = Find<PadresCell>();
+            cell.InspectOrUseObject(cell.chestUsable.gameObject);
+            foreach (ItemCode item in new[] { ItemCode.Luggage, ItemCode.BibleLetter, ItemCode.AdvisorBible }) {
+                Assert.True(Engine.RunUntil(() => Player.Instance.inventoryPopupUIRoot.activeSelf, 600));
+                Player.Instance.Inventory.PopupClosed();
+                Engine.Step();
+                if (item == ItemCode.AdvisorBible) Assert.Equal("Take the key from the desk, then leave the cell.", Player.Instance.biblePanelTextUI.text);
+                Player.Instance.CloseReading();
+            }
+            NoExceptions();
             // The cell's door, once the letter is read and the key and the bible are held.
             Player.Instance.NavigateToScene("IntroVideo");
             Assert.True(Engine.RunUntil(() => Active == "IntroVideo", 600));

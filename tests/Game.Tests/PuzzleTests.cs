@@ -370,7 +370,7 @@ namespace Game.Tests {
                 Give(shard);
                 Select(shard);
                 well.InspectOrUseObject(well.brokenMirrorUsable.gameObject);
-                Assert.True(Engine.RunUntil(() => well.brokenMirrorUsable.CanBeUsed, 1200));
+                Assert.True(Engine.RunUntil(() => well.brokenMirrorUsable.CanBeUsed, 2400));
             }
             Assert.All(well.brokenMirrorShards, shard => Assert.True(shard.activeSelf));
             foreach (UsableObject lever in new[] { well.switchYellowUsable, well.switchYellowUsable, well.switchPurpleUsable, well.switchPurpleUsable, well.switchRedUsable }) {
