@@ -25,6 +25,10 @@ namespace Host {
             g.playerPrefab.layer = LayerMask.NameToLayer("Player");
             player.padreMesh.AddComponent<SkinnedMeshRenderer>();
             player.ObjectID = "Player";
+            // Each melee weapon's hurting collider deals its weapon's damage; no value is given anywhere, so each has one plain value.
+            foreach ((GameObject hurting, int damage) in new[] { (player.bareHandHurtingCollider, 10), (player.torchHurtingCollider, 15),
+                (player.crowbarHurtingCollider, 20), (player.macheteHurtingCollider, 25) })
+                hurting.AddComponent<PlayerMeleeWeaponHurtingCollider>().damage = damage;
             Inventory inventory = player.GetComponent<Inventory>();
             // The found-item popup shows under its UI root.
             // The inventory's UI canvas shows under the inventory's root; death hides it there.

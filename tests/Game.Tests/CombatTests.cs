@@ -47,8 +47,7 @@ namespace Game.Tests {
         [Fact]
         public void AHeldClickChargesTheCrowbarSwingAndTheRightButtonBlocks() {
             EnterRoom();
-            var crowbar = Padre.crowbarHurtingCollider.AddComponent<PlayerMeleeWeaponHurtingCollider>();
-            crowbar.damage = 20;
+            var crowbar = Padre.crowbarHurtingCollider.GetComponent<PlayerMeleeWeaponHurtingCollider>();
             Padre.Inventory.AddItemWithoutPopup(ItemCode.Crowbar, 1);
             Equip(KeyCode.Alpha1);
             EnemyBase zombie = Enemy(new Vector3(0, 0, 2));
@@ -71,7 +70,7 @@ namespace Game.Tests {
 
             // The swing meets the enemy: the crowbar's damage grows with the charge.
             Engine.Call(crowbar, "OnTriggerEnter", zombie.GetComponent<Collider>());
-            Assert.Equal(200 - Mathf.RoundToInt(20 * (charge + 0.5f)), zombie.Health);
+            Assert.Equal(200 - Mathf.RoundToInt(crowbar.damage * (charge + 0.5f)), zombie.Health);
             Assert.False(Padre.crowbarHurtingCollider.activeSelf);
 
             // Blocking: the enemy's hit from the front costs one point and never the last one.

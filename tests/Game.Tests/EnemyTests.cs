@@ -62,12 +62,11 @@ namespace Game.Tests {
         [InlineData(typeof(SkullDog))]
         public void AnEnemyKilledByThePlayersHitsDissolvesAndStaysDeadAfterTheRoomIsLeft(Type kind) {
             EnemyBase enemy = null;
-            Room<SceneBase>("Map_WC", room => enemy = Enemy(kind, new Vector3(0, 0, 2.5f), 30));
+            Room<SceneBase>("Map_WC", room => enemy = Enemy(kind, new Vector3(0, 0, 2.5f), 5));
             Material skin = enemy.GetComponentInChildren<SkinnedMeshRenderer>().materials[0];
 
-            // The bare-hand swing: its hurting collider is on and touches the enemy's body.
+            // The bare-hand swing, uncharged (half its damage): its hurting collider is on and touches the enemy's body.
             GameObject hand = Player.Instance.bareHandHurtingCollider;
-            hand.AddComponent<PlayerMeleeWeaponHurtingCollider>().damage = 60;
             Player.Instance.EnableCurrentMeleeWeaponHurtingCollider();
             hand.SendMessage("OnTriggerEnter", enemy.GetComponentInChildren<CapsuleCollider>());
             Assert.False(enemy.IsAlive);
