@@ -118,14 +118,18 @@ namespace Host {
             return root;
         }
 
-        /// <summary>The narration and voice clips that every room loads by name (SceneBase.LoadNarration), as blank clips.</summary>
+        /// <summary>The narration and voice clips that every room loads by name (SceneBase.LoadNarration) and the voice phrases (VoicePhrases), as blank clips.</summary>
         static void NarrationClips() {
             foreach (string id in new[] { "ItsLocked", "EeeCannotOpenIt", "GuessWhatItsLocked", "ThesePeople", "ThankYouMyLord", "AhhPotion",
                 "IFeelBetter", "IWouldRatherNotSwallowDefeat", "SoManyMirrors", "ThisGuysReallyLoveMirrors", "IfILeanClose", "ThisIsAHoleRather",
                 "IFeelAStrange", "SomethingIsMessing", "ItHasToBeThat", "NotAgainItHurts", "ItsNoUse", "YesThisIt", "AreYouSerious",
                 "ThisIsNotTheCorrectMove", "DontMakeMeLaugh", "ThatWasFruitless" })
                 Voice("Narration/Audio/", id);
-            foreach (string id in new[] { "Nothing", "Nothing2", "Empty", "Ahhh" }) Voice("Audio/", id);
+            foreach (string id in new[] { "Nothing", "Nothing2", "Empty", "Ahhh", "HellsBells", "HolyCow", "BeGoneInTheNameOfGod",
+                "AskAndYouShallReceive", "YouAreUnMadeBeast", "Rest1", "DontGetUp", "DieAgain", "YouAreDeadAgain", "BackToTheGrave",
+                "AnotherOneBitesToDust", "Groovy", "ThatsTheBeesKnees", "ItJustNeedAPineOvercoat", "SonOfAMotherlessGoat", "JustAFleshwound",
+                "TheLordIsMyStrenght", "ButYouLordDoNotBeFar" })
+                Voice("Audio/", id);
         }
 
         /// <summary>The pad button icons that ControllerIcons loads by name, as blank sprites.</summary>
