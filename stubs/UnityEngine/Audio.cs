@@ -35,12 +35,13 @@ namespace UnityEngine {
         public float spread { get; set; }
         public int priority { get; set; } = 128;
         public bool ignoreListenerPause { get; set; }
-        public float time { get => isPlaying ? Time.time - playStarted : 0; set { } }
+        public float time { get => isPlaying ? Mathf.Max(0, Time.time - playStarted) : 0; set { } }
         public bool isPlaying => playStarted >= 0 && (loop || playEnds < 0 || Time.time < playEnds) && !paused;
         bool paused;
 
         public void Play() => PlayDelayed(0);
-        public void Play(ulong delay) => PlayDelayed(0);
+        /// <summary>The delay is in samples at 44,100 Hz.</summary>
+        public void Play(ulong delay) => PlayDelayed(delay / 44100f);
         public void PlayDelayed(float delay) {
             paused = false;
             playStarted = Time.time + delay;
