@@ -56,6 +56,13 @@ namespace Rewired {
             return joystick;
         }
 
+        /// <summary>Stand-in's own: unplugs the joystick, takes it from every player and raises
+        /// ControllerDisconnectedEvent.</summary>
+        public static void DetachJoystick(Joystick joystick) {
+            if (!joystickList.Remove(joystick)) return;
+            foreach (Player player in playerList) player.controllers.Remove(joystick);
+            Raise(ControllerDisconnectedEvent, joystick);
+        }
 
         static void Raise(Action<ControllerStatusChangedEventArgs> handlers, Controller controller) {
             if (handlers == null) return;

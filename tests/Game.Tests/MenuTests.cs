@@ -54,6 +54,19 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void UnpluggingThePadTurnsPadNavigationOffAndClearsTheSelection() {
+            Settings.IsControllerInput = true; // chosen in an earlier run
+            Joystick pad = ReInput.AttachJoystick("XBox One pad");
+            MainMenu menu = OpenMenu();
+            menu.startNewGameButton.Select();
+
+            ReInput.DetachJoystick(pad);
+            Assert.False(menu.GetComponent<ControllerNavigationHelper>().enabled);
+            Assert.Null(EventSystem.current.currentSelectedGameObject);
+            NoExceptions();
+        }
+
+        [Fact]
         public void SettingsChosenInTheMenuAreBackAfterARestart() {
             MainMenu menu = OpenMenu();
             menu.AcceptDisplaimer();
