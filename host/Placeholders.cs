@@ -2,7 +2,7 @@
 // blank placeholders: a new GameObject (inactive, as a scene's panels are until the code shows
 // them; a field named ...Prefab gets an empty prefab), a component of the field's type on a new object, or a new asset. Arrays, lists, strings
 // and plain serializable classes get empty values, as Unity's deserialisation gives them. A blank
-// object also holds the engine components that its script looks up with GetComponent (a collider,
+// object also holds the engine components that its script looks up on it with GetComponent (a collider,
 // an animator, an image...), as the object the script was made for does.
 using System;
 using System.Collections;
@@ -79,7 +79,7 @@ namespace Host {
         static Type Concrete(Type t) => t == typeof(Collider) ? typeof(BoxCollider) : t == typeof(Renderer) ? typeof(MeshRenderer)
             : t == typeof(UnityEngine.UI.Graphic) || t == typeof(UnityEngine.UI.MaskableGraphic) ? typeof(UnityEngine.UI.Image) : t;
 
-        /// <summary>The engine component types that GetComponent<T> is called with in the script's own methods.</summary>
+        /// <summary>The engine component types that the script's own methods look up on its own object with GetComponent<T>.</summary>
         static List<Type> LookedUp(Type script) {
             if (lookedUp.TryGetValue(script, out List<Type> found)) return found;
             found = new List<Type>();
@@ -88,8 +88,9 @@ namespace Host {
                     .Cast<MethodBase>().Concat(t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))) {
                     byte[] il = m.GetMethodBody()?.GetILAsByteArray();
                     if (il == null) continue;
-                    for (int i = 0; i + 4 < il.Length; i++) {
-                        if (il[i] != 0x28 && il[i] != 0x6F) continue;
+                    for (int i = 1; i + 4 < il.Length; i++) {
+                        // Only a call on the script itself (this, ldarg.0, just before it): a component looked up on another object is not added here.
+                        if (il[i] != 0x28 && il[i] != 0x6F || m.IsStatic || il[i - 1] != 0x02) continue;
                         MethodBase called;
                         try { called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)); } catch (ArgumentException) { continue; }
                         if (called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent" && mi.DeclaringType == typeof(Component)) {
