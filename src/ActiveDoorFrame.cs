@@ -23,6 +23,10 @@ public class ActiveDoorFrame : MonoBehaviour
         if (!IsActive) {
             Debug.Log(string.Format("{0} is being activated", gameObject.name));
             IsActive = true;
+            if (deactiveEffect != null) {
+                StopCoroutine(deactiveEffect);
+                deactiveEffect = null;
+            }
             activeEffect = StartCoroutine(ActiveEffect());
         }
     }
@@ -60,8 +64,8 @@ public class ActiveDoorFrame : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades out at one unit per second until the amount is below -0.1, then hides the mesh. Both
-    /// coroutines can run at once if the frame is reactivated during the fade.
+    /// Fades out at one unit per second until the amount is below -0.1, then hides the mesh. The
+    /// fade is stopped if the frame is reactivated before it ends.
     /// </summary>
     IEnumerator DeactiveEffect() {
         float t = mat.GetDissolveAmount();
