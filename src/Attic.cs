@@ -450,6 +450,10 @@ public class Attic : SceneBase
         {
             if(Vector3.Distance(Player.Instance.GetAgent().destination, pianoStandingPos.transform.position) > 0.3f)
             {
+                Player.Instance.GetAgent().stoppingDistance = playerInitStoppingDistance;
+                Player.Instance.IsPreparingToAdjustPosition = false;
+                if (Player.Instance.IsDirectCharacterMovement)
+                    Player.Instance.GetAgent().enabled = false;
                 pianoUsableObject.CanBeUsed = true;
                 yield break;
             }
