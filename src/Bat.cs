@@ -246,7 +246,7 @@ public class Bat : EnemyBase
     }
 
     /// <summary>
-    /// The slowDown phase lasts 0.5 s, then patrol restarts in a new Move coroutine.
+    /// The slowDown phase lasts 0.5 s; the Move loop that made the attack goes on patrolling.
     /// </summary>
     IEnumerator BackToPoints()
     {
@@ -254,7 +254,6 @@ public class Bat : EnemyBase
         slowDown = true;
         isAttacking = false;
         yield return new WaitForSeconds(0.5f);
-        move = StartCoroutine(Move());
         slowDown = false;
         yield return new WaitForSeconds(1.5f);
         yield return null;
