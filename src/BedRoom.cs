@@ -351,8 +351,11 @@ public class BedRoom : SceneBase
 
                         PutDollIntoBed();
                         // PutDollIntoBed may already remove the selected doll, so this second call
-                        // removes whichever item is selected after it.
-                        Player.Instance.Inventory.RemoveSelectedItem();
+                        // only removes a doll that is still selected.
+                        if (Player.Instance.IsSelectedItemCodeEquals(ItemCode.Doll))
+                        {
+                            Player.Instance.Inventory.RemoveSelectedItem();
+                        }
                     }
                 }, bedUsableObject.UseDelay(2f));
             }
