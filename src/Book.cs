@@ -33,6 +33,7 @@ public class Book : EnemyBase
     bool slowDown;
     bool playFlySound;
     NavMeshHit navMeshHit;
+    Coroutine moveRoutine;
 
     public override void Awake()
     {
@@ -52,7 +53,7 @@ public class Book : EnemyBase
         wingSound.outputAudioMixerGroup = MusicManager.Instance.sfxAudioGroup;
         attackSound.outputAudioMixerGroup = MusicManager.Instance.sfxAudioGroup;
         anim.Play("Armature_Book_Fly");
-        StartCoroutine(Move());
+        moveRoutine = StartCoroutine(Move());
     }
 
     public override void Update()
@@ -181,6 +182,7 @@ public class Book : EnemyBase
             yield return null;
         }
         yield return null;
+        moveRoutine = null;
     }
 
     IEnumerator BookFalling()
@@ -275,7 +277,10 @@ public class Book : EnemyBase
         slowDown = true;
         {
             yield return new WaitForSeconds(0.5f);
-            StartCoroutine(Move());
+            if (moveRoutine == null)
+            {
+                moveRoutine = StartCoroutine(Move());
+            }
 
 
             slowDown = false;
