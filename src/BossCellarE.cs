@@ -165,6 +165,10 @@ public class BossCellarE : EnemyBase
 
                     Destroy(decalGo, 5f);
                 }
+
+                yield return new WaitForSeconds(rangedAttackInterval);
+
+                isRangedAttacking = false;
             }
             else if (isPlayerInRange && shouldAttack)
             {
@@ -178,8 +182,7 @@ public class BossCellarE : EnemyBase
 
                 yield return new WaitForSeconds(rangedAttackInterval);
 
-                // Only the targeted branch resets isRangedAttacking. After a scatter volley,
-                // Update does not trigger another Attack.
+                // The targeted and scatter branches both reset isRangedAttacking after the interval.
                 isRangedAttacking = false;
             }
 
