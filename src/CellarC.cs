@@ -59,6 +59,7 @@ public class CellarC : SceneBase
 	private Coroutine walkBack;
 
 	private bool isAttackingPlayer = false;
+	private bool isEatingPlayer = false;
 	private bool cageDoorJustOpened = false;
 	private bool isNearCellNarrationPlayed = false;
 
@@ -132,13 +133,21 @@ public class CellarC : SceneBase
 			else
 			{
 				// While attacking, once the player dies every tween on the beast is cancelled so
-				// it stays put and plays the eat animation. This runs again on every frame the
-				// player stays dead.
+				// it stays put and plays the eat animation. This runs once for each death of the
+				// player.
 				if(!Player.Instance.IsAlive)
 				{
-					LeanTween.cancel(skullBeast.gameObject);
-					skullBeast.Animator.SetTrigger("Eat");
-					skullBeast.eating.Play();
+					if(!isEatingPlayer)
+					{
+						isEatingPlayer = true;
+						LeanTween.cancel(skullBeast.gameObject);
+						skullBeast.Animator.SetTrigger("Eat");
+						skullBeast.eating.Play();
+					}
+				}
+				else
+				{
+					isEatingPlayer = false;
 				}
 			}
 
@@ -262,7 +271,7 @@ public class CellarC : SceneBase
 
 						if(Mathf.Abs(angleToPP2) > 10f)
 						{
-							skullBeast.Animator.SetTrigger((angleToPP2 < 0f ? "TurnR" : "TurnL"));
+							skullBeast.Animator.SetTrigger((angleToPP2 < 0f ? "TurnL" : "TurnR"));
 
 							LeanTween.rotateAround(skullBeast.gameObject, Vector3.up, angleToPP2, timeToRot).setDelay(0.1f);
 
