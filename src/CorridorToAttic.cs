@@ -649,9 +649,8 @@ public class CorridorToAttic : SceneBase
             AchievementUnlock("ACH_JOUST_MASTER", 3f);
         }
 
-        // The zombie field is dereferenced without a null check here, unlike the guarded uses in
-        // ApplyStateAfterLoadedItems.
-        if (enemy.gameObject == zombieForCrowbarTraining.gameObject)
+        // The zombie field is null-checked here, as in ApplyStateAfterLoadedItems.
+        if (zombieForCrowbarTraining != null && enemy.gameObject == zombieForCrowbarTraining.gameObject)
         {
             zombieIsBeaten = true;
 
@@ -660,7 +659,7 @@ public class CorridorToAttic : SceneBase
 
 		// A dead training zombie or a random spawned enemy is turned on Y over one second after
 		// death, so the armour is left out of this turn.
-		if (enemy.gameObject == zombieForCrowbarTraining.gameObject || enemy == spawnedRandomEnemy)
+		if ((zombieForCrowbarTraining != null && enemy.gameObject == zombieForCrowbarTraining.gameObject) || enemy == spawnedRandomEnemy)
 		{
 			// Quaternion.y is a component of a unit quaternion, always between -1 and 1, so the
 			// -180 test is always true and negative y turns the body to -100 degrees while zero or
