@@ -31,7 +31,6 @@ public class Creatures : SceneBase
     public override void Start()
     {
         base.Start();
-        StartCoroutine(SpawnCrawler());
     }
 
     public override void Update()
