@@ -172,10 +172,11 @@ public class Crusader : EnemyBase
 
             isAttacked = true;
 
-            // After 4.5 seconds the shot lands regardless of distance; the huge damage value is
-            // meant to be lethal.
+            // After 4.5 seconds, if the shooter is still alive, the shot lands regardless of
+            // distance; the huge damage value is meant to be lethal.
             SuperInvoke.Run(() =>
             {
+                if (this == null || !IsAlive) return;
                 Player.Instance.GetHit(1000000, true);
 
                 pistolFireSound.Play();
