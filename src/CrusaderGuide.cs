@@ -100,7 +100,11 @@ public class CrusaderGuide : MonoBehaviour
             // The delayed callback can fire after destruction; the Unity null check skips starting
             // a coroutine then.
             if (this != null)
+            {
+                isAlive = true;
+                isWalking = false;
                 move = StartCoroutine(Move());
+            }
 
         }, delay);
     }
@@ -203,6 +207,7 @@ public class CrusaderGuide : MonoBehaviour
                 openDoor = false;
                 animator.SetTrigger("UseHand");
                 animator.SetBool("Walk", false);
+                StopMove(0f);
                 StartToMove(9.0f);
             }
         }
