@@ -35,6 +35,7 @@ public class Damnation : EnemyBase
     {
         base.Start();
         hitTriggerName = "Hit1";
+        StartCoroutine(Patrolling());
         shouldThrow = true;
         ShouldPlayKillVoicePhrase = false;
     }
