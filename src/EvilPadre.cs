@@ -99,13 +99,13 @@ public class EvilPadre : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps MoveToNextPoint, waits, then clears isWalking so the next pass advances again. The
-    /// isIdle branch runs only while isWalking is true, which the wait-and-clear above rules out.
+    /// Steps MoveToNextPoint, waits, then clears isWalking so the next pass advances again. Once
+    /// isIdle is set the stepping branch is skipped and the isIdle branch stops the walk animation.
     /// </summary>
     IEnumerator Move() {
         while (isAlive) {
 
-            if (!isWalking) {
+            if (!isWalking && !isIdle) {
                 MoveToNextPoint();
                 yield return new WaitForSeconds(reachLastPoint);
                 isWalking = false;
