@@ -118,6 +118,7 @@ public static class GameState
             if (writer == null)
             {
                 Debug.LogError("Could not create ES2 writer!");
+                return false;
             }
             else
             {
@@ -149,8 +150,7 @@ public static class GameState
         }
 
         Debug.Log("GameState.SaveToDisk finished : " + path);
-        // Returns true even when no writer could be created, so callers cannot detect that case
-        // from the result.
+        // Returns true only once a writer was created and the file was written.
         return true;
     }
 
@@ -169,6 +169,7 @@ public static class GameState
                 if (reader == null)
                 {
                     Debug.LogError("Could not create ES2 reader!");
+                    return false;
                 }
                 else
                 {
