@@ -28,7 +28,9 @@ public class HighlightFix : MonoBehaviour, IPointerEnterHandler, IDeselectHandle
 					EventSystem.current.SetSelectedGameObject(null);	// this is important -> https://docs.unity3d.com/2017.1/Documentation/Manual/script-EventSystem.html
 					toggle.Select();
 					toggle.OnSelect(null);
-					toggle.colors = new ColorBlock { normalColor = toggle.colors.highlightedColor };
+					var toggleColors = toggle.colors;
+					toggleColors.normalColor = toggleColors.highlightedColor;
+					toggle.colors = toggleColors;
  				}
 		}
 	}
