@@ -192,8 +192,9 @@ public class IntroDream : MonoBehaviour
             subtitleText.alignment = TextAlignmentOptions.Top;
             subtitleText.fontSize = 20f;
             subtitleText.text = TextAssetsManager.GetText(id);
-            // Each line schedules its own clear; an earlier pending clear can still blank a newer
-            // line if its timer fires later.
+            // Each line schedules its own clear; an earlier pending clear is cancelled so it
+            // cannot blank a newer line.
+            CancelInvoke("ClearSubtitleText");
             Invoke("ClearSubtitleText", duration);
         }
     }
