@@ -550,7 +550,7 @@ public class InventoryCanvas : MonoBehaviour
         }
         // Closing keys are polled every frame regardless of selection; closing is ignored while
         // user control is disabled.
-        if (Input.GetMouseButtonDown(1) || Input.GetKeyDown(KeyCode.Escape) || Player.Instance.GetInputAction("Back") || Input.GetKeyDown(KeyCode.I) || 
+        if (Input.GetMouseButtonDown(1) || Input.GetKeyDown(KeyCode.Escape) || (Player.Instance != null && Player.Instance.GetInputAction("Back")) || Input.GetKeyDown(KeyCode.I) || 
             Input.GetKeyDown(KeyCode.LeftAlt) || Input.GetKeyDown(KeyCode.RightAlt))
         {
             if (!GameManager.Instance.UserControlDisabled)
@@ -562,7 +562,7 @@ public class InventoryCanvas : MonoBehaviour
 
         // The developer panel toggles on Left Shift and only refreshes its scene, health and death
         // counter labels while visible.
-        if(Player.Instance.IsInDEVMode)
+        if(Player.Instance != null && Player.Instance.IsInDEVMode)
         {
             if(DEVStuffsPanel.activeSelf)
             {
