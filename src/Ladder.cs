@@ -91,7 +91,7 @@ public class Ladder : MonoBehaviour
                 StartCoroutine(EndClimbing(0.5f));
             }
 
-            if (ShouldClimbDown)
+            if (ShouldClimbDown && ledderEndDownCollider != null)
             {
                 if (Player.Instance.transform.position.y < ledderEndDownCollider.transform.position.y)
                 {
@@ -188,6 +188,7 @@ public class Ladder : MonoBehaviour
         Player.Instance.IsOnLadder();
         // This starting height is what the stuck check in Update compares against.
         playerStartYPos = Player.Instance.transform.position.y;
+        resetClimbTime = 4f;
         shouldCheckClimbing = true;
     }
 
