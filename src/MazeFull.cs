@@ -281,13 +281,13 @@ public class MazeFull : SceneBase
         // SaveStateToMemory always writes both.
         fountainUsableObject.Deactivated = (bool)savedState["Fountain"];
         fountainEntranceUsableObject.Deactivated = (bool)savedState["FountainEntrance"];
-        // An opened fountain restores the full open look; otherwise a used entrance only enables
-        // the scene changer.
+        // An opened fountain restores the full open look; a used entrance also enables the
+        // scene changer.
         if (fountainUsableObject.Deactivated)
         {
             FountainOpenState();
         }
-        else if (fountainEntranceUsableObject.Deactivated)
+        if (fountainEntranceUsableObject.Deactivated)
         {
             sceneChangerToUnderGarden.SetActive(true);
         }
@@ -396,6 +396,10 @@ public class MazeFull : SceneBase
         padreMapMarker.transform.position = new Vector3(0, -100f, 0);
         normalCam.GetComponent<FoW.FogOfWar>().enabled = true;
         mapCamRoot.SetActive(false);
+        foreach (var item in camColliders)
+        {
+            item.gameObject.SetActive(true);
+        }
         // Returns to the follow position directly, using the same 7-unit z offset as Update.
         normalCam.transform.position = new Vector3(Player.Instance.transform.position.x, normalCamYPos, Player.Instance.transform.position.z + 7);
         normalCam.transform.rotation = normalCamRot;
