@@ -867,12 +867,11 @@ public class MirrorWorldWell : SceneBase
         // line up.
         for (int i = 0; i < portalUsables.Length; i++)
         {
-            // This compares a GameObject with UsableObject fields, so whether it ever matches
-            // depends on how the equality between the two types resolves, not on what these names
-            // suggest.
-            if (selectedPortal == b2Portal ||
-                selectedPortal == e1Portal ||
-                selectedPortal == g1Portal)
+            // This compares the selected GameObject with the GameObjects of the b2, e1 and g1
+            // portals.
+            if (selectedPortal == b2Portal.gameObject ||
+                selectedPortal == e1Portal.gameObject ||
+                selectedPortal == g1Portal.gameObject)
 
             {
                 if (Player.Instance.IsSelectedItemCodeEquals(ItemCode.EmpoweredMirror2))
@@ -907,10 +906,8 @@ public class MirrorWorldWell : SceneBase
         }
         yield return new WaitForSeconds(1f);
         Player.Instance.transform.position = pos.position;
-        // pos.rotation.z is likewise a quaternion component between -1 and 1 and is used here as a
-        // yaw in degrees, so the player ends up facing roughly 0 degrees whatever the destination
-        // transform says.
-        Player.Instance.transform.rotation = Quaternion.Euler(0f, pos.rotation.z, 0f);
+        // The player takes the yaw of the destination transform, in degrees.
+        Player.Instance.transform.rotation = Quaternion.Euler(0f, pos.eulerAngles.y, 0f);
         if (!Player.Instance.IsDirectCharacterMovement)
         {
             agent.enabled = true;
