@@ -44,8 +44,8 @@ public class MouseLook : MonoBehaviour {
             rotationY += Input.GetAxis("Mouse Y") * sensitivityY;
             rotationY = Mathf.Clamp (rotationY, minimumY, maximumY);
 
-            // In this single-axis mode the value is written to the z angle, not x.
-            transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, rotationY);
+            // In this single-axis mode the value is written to the x angle, negated as above.
+            transform.localEulerAngles = new Vector3(-rotationY, transform.localEulerAngles.y, 0);
         }
     }
 
