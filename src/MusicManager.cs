@@ -128,7 +128,7 @@ public class MusicManager : MonoBehaviour
 
     private AudioMixerSnapshot currentSnapshot;
 
-    private float targetVolume;
+    private float targetVolume = 1f;
 
     private float combatThemeTargetVolume;
 
@@ -258,14 +258,14 @@ public class MusicManager : MonoBehaviour
     {
         bool gotIt = false;
 
-        // Keeps picking until the clip differs from the current one; with a single clip that
-        // equals the current one this never ends, and an empty list throws.
+        // Keeps picking until the clip differs from the current one, or takes the only clip when
+        // the list has just one; an empty list throws.
         if (playCrawlerMusic)
         {
             while (!gotIt)
             {
                 AudioClip selectedMusicClip = crawlerMusicClips[UnityEngine.Random.Range(0, crawlerMusicClips.Count)];
-                if (inGameMusic.clip != selectedMusicClip)
+                if (inGameMusic.clip != selectedMusicClip || crawlerMusicClips.Count == 1)
                 {
                     inGameMusic.clip = selectedMusicClip;
                     gotIt = true;
@@ -286,7 +286,7 @@ public class MusicManager : MonoBehaviour
             while (!gotIt)
             {
                 AudioClip selectedMusicClip = normalInGameBgMusicClips[UnityEngine.Random.Range(0, normalInGameBgMusicClips.Count)];
-                if (inGameMusic.clip != selectedMusicClip)
+                if (inGameMusic.clip != selectedMusicClip || normalInGameBgMusicClips.Count == 1)
                 {
                     inGameMusic.clip = selectedMusicClip;
                     gotIt = true;
