@@ -216,7 +216,7 @@ public class Office : SceneBase
                 EnableCameraPath(cameraPath2);
                 StartCoroutine(DialogueAfterBone());
             }
-            if (Player.Instance.Inventory.HasItem(ItemCode.Heart) && Player.Instance.GetFromPersistentMemory("BoneDialogEnded") != null)
+            if (Player.Instance.Inventory.HasItem(ItemCode.Heart) && Player.Instance.GetFromPersistentMemory("BoneDialogEnded") != null && Player.Instance.GetFromPersistentMemory("BoltDialogEnded") == null)
             {
                 EnableCameraPath(cameraPath3);
                 StartCoroutine(DialogueAfterHeart(false));
@@ -1119,6 +1119,7 @@ public class Office : SceneBase
         // This flag is saved and makes later loads skip every dialogue and go to
         // OpenedPortalState.
         isBenedictusLeavedPortal = true;
+        showPistol = false;
 
 
 
@@ -1126,6 +1127,7 @@ public class Office : SceneBase
         PlayNarration("RunYouFool", 3f);
 
         yield return new WaitForSeconds(5f);
+        pistolInDialogue = false;
         mixtureUsable.CanBeUsed = true;
         GameManager.Instance.EnableUserControl();
         EnableCamViewColliders();
