@@ -259,6 +259,18 @@ public class Pantry : SceneBase
 
                     }, tableUsable.UseDelay());
                 }
+                else if (Player.Instance.IsSelectedItemCodeEquals(ItemCode.MeatBucket))
+                {
+                    Player.Instance.Inventory.RemoveSelectedItem();
+                    SuperInvoke.Run(() =>
+                    {
+
+                        meatBucket.SetActive(true);
+                        pantryMonster.ShouldGetTheFood();
+                        tableUsable.CanBeUsed = true;
+
+                    }, tableUsable.UseDelay());
+                }
                 else if (Player.Instance.IsSelectedItemCodeEquals(ItemCode.CoalHot))
                 {
                     Player.Instance.Inventory.RemoveSelectedItem();
