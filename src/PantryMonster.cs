@@ -108,7 +108,7 @@ public class PantryMonster : EnemyBase
         }
 
         // If player enter the collider AND is not in the middle of any pull or bite or get food action and is in range than start pull
-        if (inDanger && !isPulling && Vector3.Distance(playerDetector.transform.position, Player.Instance.TorsoForIKTarget.position) < 3 && !isBiten && !isPulling && !shouldGetTheFood)
+        if (inDanger && !isPulling && tentacleAnimator.GetBool("ToungeOut") && Vector3.Distance(playerDetector.transform.position, Player.Instance.TorsoForIKTarget.position) < 3 && !isBiten && !isPulling && !shouldGetTheFood)
         {
             // isPulling is set after Pull() so this check stays false on later frames while the
             // tween runs. Bite or EnablePlayerAfterBite clears it again.
@@ -449,6 +449,8 @@ public class PantryMonster : EnemyBase
                 Player.Instance.GetComponent<Animator>().SetBool("Pulled", false);
                 isPulling = false;
                 LeanTween.cancel(Player.Instance.gameObject);
+                Player.Instance.EnablePlayerMovement();
+                GameManager.Instance.EnableUserControl();
                 // Direct character controll (<see cref="Player.IsDirectCharacterMovement"/> or indirect navmesh agent controll
                 if (Player.Instance.IsDirectCharacterMovement)
                 {
