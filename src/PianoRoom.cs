@@ -28,6 +28,7 @@ public class PianoRoom : SceneBase {
 	Quaternion normalCamRot;
 
 	bool isPlayingOnThePiano;
+	bool videoWasPlaying;
 
 	AudioSource pianoSound;
 
@@ -264,11 +265,13 @@ public class PianoRoom : SceneBase {
 	}
 
 	public override void Paused () {
+		videoWasPlaying = videoPlayer.isPlaying;
 		videoPlayer.Pause ();
 	}
 
 	public override void UnPaused () {
-		videoPlayer.Play ();
+		if (videoWasPlaying)
+			videoPlayer.Play ();
 	}
 
 }
