@@ -10,7 +10,7 @@ public partial class Player : ObjectBase
     {
         if (GameManager.Instance.CurrentMode == GamePlayMode.InGame)
         {
-            if ((characterController.collisionFlags & CollisionFlags.Above) != CollisionFlags.None)
+            if ((characterController.collisionFlags & CollisionFlags.Sides) != CollisionFlags.None)
             {
                 // Only hits more than 1.5 step heights above the feet count, so stepping on low
                 // ledges does not cancel movement.
