@@ -306,6 +306,7 @@ public partial class Player : ObjectBase
                             if (useWhenCanCoroutine != null)
                             {
                                 StopCoroutine(useWhenCanCoroutine);
+                                isPreparingForUsing = false;
                             }
 
                             if (itemInUse == ItemCode.Torch || itemInUse == ItemCode.Crowbar || itemInUse == ItemCode.Machete || IsDemonMode)
