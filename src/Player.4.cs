@@ -898,6 +898,7 @@ public partial class Player : ObjectBase
         if( itemInUse != ItemCode.Pistol )
         {
             Debug.Log( "FireWithPistol() called without using Pistol item!" );
+            shootInitiated = false;
             return;
         }
 
@@ -1018,6 +1019,7 @@ public partial class Player : ObjectBase
         if( itemInUse != ItemCode.Rifle )
         {
             Debug.Log( "FireWithRifleControllerInput() called without using Rifle item!" );
+            shootInitiated = false;
             return;
         }
 
@@ -1053,6 +1055,7 @@ public partial class Player : ObjectBase
         if( itemInUse != ItemCode.Pistol )
         {
             Debug.Log( "FireWithPistolControllerInput() called without using Pistol item!" );
+            shootInitiated = false;
             return;
         }
 
@@ -1086,6 +1089,7 @@ public partial class Player : ObjectBase
         if( itemInUse != ItemCode.Crossbow )
         {
             Debug.Log( "FireWithCrossbowControllerInput() called without using Crossbow item!" );
+            shootInitiated = false;
             return;
         }
 
