@@ -932,7 +932,7 @@ public partial class Player : ObjectBase
             if (GameState.IsGameLoaded)
             {
                 PersistentStateHelper.TargetScenePlayerStartPosition = transform.position;
-                PersistentStateHelper.TargetScenePlayerStartYRotation = transform.rotation.y;
+                PersistentStateHelper.TargetScenePlayerStartYRotation = transform.eulerAngles.y;
             }
             // -1 means no resurrection is pending. Any other value replaces the saved health.
             if (GameState.PlayerHealthAfterResurrection != -1)
