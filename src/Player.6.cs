@@ -84,8 +84,11 @@ public partial class Player : ObjectBase
         else
         {
             inventoryUICanvas.SetActive(true);
-            // Assumes an item is still selected whenever the inventory was open.
-            inventory.SelectedItem.inventoryDisplayObject.SetActive(true);
+            // Shows the selected item again, if one was selected when the inventory was open.
+            if (inventory.SelectedItem != null)
+            {
+                inventory.SelectedItem.inventoryDisplayObject.SetActive(true);
+            }
         }
         if (readingItemCode == ItemCode.AdvisorBible && scene.IsAdvisorBibleInfoActive && !scene.IsAdvisorBibleInfoAlreadyRead)
         {
@@ -547,7 +550,10 @@ public partial class Player : ObjectBase
             // Setting the previous scene name before leaving the scene, so like that if it is a mirror then it can load relatively properly the proper scene.
             PersistentStateHelper.PreviousSceneName = SceneManager.GetActiveScene().name;
 
-            scene.LeavingScene();
+            if (scene != null)
+            {
+                scene.LeavingScene();
+            }
 
             // Every object saves its state before the scene unloads; doing this after the load
             // would lose it.
