@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Deals melee damage to each enemy collider once per activation; enabling the weapon collider
-/// starts a new attack and clears the list of colliders already hit.
+/// Deals melee damage to each enemy once per activation; enabling the weapon collider starts a
+/// new attack and clears the list of enemies already hit.
 /// </summary>
 public class PlayerMeleeWeaponHurtingCollider : MonoBehaviour {
 
@@ -38,10 +38,10 @@ public class PlayerMeleeWeaponHurtingCollider : MonoBehaviour {
 
     private void CheckToHurtEnemy(Collider collider) {
         if (collider.gameObject.layer == LayerHelper.EnemyLayer || collider.gameObject.layer == LayerHelper.EnemyHeadLayer || collider.gameObject.layer == LayerHelper.EnemyBodyLayer) {
-            // Tracking is per collider object, so an enemy whose head and body colliders are both
-            // touched is added twice and can take two hits in one swing.
-            if (!enemiesContactedAtCurrentAttack.Contains(collider.gameObject)) {
-                enemiesContactedAtCurrentAttack.Add(collider.gameObject);
+            // Tracking is per enemy root object, so an enemy whose head and body colliders are both
+            // touched is added once and takes one hit in one swing.
+            if (!enemiesContactedAtCurrentAttack.Contains(collider.gameObject.transform.root.gameObject)) {
+                enemiesContactedAtCurrentAttack.Add(collider.gameObject.transform.root.gameObject);
                 // The enemy component is looked up on the root, because the touched collider may
                 // sit on a child such as the head or body.
                 EnemyBase enemy = collider.gameObject.transform.root.gameObject.GetComponent<EnemyBase>();
