@@ -72,7 +72,7 @@ public class PurgatoriumMirror : MonoBehaviour
             color = spriteGlow.glowMasks[0].glowTint;
             color.a = currentA;
             spriteGlow.glowMasks[0].glowTint = color;
-            currentA += Time.deltaTime * rate;
+            currentA = Mathf.MoveTowards(currentA, target, Time.deltaTime * Mathf.Abs(rate));
             yield return null;
         }
     }
