@@ -79,9 +79,9 @@ public class RadiusDamageCollider : MonoBehaviour
 		}
 		else
 		{
-			// Any distance under 1 gives 90. Otherwise the whole metres are multiplied by 10, so
-			// 2.7 gives 20 and 5.2 gives 50.
-			calculatedDamage = ((int)distanceToDamageOrigin) * 10;
+			// Any distance under 1 gives 90. Otherwise 10 per whole metre is taken off 90, so
+			// 2.7 gives 70 and 5.2 gives 40, never going below 0.
+			calculatedDamage = Mathf.Max(0, 90 - ((int)distanceToDamageOrigin) * 10);
 		}
 		
 		return calculatedDamage;
