@@ -394,16 +394,16 @@ public class Roof : SceneBase {
 
 
 	/// <summary>
-	/// During the heart cutscene, zombies that are on the ground and not melee attacking are told
-	/// to attack. After cutSceneHeartDuration the same array is checked again; destroyed entries
-	/// are skipped by the null check.
+	/// During the heart cutscene, zombies that are on the ground and melee attacking are stopped.
+	/// After cutSceneHeartDuration the same array is checked again and idle ground zombies are told
+	/// to attack; destroyed entries are skipped by the null check.
 	/// </summary>
 	IEnumerator PauseZombieAttack(){
 		var zombies = FindObjectsOfType<Zombie>();
 		for(int i = 0;i<zombies.Length;i++){
 			var z = zombies[i];
-			if(z != null && z.shouldClimb == false && z.IsMeleeAttackPlayerRunning == false){
-				z.AttackPlayer();
+			if(z != null && z.shouldClimb == false && z.IsMeleeAttackPlayerRunning == true){
+				z.StopMeleeAttackPlayer();
 			}
 		}
 
@@ -413,7 +413,7 @@ public class Roof : SceneBase {
 		for(int i = 0;i<zombies.Length;i++){
 			var z = zombies[i];
 			if(z != null && z.shouldClimb == false && z.IsMeleeAttackPlayerRunning == false){
-				z.StopMeleeAttackPlayer();
+				z.AttackPlayer();
 			}
 		}
 
