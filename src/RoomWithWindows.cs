@@ -71,6 +71,7 @@ public class RoomWithWindows : SceneBase
     private bool shouldFlash;
 
     private bool wasDetektiveZoomed;
+    private bool isCaseSolveQueued;
 
     public override void Awake()
     {
@@ -105,11 +106,11 @@ public class RoomWithWindows : SceneBase
     {
         base.Update();
 
-        // Stays true every frame until the full-screen puzzle ends, so a delayed solve is queued
-        // on each frame in that window; CaseSolved restarts the CaseSolvedFlashing coroutine each
-        // time, so only the last one runs to the end.
-        if (isKnifePuzzleActive && isLostDiaryUsed && isKnifeUsed)
+        // Stays true every frame until the full-screen puzzle ends, so the delayed solve is queued
+        // only once in that window.
+        if (isKnifePuzzleActive && isLostDiaryUsed && isKnifeUsed && !isCaseSolveQueued)
         {
+            isCaseSolveQueued = true;
             SuperInvoke.Run(() =>
             {
                 GameManager.Instance.EndFullScreenPuzzle();
