@@ -312,6 +312,10 @@ public class SceneChanger : MonoBehaviour
                 if (IsRemotelyActive)
                 {
                     IsRemotelyActive = false;
+                    StopAllCoroutines();
+                    LeanTween.cancel(confirmToLeave);
+                    isMoving = false;
+                    confirmToLeave.transform.rotation = confirmActiveRot;
                     SetToDeactivatedState();
                 }
             }
