@@ -436,6 +436,10 @@ public class SecretLab : SceneBase
         // Fixed 10 s cutscene length. Skipping stops this coroutine, so SkipCutsceneChecker has to
         // do the same clean-up itself.
         yield return new WaitForSeconds(10f);
+        if (this.skipCutsceneCheckerCoroutine != null)
+        {
+            StopCoroutine(this.skipCutsceneCheckerCoroutine);
+        }
         GameManager.Instance.EnableUserControl();
         if (camAnim != null)
         {
