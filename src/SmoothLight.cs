@@ -13,6 +13,8 @@ public class SmoothLight : MonoBehaviour
 	private Light light;
 	
 	private bool shouldSmooth;
+
+	private float smoothStartTime;
 	
 	private void Start () 
 	{
@@ -26,7 +28,7 @@ public class SmoothLight : MonoBehaviour
 	{
 		if (shouldSmooth)
 		{
-			light.intensity = Mathf.Lerp(currentIntesity, smoothTarget, Time.time / smoothSpeed);
+			light.intensity = Mathf.Lerp(currentIntesity, smoothTarget, (Time.time - smoothStartTime) / smoothSpeed);
 		}
 	}
 	
@@ -37,6 +39,7 @@ public class SmoothLight : MonoBehaviour
 	{
 		smoothTarget = targetIntensity;
 		smoothSpeed = speed;
+		smoothStartTime = Time.time;
 		shouldSmooth = true;
 	}
 }
