@@ -18,8 +18,8 @@ public class Spider : EnemyBase
     {
         base.Awake();
         deadSoundEffect = gameObject.AddComponent<AudioSource>();
-        // The dead-sound source is given the move clip; deadSoundEffectClip is not used.
-        deadSoundEffect.clip = moveSoundClip;
+        // The dead-sound source is given the configured death clip.
+        deadSoundEffect.clip = deadSoundEffectClip;
 
         moveSound = gameObject.AddComponent<AudioSource>();
         moveSound.clip = moveSoundClip;
