@@ -120,7 +120,7 @@ public class Stairs1 : SceneBase
                                            }
                                    }
                         }
-                        else if(!isInToungeOutDown)
+                        else if(IsLookingAt(toungeObject) || !isInToungeOutDown)
                         {
                                    tounge.SetBool("NyelvKi", false);
                                    toungeSoundPlayed = false;
@@ -144,7 +144,7 @@ public class Stairs1 : SceneBase
                                                  }
                                          }
                         }
-                        else if(!isInToungeOutUp)
+                        else if(IsLookingAt(toungeObject) || !isInToungeOutUp)
                         {
                                 tounge.SetBool("NyelvKi", false);
                                    toungeSoundPlayed = false;
