@@ -525,7 +525,7 @@ public class Zombie : EnemyBase
                 {
                     // While attacking, the current state replays from its start instead of using
                     // the QuickHit trigger.
-                    var state = animator.GetCurrentAnimatorStateInfo(-1);
+                    var state = animator.GetCurrentAnimatorStateInfo(0);
                     animator.Play(state.shortNameHash, -1, 0f);
                 }
                 else
