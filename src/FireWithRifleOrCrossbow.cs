@@ -9,7 +9,7 @@ public class FireWithRifleOrCrossbow : StateMachineBehaviour
     	// Marks the last hit as ranged before firing.
     	Player.Instance.IsLastWeaponForEnemyHitMelee = false;
     	// Fires only for a rifle or crossbow in hand, choosing the controller or other input
-    	// variant; any other item fires nothing.
+    	// variant; any other item fires nothing, and FireWithRifle only ends the shot.
     	if (Player.Instance.ItemInHand == ItemCode.Rifle)
     	{
     		if (Settings.IsControllerInput)
@@ -31,6 +31,10 @@ public class FireWithRifleOrCrossbow : StateMachineBehaviour
 			{
 				Player.Instance.FireWithCrossbow();
 			}
+		}
+		else
+		{
+			Player.Instance.FireWithRifle();
 		}
 	}
 }
