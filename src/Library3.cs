@@ -250,6 +250,7 @@ public class Library3 : SceneBase
         EnableCamViewColliders();
         cameraPath.SetActive(false);
         GameManager.Instance.EnableUserControl();
+        StopCoroutine(skipCutsceneCheckerCoroutine);
         yield return null;
     }
 
