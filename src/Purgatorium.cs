@@ -390,7 +390,7 @@ public class Purgatorium : MonoBehaviour {
 			currentColor = padreGlow.glowMasks [0].glowTint;
 			currentColor.a = currentA;
 			padreGlow.glowMasks [0].glowTint = currentColor;
-			currentA += Time.deltaTime * rate;
+			currentA = Mathf.MoveTowards (currentA, target, Time.deltaTime * Mathf.Abs (rate));
 			yield return null;
 		}
 	}
