@@ -65,8 +65,8 @@ using Rewired;
 			if (!isInitialized)
 			{
 				Debug.Log("Settings.Init started");
-				// Load returns false only when StorageManager is missing, so Init stays
-				// uninitialized and a later call can retry.
+				// Load returns false when StorageManager is missing or gives no reader, so Init
+				// stays uninitialized and a later call can retry.
 				if (Load())
 				{
 					// Checked after Load, so this branch runs only on first run, when Load has
@@ -161,10 +161,10 @@ using Rewired;
 			{
 				using (ES2Reader es2Reader = StorageManager.Instance.GetES2Reader("Settings"))
 				{
-					// A null reader leaves every field at its previous value, yet Load still
-					// returns true below.
+					// A null reader leaves every field at its previous value, and Load returns false.
 					if(es2Reader == null) {
 						Debug.LogError("Settings.Load: StorageManager GetES2Reader returned null for 'Settings'!");
+						return false;
 					} else {
 						// Loaded volumes are assigned to the fields directly, so the property
 						// clamps are not applied to stored values.
