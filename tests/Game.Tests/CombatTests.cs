@@ -92,6 +92,34 @@ namespace Game.Tests {
         }
     
 
+        [Fact]
+        public void AMacheteSwingThatMeetsTheHeadAndTheBodyHurtsTheEnemyOnce() {
+            EnterRoom();
+            var machete = Padre.macheteHurtingCollider.GetComponent<PlayerMeleeWeaponHurtingCollider>();
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Machete, 1);
+            Equip(KeyCode.Alpha1);
+            EnemyBase zombie = Enemy(new Vector3(0, 0, 2));
+            zombie.lowMeleeAttacksShouldUsedOnMe = true;
+
+            PointAt(Body(zombie));
+            Engine.Step();
+            Input.Press(KeyCode.Mouse0);
+            Engine.RunSeconds(0.5f);
+            Input.Release(KeyCode.Mouse0);
+            Engine.Step();
+            float charge = Padre.MeleeAttackStrenghtTime;
+            Animate<MeleeAttack>();
+            Assert.True(Engine.RunUntil(() => Padre.macheteHurtingCollider.activeSelf, 60));
+
+            // The blade goes through the body, then, further on in the same low swing, the head.
+            Engine.Call(machete, "OnTriggerEnter", zombie.GetComponent<Collider>());
+            Engine.RunSeconds(0.55f);
+            Assert.True(Padre.macheteHurtingCollider.activeSelf);
+            Engine.Call(machete, "OnTriggerEnter", zombie.transform.Find("Head").GetComponent<Collider>());
+            Assert.Equal(200 - Mathf.RoundToInt(machete.damage * (charge + 0.5f)), zombie.Health);
+            NoExceptions();
+        }
+
         /// <summary>Aims at a spot for a while, then clicks: the fire animation starts.</summary>
         static void AimAndShoot<TFire>(Vector3 spot, float seconds) where TFire : StateMachineBehaviour {
             PointAt(spot);
@@ -145,6 +173,32 @@ namespace Game.Tests {
             NoExceptions();
         }
     
+
+        [Fact]
+        public void AShotWhosePistolWasPutAwayMeanwhileLetsTheNextAimStart() {
+            EnterRoom();
+            Padre.Inventory.AddItemWithoutPopup(ItemCode.Pistol, 2);
+            EnemyBase zombie = Enemy(new Vector3(0, 0, 4.5f), 400);
+            Equip(KeyCode.Alpha1);
+            PointAt(Body(zombie));
+            Engine.RunSeconds(3);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Input.Release(KeyCode.Mouse0);
+            Assert.True(PadreAnimator.IsTriggerSet("FireWithPistol"));
+
+            // The pistol is put away before the shot's animation comes: nothing is shot.
+            Key(KeyCode.Alpha1);
+            Assert.Equal(ItemCode.None, Padre.ItemInHand);
+            Animate<FireWithPistol>();
+            Assert.Equal(400, zombie.Health);
+
+            // Taken out again, it aims at the enemy and shoots.
+            Equip(KeyCode.Alpha1);
+            AimAndShoot<FireWithPistol>(Body(zombie), 3);
+            Assert.Equal(350, zombie.Health);
+            NoExceptions();
+        }
 
         /// <summary>
         /// Aiming on the enemy from its first frame on (the padre already holds the weapon turned to

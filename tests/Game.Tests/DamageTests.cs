@@ -31,6 +31,36 @@ namespace Game.Tests {
         }
     
 
+        /// <summary>A blast whose growing sphere reaches the padre at a distance; it is gone before the next.</summary>
+        static int BlastDamageAt(float distance) {
+            Padre.Health = 100;
+            RadiusDamageCollider blast = null;
+            Engine.Build(() => {
+                var go = new GameObject("Blast");
+                go.transform.position = Padre.transform.position + new Vector3(0, 0, distance);
+                go.AddComponent<SphereCollider>().isTrigger = true;
+                blast = go.AddComponent<RadiusDamageCollider>();
+                blast.radius = 10;
+                blast.speed = 10;
+                blast.damagePlayer = true;
+            });
+            Engine.Step();
+            Engine.Call(blast, "OnTriggerEnter", Padre.GetComponent<CapsuleCollider>());
+            Object.Destroy(blast.gameObject);
+            Engine.RunSeconds(2.5f);
+            return 100 - Padre.Health;
+        }
+
+        [Fact]
+        public void ABlastHurtsThePadreLessTheFurtherHeStandsFromIt() {
+            EnterRoom();
+            int near = BlastDamageAt(2.5f);
+            int far = BlastDamageAt(6.5f);
+            Assert.True(near > 0);
+            Assert.True(far < near, $"near {near}, far {far}");
+            NoExceptions();
+        }
+
         [Fact]
         public void WithThePadChosenButUnpluggedAPadShotEndsAndDeathStillLeadsToPurgatory() {
             ChoosePad();

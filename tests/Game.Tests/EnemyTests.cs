@@ -1,5 +1,6 @@
 using System;
 using BeautifulDissolves;
+using Generics.Dynamics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
@@ -326,6 +327,66 @@ namespace Game.Tests {
             zombie.GetHit(Player.Instance.transform.position, 1000);
             Engine.Step();
             Assert.False(bar.gameObject.activeSelf);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void ABatFliesBackOnItsPathAfterABiteAndOnceHitNoLongerFlies() {
+            // A seed under which one of its first legs, a 1-in-20 roll each, turns into a dive at the player.
+            UnityEngine.Random.InitState(3);
+            Bat bat = null;
+            Room<SceneBase>("Map_WC", room => bat = Enemy<Bat>(new Vector3(0, 3, 10), fields: b => {
+                b.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+                b.gameObject.AddComponent<Animation>();
+                b.isAlive = true;
+                b.path = Array.ConvertAll(new[] { new Vector3(0, 3, 10), new Vector3(12, 3, 10), new Vector3(12, 3, 22), new Vector3(0, 3, 22) }, p => {
+                    var point = new GameObject("PathPoint").transform;
+                    point.position = p;
+                    return point;
+                });
+            }));
+
+            Assert.True(Engine.RunUntil(() => Player.Instance.Health < 100, 6000));
+            Assert.Equal(95, Player.Instance.Health);
+            Engine.RunSeconds(3);
+            Vector3 after = bat.transform.position;
+            Engine.RunSeconds(3);
+            Assert.NotEqual(after, bat.transform.position);
+
+            // Hit, it drops: the leg it was flying ends and no other starts.
+            bat.GetHit(Player.Instance.transform.position, 100);
+            Engine.RunSeconds(3);
+            Vector3 fallen = bat.transform.position;
+            Engine.RunSeconds(10);
+            Assert.Equal(fallen, bat.transform.position);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void ACrusaderKilledBeforeHisShotCannotShootThePlayer() {
+            Crusader crusader = null;
+            Room<Balcony>("Map_Balcony", room => {
+                crusader = Enemy<Crusader>(new Vector3(0, 0, 8), fields: c => {
+                    c.sceneManager = room;
+                    c.gameObject.AddComponent<InverseKinematics>().genericChains.Add(new IKChain());
+                    var usable = new GameObject("Usable").AddComponent<UsableObject>();
+                    usable.transform.SetParent(c.transform, false);
+                    Host.Placeholders.Fill(usable);
+                });
+                room.crusader = crusader.gameObject;
+            });
+            Vector3 from = Player.Instance.transform.position;
+
+            crusader.GetHit(from, 30); // he draws his pistol, to shoot 4.5 s later
+            Engine.RunSeconds(1);
+            crusader.GetHit(from, 1000);
+            Assert.False(crusader.IsAlive);
+            Engine.RunSeconds(3.5f); // his pistol is handed over; the popup's button is pressed
+            Player.Instance.Inventory.PopupClosed();
+            Engine.RunSeconds(2);
+
+            Assert.True(Player.Instance.HasPlayerItem(ItemCode.Pistol));
+            Assert.Equal(100, Player.Instance.Health);
             NoExceptions();
         }
 

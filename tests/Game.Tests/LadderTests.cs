@@ -43,5 +43,34 @@ namespace Game.Tests {
             Assert.False(padre.IsWalkOnStairs);
             NoExceptions();
         }
+
+        [Fact]
+        public void ASecondClimbSoonAfterAShortOneIsNotCancelledAsStuck() {
+            LadderToRoof roof = LoadRoom<LadderToRoof>(r => {
+                r.zombiePrefabs = new[] { Host.Prefabs.Make("Zombie", typeof(Zombie)) };
+                r.zombieSpawnPoints = Host.Placeholders.Array<Transform>(r.transform, "ZombieSpawnPoint", 1);
+                r.zombieSpawnPoints[0].position = new Vector3(20f, 0f, 20f);
+                r.ladder.transform.position = new Vector3(0f, 0f, 2f);
+                r.ladder.ledderPos.position = r.ladder.ledderStartCollider.transform.position = new Vector3(0f, 0f, 1.5f);
+                r.ladder.ledderPosTop.position = new Vector3(0f, 6f, 2.5f);
+                r.ladder.ledderEndCollider.transform.position = new Vector3(0f, 5f, 2f);
+            });
+            Player padre = Player.Instance;
+            Engine.RunSeconds(0.5f);
+
+            // Each climb takes 3.2 s, less than the 3.7 s after which a climb still at its starting height counts as stuck.
+            for (int climb = 0; climb < 2; climb++) {
+                roof.InspectOrUseObject(roof.ladderUsable.gameObject);
+                Enter(roof.ladder.ledderStartCollider);
+                Assert.True(Engine.RunUntil(() => padre.IsClimbingOnLadder, 120));
+                Engine.RunSeconds(3.2f);
+                Assert.True(padre.IsClimbingOnLadder);
+                padre.transform.position += new Vector3(0f, 4.5f, 0f);
+                Enter(roof.ladder.ledderEndCollider);
+                Engine.RunSeconds(4);
+                padre.transform.position = new Vector3(0f, 0f, 0.5f);
+            }
+            NoExceptions();
+        }
     }
 }

@@ -298,6 +298,24 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheDollGivenToTheZombieLadyGoesToBedAndTakesNoOtherItemAlong() {
+            BedRoom bedroom = LoadRoom<BedRoom>(r => Host.Placeholders.Fill(r.bedUsable.AddComponent<UsableObject>()));
+            Give(ItemCode.Doll);
+            Give(ItemCode.Matches);
+            Select(ItemCode.Doll);
+
+            bedroom.InspectOrUseObject(bedroom.zombieUsable.gameObject);
+            // While she hears of it, the player picks the matches in the inventory.
+            Engine.RunSeconds(0.5f);
+            Select(ItemCode.Matches);
+            Engine.RunSeconds(3);
+
+            Assert.True(bedroom.dollInBed.activeSelf);
+            Assert.True(Player.Instance.HasPlayerItem(ItemCode.Matches));
+            NoExceptions();
+        }
+
+        [Fact]
         public void TheKnifeAndTheDiaryOnTheTableSolveTheCaseAndOpenTheDoors() {
             RoomWithWindows room = LoadRoom<RoomWithWindows>(r => {
                 foreach (GameObject figure in new[] { r.murderer, r.victim, r.detective }) figure.AddComponent<Animator>();

@@ -88,5 +88,31 @@ namespace Game.Tests {
             Assert.True(cellar.cageDoorUsable.Deactivated);
             NoExceptions();
         }
+
+        [Fact]
+        public void TheRopeInTheOpenedFountainStillLeadsDownWhenThePlayerComesBackToTheMaze() {
+            MazeFull maze = LoadRoom<MazeFull>(r => {
+                r.normalCam.SetActive(true);
+                r.normalCam.AddComponent<RFX4_CameraShake>();
+                r.normalCam.AddComponent<FoW.FogOfWar>();
+                r.fountainBotWater.AddComponent<MeshRenderer>();
+            });
+            Engine.RunSeconds(1);
+            Give(ItemCode.Coin);
+            Select(ItemCode.Coin);
+            maze.InspectOrUseObject(maze.fountainUsableObject.gameObject);
+            Engine.RunSeconds(15);
+            Give(ItemCode.Rope);
+            Select(ItemCode.Rope);
+            maze.InspectOrUseObject(maze.fountainEntranceUsableObject.gameObject);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Map_UnderGarden", 600));
+            Engine.RunSeconds(1);
+
+            // The rope is spent; back in the maze the way down is the scene changer.
+            Player.Instance.NavigateToScene("Map_MazeFull");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Map_MazeFull", 600));
+            Assert.True(Find<MazeFull>().sceneChangerToUnderGarden.activeSelf);
+            NoExceptions();
+        }
     }
 }

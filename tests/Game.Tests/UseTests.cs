@@ -33,6 +33,26 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AClickOnAnEnemyEmptyHandedDropsTheWalkToAUseAndTheNextClickUsesIt() {
+            CellarD cellar = Cellar(new Vector3(10, 0, 0), new Vector3(-20, 0, 0));
+            EnemyBase zombie = Enemy(new Vector3(0, 0, -6));
+
+            // The padre walks to the far bullets to use them; a click on the enemy with nothing to hit it with drops that use.
+            Click(cellar.rifleBulletsUsable.transform.position);
+            Click(Body(zombie));
+            Assert.True(Engine.RunUntil(() => Vector3.Distance(Padre.transform.position, cellar.rifleBulletsUsable.transform.position) < 4, 600));
+            Engine.RunSeconds(1);
+            Assert.False(cellar.rifleBulletsUsable.Deactivated);
+
+            // Standing beside them, a click uses them.
+            Click(cellar.rifleBulletsUsable.transform.position);
+            Engine.RunSeconds(2);
+            Assert.True(cellar.rifleBulletsUsable.Deactivated);
+            Assert.Equal(4, Padre.Inventory.GetQuantityByCode(ItemCode.RifleBullet));
+            NoExceptions();
+        }
+
+        [Fact]
         public void ThePadUseButtonUsesTheFocusedObject() {
             ChoosePad();
             Rewired.ReInput.AttachJoystick("Pad");
