@@ -12,11 +12,9 @@ namespace UnityEngine.EventSystems {
         public BaseEventData(EventSystem eventSystem) { }
         public GameObject selectedObject { get; set; }
     }
-    public enum PointerInputButton { Left, Right, Middle }
     public class PointerEventData : BaseEventData {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public PointerInputButton button { get; set; }
     }
     public class AxisEventData : BaseEventData {
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
