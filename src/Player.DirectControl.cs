@@ -142,7 +142,7 @@ public partial class Player : ObjectBase
 
                 // While turning but not yet walking, the target is pulled back so it cannot run
                 // away during the turn.
-                if (tempSpeed == 0f)
+                if (directMovementSpeed == 0f)
                 {
                     moveTargetIndicator.transform.position = Vector3.Lerp(moveTargetIndicator.transform.position, transform.position, 1f * Time.deltaTime);
                 }
@@ -523,21 +523,21 @@ public partial class Player : ObjectBase
                 // after roughly a quarter second at 60 fps.
                 if (IsWalkOnStairs || SteppingForwardIsValid())
                 {
-                    tempSpeed = Mathf.Lerp(tempSpeed, 7, 5f * Time.deltaTime);
-                    animator.SetFloat("Speed", tempSpeed);
+                    directMovementSpeed = Mathf.Lerp(directMovementSpeed, 7, 5f * Time.deltaTime);
+                    animator.SetFloat("Speed", directMovementSpeed);
                     animator.SetBool("IsRunning", true);
                 }
                 else
                 {
                     // stop the character automatically
-                    tempSpeed = 0f;
+                    directMovementSpeed = 0f;
                     animator.SetFloat("Speed", 0f);
                     animator.SetBool("IsRunning", false);
                 }
             }
             else
             {
-                tempSpeed = 0f;
+                directMovementSpeed = 0f;
                 animator.SetFloat("Speed", 0);
                 animator.SetBool("IsRunning", false);
             }
@@ -573,7 +573,7 @@ public partial class Player : ObjectBase
         
         // While moving, ground 0.5 units ahead also counts, so walking off an edge onto a step
         // below is not rejected.
-        if (tempSpeed > 0f && Physics.Raycast(transform.position + transform.forward * 0.5f, Vector3.down, 2f, LayerHelper.LayerMaskToMove))
+        if (directMovementSpeed > 0f && Physics.Raycast(transform.position + transform.forward * 0.5f, Vector3.down, 2f, LayerHelper.LayerMaskToMove))
         {
             return true;
         }

@@ -267,7 +267,7 @@ public partial class Player : ObjectBase
 	private float devModeButtonPressTimer;
 	private bool isInquisitionSkinActive;
 	private bool isDirectCharacterMovement;
-	private float tempSpeed;
+	private float directMovementSpeed;
 
 	public override void Awake()
 	{
