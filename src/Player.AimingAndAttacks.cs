@@ -547,7 +547,7 @@ public partial class Player : ObjectBase
                     {
                         MeleeAttackStrenghtTime += Time.deltaTime;
 
-                        if( MeleeAttackStrenghtTime >= 1 )
+                        if( MeleeAttackStrenghtTime >= MeleeAttackInitTimeMax )
                         {
                             doMeleeAttackImmediately = true;
                         }

@@ -334,7 +334,7 @@ public partial class Player : ObjectBase
                 {
                     MeleeAttackStrenghtTime += Time.deltaTime;
 
-                    if (MeleeAttackStrenghtTime >= 1f)
+                    if (MeleeAttackStrenghtTime >= MeleeAttackInitTimeMax)
                     {
                         doMeleeAttackImmediately = true;
                     }
