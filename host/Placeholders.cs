@@ -9,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityStandIn;
@@ -90,7 +91,7 @@ namespace Host {
                     if (il == null) continue;
                     for (int i = 1; i + 4 < il.Length; i++) {
                         // Only a call on the script itself (this, ldarg.0, just before it): a component looked up on another object is not added here.
-                        if (il[i] != 0x28 && il[i] != 0x6F || m.IsStatic || il[i - 1] != 0x02) continue;
+                        if (il[i] != OpCodes.Call.Value && il[i] != OpCodes.Callvirt.Value || m.IsStatic || il[i - 1] != OpCodes.Ldarg_0.Value) continue;
                         MethodBase called;
                         try { called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)); } catch (ArgumentException) { continue; }
                         if (called is MethodInfo mi && mi.IsGenericMethod && mi.Name == "GetComponent" && mi.DeclaringType == typeof(Component)) {
