@@ -294,7 +294,7 @@ public class BathRoom : SceneBase
         base.SaveStateToMemory();
         // Dead tentacles are inferred from the tap being deactivated, which happens both on pump
         // use and in TentaclesDeadState.
-        this.currentState.Add("TentaclesDead", (object)this.tapBathUsableObject.Deactivated);
+        this.currentState.Add("TentaclesDead", this.tapBathUsableObject.Deactivated);
         GameState.SaveState(this.ObjectID, this.currentState);
     }
     

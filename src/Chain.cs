@@ -99,7 +99,7 @@ public class Chain : MonoBehaviour
 
     void DisableParticles() {
         for (int i = 0; i < particles.Length; i++) {
-            var particle = particles [i] as ParticleSystem;
+            var particle = particles [i];
             particle.playOnAwake = false;
             particle.enableEmission = false;
             particle.Stop();
@@ -108,7 +108,7 @@ public class Chain : MonoBehaviour
 
     void EnableParticles() {
         for (int i = 0; i < particles.Length; i++) {
-            var particle = particles [i] as ParticleSystem;
+            var particle = particles [i];
             particle.enableEmission = true;
             particle.Play();
         }
@@ -127,7 +127,7 @@ public class Chain : MonoBehaviour
         light.intensity = 8;
         markerLight.transform.parent = this.gameObject.transform;
 
-        GameObject instanceLight = Object.Instantiate(markerLight, chains[0].transform.position, Quaternion.identity) as GameObject;
+        GameObject instanceLight = Object.Instantiate(markerLight, chains[0].transform.position, Quaternion.identity);
         LeanTween.move(instanceLight, chains[10].transform.position, 3).setLoopClamp().setRepeat(-1);
     }
 

@@ -88,7 +88,7 @@ public class CorridorOfEternity : SceneBase
         pillarIIIUsableObject = pillarIIIUsable.GetComponent<UsableObject>();
         pillarIVUsableObject = pillarIVUsable.GetComponent<UsableObject>();
 
-        clearWayAudio = gameObject.AddComponent<AudioSource>() as AudioSource;
+        clearWayAudio = gameObject.AddComponent<AudioSource>();
         clearWayAudio.clip = clearWayAudioClip;
         clearWayAudio.spatialBlend = 0f;
     }

@@ -179,7 +179,7 @@ public class Damnation : EnemyBase
         }
         
 
-        GameObject theBall = (GameObject)Instantiate(projectilePrefab, shootFromPoint.position, Quaternion.identity);
+        GameObject theBall = Instantiate(projectilePrefab, shootFromPoint.position, Quaternion.identity);
         DamnationProjectile dampro = theBall.GetComponent<DamnationProjectile>();
         dampro.SetDamnation(this);
         // Launch velocity is in the shoot point's local frame: aimUp upward and projectileVelocity

@@ -29,7 +29,7 @@ public class DamnationProjectile : MonoBehaviour
     public void OnCollisionEnter(Collision collision)
     {
         //instantiate blood hit
-        GameObject bloodHit = (GameObject)Instantiate(bloodHitEffectProjectile, damnationProjectile.transform.position, damnationProjectile.transform.rotation);
+        GameObject bloodHit = Instantiate(bloodHitEffectProjectile, damnationProjectile.transform.position, damnationProjectile.transform.rotation);
         Destroy(bloodHit, 2.0f);
 
         //destroy projectile
@@ -52,7 +52,7 @@ public class DamnationProjectile : MonoBehaviour
             {
                 damnation.zombiesAlive++;
 
-                GameObject zomb = (GameObject)Instantiate(blackMassZombie, damnationProjectile.transform.position, damnationProjectile.transform.rotation);
+                GameObject zomb = Instantiate(blackMassZombie, damnationProjectile.transform.position, damnationProjectile.transform.rotation);
                 
             }
         }

@@ -173,7 +173,7 @@ public class DuneWorm : EnemyBase
     void Grab(GameObject enemy)
     {
         isGrabbing = true;
-        GameObject go = (GameObject)Instantiate(golem, enemy.transform.position, gameObject.transform.rotation);
+        GameObject go = Instantiate(golem, enemy.transform.position, gameObject.transform.rotation);
         Destroy(go, 7f);
 
         agent.isStopped = true;

@@ -25,7 +25,7 @@ public sealed class ES2_GameObject : ES2Type
 		}
 
 		// Count goes first so Read knows how many hash-and-component pairs follow.
-		writer.Write((int)compsES2.Count);
+		writer.Write(compsES2.Count);
 
 		foreach(Component comp in compsES2)
 		{
@@ -56,7 +56,7 @@ public sealed class ES2_GameObject : ES2Type
 			Component tempComp = go.GetComponent(componentType.type);
 			if(tempComp == null)
 			{
-				tempComp = (Component)go.AddComponent(componentType.type);
+				tempComp = go.AddComponent(componentType.type);
 			}
 			
 			reader.Read<object>(componentType, tempComp);	

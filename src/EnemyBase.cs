@@ -142,7 +142,7 @@ public class EnemyBase : ObjectBase {
 		if (Settings.IsControllerInput) {
 			// The aim timer bar exists only with controller input, and Update and ClearBeingAimed
 			// rely on that check.
-			aimedTimerBar = (Instantiate (Resources.Load ("Prefabs/EnemyAimedTimerBar") as GameObject) as GameObject).GetComponent<EnemyAimedTimerBar>();
+			aimedTimerBar = Instantiate (Resources.Load ("Prefabs/EnemyAimedTimerBar") as GameObject).GetComponent<EnemyAimedTimerBar>();
 			aimedTimerBar.Enemy = this;
 			if (headHitCollider != null) {
 				aimedTimerBar.VerticalOffsetBase = headHitCollider.transform;

@@ -414,7 +414,7 @@ public class MainMenu : MonoBehaviour {
 
 	public void AcceptDisplaimer() {
 		// The key's presence alone marks acceptance. The stored value is never read here.
-		StorageManager.Instance.Save("DisclaimerAccepted", (int)1);
+		StorageManager.Instance.Save("DisclaimerAccepted", 1);
 		disclaimerCanvas.SetActive(false);
 		StartMenu(3);
 	}

@@ -32,7 +32,7 @@ public class MirrorTrailEvent : MonoBehaviour
 	{
 		// The prefab needs an RFX4_ParticleTrail somewhere in its children, otherwise the next
 		// line throws.
-		GameObject mirrorTrailInstance = (GameObject)Instantiate(mirrorTrailEffect, this.gameObject.transform.position, Quaternion.identity);
+		GameObject mirrorTrailInstance = Instantiate(mirrorTrailEffect, this.gameObject.transform.position, Quaternion.identity);
 		mirrorTrailInstance.GetComponentInChildren<RFX4_ParticleTrail>().Target = mirrorTrailEffectTarget;
 		mirrorTrailInstance.SetActive(true);
 		// The spawned trail is destroyed after 4 seconds, whatever the length of its effect.

@@ -643,9 +643,9 @@ public class RoomWithWindows : SceneBase
         base.SaveStateToMemory();
 
         // The keys must match the ones read in LoadState.
-        currentState.Add("LostDiaryItem", (bool)lostDiary.activeSelf);
-        currentState.Add("KnifeTable", (bool)knife.activeSelf);
-        currentState.Add("IsCaseSolved", (bool)isCaseSolved);
+        currentState.Add("LostDiaryItem", lostDiary.activeSelf);
+        currentState.Add("KnifeTable", knife.activeSelf);
+        currentState.Add("IsCaseSolved", isCaseSolved);
         GameState.SaveState(ObjectID, currentState);
     }
 

@@ -909,7 +909,7 @@ public class Zombie : EnemyBase
         Vector3 aim = Player.Instance.TorsoForIKTarget.transform.position - this.throwFromPoint.transform.position;
         throwFromPoint.transform.rotation = Quaternion.LookRotation(aim);
 
-        var g = (GameObject)Instantiate(this.throwProjectile, this.throwFromPoint.transform.position, Quaternion.identity);
+        var g = Instantiate(this.throwProjectile, this.throwFromPoint.transform.position, Quaternion.identity);
         
         var p = g.GetComponent<ZombieThrowProjectile>();
         p.SetZombie(this);

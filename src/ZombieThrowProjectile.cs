@@ -47,7 +47,7 @@ public class ZombieThrowProjectile : MonoBehaviour
 
     private void DestroyProjectile()
     {
-        var g = (GameObject)Instantiate(this.bloodHitEffectProjectile, this.gameObject.transform.position, this.gameObject.transform.rotation);
+        var g = Instantiate(this.bloodHitEffectProjectile, this.gameObject.transform.position, this.gameObject.transform.rotation);
         Destroy(g, 2f);
 
         // The projectile is destroyed after a short delay instead of immediately.
