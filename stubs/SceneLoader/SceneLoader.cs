@@ -12,8 +12,7 @@ namespace KetosGames.SceneTransition {
         public static SceneLoader Instance {
             get {
                 if (instance == null) {
-                    var go = new GameObject("SceneLoader");
-                    instance = go.AddComponent<SceneLoader>();
+                    instance = new GameObject("SceneLoader").AddComponent<SceneLoader>();
                 }
                 return instance;
             }

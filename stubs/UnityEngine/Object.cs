@@ -93,8 +93,7 @@ namespace UnityEngine {
             } finally {
                 UnityStandIn.Engine.Resume();
             }
-            Object result = original is GameObject ? clone : (Object)map[original];
-            return result;
+            return original is GameObject ? clone : (Object)map[original];
         }
 
         static GameObject CloneObject(GameObject src, Dictionary<object, object> map, List<(Component, Component)> created) {
