@@ -187,8 +187,8 @@ public class CorridorToCellar : SceneBase
 
         int spiderCount = 2;
 
-        var s2i = 0;
-        while (s2i < spiderCount)
+        var spawnedSpiders = 0;
+        while (spawnedSpiders < spiderCount)
         {
             var spiderGo = Instantiate(spiderMoveTowards, spiderSpawnPoints[Random.Range(0, spiderSpawnPoints.Length)].position, Quaternion.identity);
             Spider spider = spiderGo.GetComponent<Spider>();
@@ -209,7 +209,7 @@ public class CorridorToCellar : SceneBase
                 spawnStarted = false;
             }
 
-            s2i++;
+            spawnedSpiders++;
         }
     }
 

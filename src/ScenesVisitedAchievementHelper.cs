@@ -146,9 +146,9 @@ public static class ScenesVisitedAchievementHelper
             }
         }
 
-        foreach (var temp in shouldBeVisitedScenesList)
+        foreach (var scene in shouldBeVisitedScenesList)
         {
-            if (temp.Value == false)
+            if (scene.Value == false)
             {
                 return false;
             }
