@@ -5,17 +5,20 @@ using Xunit;
 
 namespace Game.Tests {
     public class LadderTests : SceneTest {
+        /// <summary>The roof room with a ladder 5 units high in front of the player and a zombie spawn point far off.</summary>
+        static LadderToRoof LoadRoof() => LoadRoom<LadderToRoof>(r => {
+            r.zombiePrefabs = new[] { Host.Prefabs.Make("Zombie", typeof(Zombie)) };
+            r.zombieSpawnPoints = Host.Placeholders.Array<Transform>(r.transform, "ZombieSpawnPoint", 1);
+            r.zombieSpawnPoints[0].position = new Vector3(20f, 0f, 20f);
+            r.ladder.transform.position = new Vector3(0f, 0f, 2f);
+            r.ladder.ledderPos.position = r.ladder.ledderStartCollider.transform.position = new Vector3(0f, 0f, 1.5f);
+            r.ladder.ledderPosTop.position = new Vector3(0f, 6f, 2.5f);
+            r.ladder.ledderEndCollider.transform.position = new Vector3(0f, 5f, 2f);
+        });
+
         [Fact]
         public void ThePlayerClimbsTheLadderToTheTopAndWalksTheStairs() {
-            LadderToRoof roof = LoadRoom<LadderToRoof>(r => {
-                r.zombiePrefabs = new[] { Host.Prefabs.Make("Zombie", typeof(Zombie)) };
-                r.zombieSpawnPoints = Host.Placeholders.Array<Transform>(r.transform, "ZombieSpawnPoint", 1);
-                r.zombieSpawnPoints[0].position = new Vector3(20f, 0f, 20f);
-                r.ladder.transform.position = new Vector3(0f, 0f, 2f);
-                r.ladder.ledderPos.position = r.ladder.ledderStartCollider.transform.position = new Vector3(0f, 0f, 1.5f);
-                r.ladder.ledderPosTop.position = new Vector3(0f, 6f, 2.5f);
-                r.ladder.ledderEndCollider.transform.position = new Vector3(0f, 5f, 2f);
-            });
+            LadderToRoof roof = LoadRoof();
             Player padre = Player.Instance;
             NavMeshAgent agent = padre.GetAgent();
             Engine.RunSeconds(0.5f);
@@ -46,15 +49,7 @@ namespace Game.Tests {
 
         [Fact]
         public void ASecondClimbSoonAfterAShortOneIsNotCancelledAsStuck() {
-            LadderToRoof roof = LoadRoom<LadderToRoof>(r => {
-                r.zombiePrefabs = new[] { Host.Prefabs.Make("Zombie", typeof(Zombie)) };
-                r.zombieSpawnPoints = Host.Placeholders.Array<Transform>(r.transform, "ZombieSpawnPoint", 1);
-                r.zombieSpawnPoints[0].position = new Vector3(20f, 0f, 20f);
-                r.ladder.transform.position = new Vector3(0f, 0f, 2f);
-                r.ladder.ledderPos.position = r.ladder.ledderStartCollider.transform.position = new Vector3(0f, 0f, 1.5f);
-                r.ladder.ledderPosTop.position = new Vector3(0f, 6f, 2.5f);
-                r.ladder.ledderEndCollider.transform.position = new Vector3(0f, 5f, 2f);
-            });
+            LadderToRoof roof = LoadRoof();
             Player padre = Player.Instance;
             Engine.RunSeconds(0.5f);
 
