@@ -206,7 +206,7 @@ public class ControllerVibration : MonoBehaviour
 			return;
 		}
 		
-		StartCoroutine(Flashbacking());
+		StartCoroutine("Flashbacking");
 	}
 	
 	public void StopFlashbacking()
@@ -216,7 +216,7 @@ public class ControllerVibration : MonoBehaviour
 			return;
 		}
 
-		StopCoroutine(Flashbacking());
+		StopCoroutine("Flashbacking");
 		joy.StopVibration();
 	}
 	
@@ -273,11 +273,11 @@ public class ControllerVibration : MonoBehaviour
 			return;
 		}
 		
-		// Push rumble starts 1 second after the call and has no duration. It continues until
-		// PushEnded or StopVibration.
+		// Push rumble starts 1 second after the call, unless the push has ended by then, and has no
+		// duration. It continues until PushEnded or StopVibration.
 		SuperInvoke.Run(() => 
 		                {
-							joy.SetVibration(0, 0.45f * platformdependentMultiplier);
+							if (Player.Instance.IsPushing) joy.SetVibration(0, 0.45f * platformdependentMultiplier);
 		                }, 1f);
 		
 	}

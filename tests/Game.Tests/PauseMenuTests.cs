@@ -125,6 +125,31 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AnEndedFlashbackOrAPushEndedWithinASecondLeavesThePadStill() {
+            Settings.IsControllerInput = true;
+            Joystick pad = ReInput.AttachJoystick("Pad");
+            LoadScene("Map_Office");
+            Engine.Step();
+            Player player = Player.Instance;
+            Animator animator = player.GetComponent<Animator>();
+
+            player.GetControllerVibration.FlashbackStartedVibration();
+            Engine.RunSeconds(0.5f);
+            Assert.True(pad.VibrationOf(1) > 0);
+            player.StopFlashbacking();
+            Engine.RunSeconds(0.5f);
+            Assert.Equal(0f, pad.VibrationOf(1));
+
+            var push = ScriptableObject.CreateInstance<PushStart>();
+            push.OnStateEnter(animator, default, 0);
+            Engine.RunSeconds(0.5f);
+            push.OnStateExit(animator, default, 0);
+            Engine.RunSeconds(1);
+            Assert.Equal(0f, pad.VibrationOf(0));
+            NoExceptions();
+        }
+
+        [Fact]
         public void EscapeLeavesThePauseMenusOnePanelAtATimeAndCommitsTheSettings() {
             InGameCanvas canvas = EnterRoomAndPause();
             canvas.pauseMenuSettingsBtn.onClick.Invoke();
