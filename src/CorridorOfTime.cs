@@ -290,12 +290,12 @@ public class CorridorOfTime : SceneBase
 			// 1.2/24 of a turn, keeping the 12 to 1 ratio.
 			LeanTween.rotateAround(minuteHand, axis, 360f, 2f);
 			LeanTween.rotateAround(hourHand, axis, 360f, 24f);
-			// After the jump the clock resumes in whichever direction it ran before, which also
-			// turns the hour detector back on.
+			// After the jump the clock resumes in whichever direction it runs then (the watch may
+			// have turned it meanwhile), which also turns the hour detector back on.
 			SuperInvoke.Run(delegate
 			{
 				LeanTween.cancelAll();
-				ReverseModeClock();
+				if (isClockReversed) ReverseModeClock(); else NormalModeClock();
 			}, delay);
 		}
 		else
@@ -306,7 +306,7 @@ public class CorridorOfTime : SceneBase
 			SuperInvoke.Run(delegate
 			{
 				LeanTween.cancelAll();
-				NormalModeClock();
+				if (isClockReversed) ReverseModeClock(); else NormalModeClock();
 			}, delay);
 		}
 	}

@@ -208,6 +208,26 @@ namespace Game.Tests {
             NoExceptions();
         }
 
+        [Fact]
+        public void TheWatchTurnedWhileTheHourglassJumpsTheClockLeavesTheClockRunningBackwards() {
+            CorridorOfTime corridor = Clock(out _, out _);
+            foreach (ItemCode item in new[] { ItemCode.Watch, ItemCode.SandClock }) {
+                Give(item);
+                Select(item);
+                Engine.Step();
+                corridor.InspectOrUseObject(corridor.clockPuzzleUsable.gameObject);
+                Engine.Step();
+            }
+            corridor.InspectOrUseObject(corridor.sandGlassPuzzleUsable.gameObject);
+            Engine.RunSeconds(0.5f);
+            corridor.InspectOrUseObject(corridor.watchPuzzleUsable.gameObject);
+            Engine.RunSeconds(1.5f);
+            float minute = corridor.minuteHand.transform.eulerAngles.z;
+            Engine.RunSeconds(1);
+            Assert.InRange((corridor.minuteHand.transform.eulerAngles.z - minute + 540f) % 360f - 180f, -13f, -11f);
+            NoExceptions();
+        }
+
         /// <summary>The corridor of eternity, its vases on the pillars in a wrong order: blue, pink, yellow, green.</summary>
         static CorridorOfEternity Eternity() {
             CorridorOfEternity corridor = LoadRoom<CorridorOfEternity>(r => {
