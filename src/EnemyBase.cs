@@ -289,10 +289,9 @@ public class EnemyBase : ObjectBase {
 							transform.rotation = Quaternion.Slerp (transform.rotation, lookRotation, Time.deltaTime * 3.8f);
 						} else {
 							if (!IsAttacking) {
-								// Besides the cooldown, each frame has about a 40% chance to
-								// attack early, so attacks can come faster than
-								// minWaitingTimeBetweenAttacks.
-								if (Time.time - lastAttackTime > minWaitingTimeBetweenAttacks || Random.value > 0.6f) {
+								// Once minWaitingTimeBetweenAttacks has passed, each frame has about a
+								// 40% chance to attack.
+								if (Time.time - lastAttackTime > minWaitingTimeBetweenAttacks && Random.value > 0.6f) {
 									Debug.Log (string.Format ("Enemy ({0}) starting Attack", ObjectID));
 									if (agent != null && agent.enabled && agent.isOnNavMesh)
 										agent.isStopped = true;

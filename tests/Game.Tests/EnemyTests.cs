@@ -32,6 +32,24 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AZombieWaitsOutItsTimeBetweenAttacksBeforeTheNextOne() {
+            Zombie zombie = null;
+            Room<SceneBase>("Map_WC", room => {
+                zombie = Enemy<Zombie>(new Vector3(0, 0, 6));
+                zombie.isPatrollingZombie = true;
+                zombie.playerDistanceToDetectAndChaseToAttack = 8;
+                zombie.minWaitingTimeBetweenAttacks = 3;
+            });
+
+            Assert.True(Engine.RunUntil(() => zombie.Animator.IsTriggerSet("Attack"), 300));
+            zombie.Animator.ResetTrigger("Attack");
+            PlayState<ZombieAttack>(zombie.Animator, 1.2f);
+            Assert.False(Engine.RunUntil(() => zombie.Animator.IsTriggerSet("Attack"), (int)(1.5f / Engine.FrameTime)));
+            Assert.True(Engine.RunUntil(() => zombie.Animator.IsTriggerSet("Attack"), (int)(1 / Engine.FrameTime)));
+            NoExceptions();
+        }
+
+        [Fact]
         public void AZombieThrowsAProjectileThatHitsThePlayer() {
             Zombie zombie = null;
             Room<SceneBase>("Map_WC", room => {
