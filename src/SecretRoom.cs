@@ -123,12 +123,12 @@ public class SecretRoom : SceneBase
         if (rifleBulletsUsable.Deactivated)
         {
             rifleBulletsObject.SetActive(false);
+            // The letter is taken with the bullets, so it is hidden with them.
+            letterObject.SetActive(false);
         }
-        // The letter is also hidden when the rifle has been taken.
         if (rifleUsable.Deactivated)
         {
             rifleObject.SetActive(false);
-            letterObject.SetActive(false);
         }
         if (savedState != null)
         {

@@ -68,6 +68,28 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheSecretRoomsLetterTakenWithTheBulletsIsGoneOnComingBackAndTheRifleLeftStays() {
+            SecretRoom room = LoadRoom<SecretRoom>(r => {
+                foreach (GameObject shown in new[] { r.rifleObject, r.rifleBulletsObject, r.letterObject }) shown.SetActive(true);
+            });
+            Engine.RunSeconds(1);
+            room.InspectOrUseObject(room.rifleBulletsUsable.gameObject);
+            Engine.RunSeconds(3);
+            Player.Instance.Inventory.PopupClosed();
+            Engine.RunSeconds(1);
+            Assert.True(Player.Instance.HasPlayerItem(ItemCode.SecretRoomLetter));
+
+            Player.Instance.NavigateToScene("Map_Office");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Map_Office", 120));
+            Player.Instance.NavigateToScene("Map_SecretRoom");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Map_SecretRoom", 120));
+            Engine.Run(2);
+            room = Find<SecretRoom>();
+            Assert.Equal((false, false, true), (room.rifleBulletsObject.activeSelf, room.letterObject.activeSelf, room.rifleObject.activeSelf));
+            NoExceptions();
+        }
+
+        [Fact]
         public void OnlyTheCageKeyOpensTheCageAndIsSpent() {
             CellarA cellar = LoadRoom<CellarA>();
             Give(ItemCode.Key1);
