@@ -10,9 +10,15 @@ public sealed class ES2_RawTexture2D : ES2Type
 	public override void Write(object data, ES2Writer writer)
 	{
 		Texture2D texture = (Texture2D)data;
-		// Field count for Read's loop; the length and raw bytes count as a single field there.
+		// Field count for Read's loop; the size, format, length and raw bytes count as a single
+		// field there.
 		writer.writer.Write((byte)6);
 		byte[] bytes = texture.GetRawTextureData();
+		// Size, format and mipmaps come first, so Read can shape the texture for the raw bytes.
+		writer.writer.Write(texture.width);
+		writer.writer.Write(texture.height);
+		writer.writer.Write((int)texture.format);
+		writer.writer.Write(texture.mipmapCount > 1);
 		// Length prefix tells Read how many raw bytes to take.
 		writer.writer.Write(bytes.Length);
 		writer.writer.Write(bytes);
@@ -24,8 +30,7 @@ public sealed class ES2_RawTexture2D : ES2Type
 
 	public override object Read(ES2Reader reader)
 	{
-		// Width, height and format are not written, so the raw bytes go into whatever texture is
-		// passed to Read.
+		// The texture is reshaped to the saved size and format before the raw bytes go in.
 		Texture2D texture = new Texture2D(0,0);
 		Read(reader, texture);
 		return texture;
@@ -40,6 +45,7 @@ public sealed class ES2_RawTexture2D : ES2Type
 			switch(i)
 			{
 			case 0:
+				texture.Resize(reader.reader.ReadInt32(), reader.reader.ReadInt32(), (TextureFormat)reader.reader.ReadInt32(), reader.reader.ReadBoolean());
 				texture.LoadRawTextureData(reader.reader.ReadBytes(reader.reader.ReadInt32()));
             // Apply uploads the loaded bytes before the sampling settings are set.
             texture.Apply();

@@ -23,7 +23,16 @@ namespace UnityEngine {
         byte[] data = new byte[0];
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
+        bool mipChain = true;
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; this.mipChain = mipChain; }
+        public int mipmapCount => mipChain ? 1 + (int)Math.Log(Math.Max(1, Math.Max(width, height)), 2) : 1;
+        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) {
+            this.width = width;
+            this.height = height;
+            this.format = format;
+            mipChain = hasMipMap;
+            return true;
+        }
         public byte[] GetRawTextureData() => data;
         public void LoadRawTextureData(byte[] bytes) => data = bytes;
         public void Apply() { }

@@ -47,6 +47,17 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void ATextureReadBackWithNoneGivenToFillKeepsItsSizeFormatAndMipmaps() {
+            var texture = new Texture2D(2, 1, TextureFormat.RGB24, false);
+            texture.LoadRawTextureData(new byte[] { 1, 2, 3, 4, 5, 6 });
+            ES2.Save(texture, "texture", File);
+            Restart();
+            Texture2D textureBack = ES2.Load<Texture2D>("texture", File);
+            Assert.Equal((2, 1, TextureFormat.RGB24, 1), (textureBack.width, textureBack.height, textureBack.format, textureBack.mipmapCount));
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, textureBack.GetRawTextureData());
+        }
+
+        [Fact]
         public void ThePlayerAndItsArraysAreWrittenAndReadBackThroughEasySave3() {
             LoadScene("Map_Hall");
             Player player = Player.Instance;
